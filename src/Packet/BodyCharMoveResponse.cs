@@ -1,0 +1,67 @@
+using System;
+using UnityEngine;
+
+namespace Packet
+{
+	public class BodyCharMoveResponse : ISerializable
+	{
+		public int SizeOfVector;
+		public byte[] buffVector;
+		
+		public int UNSize;
+		public byte[] UserName;
+		
+		public long fTime;
+		
+		public BodyCharMoveResponse()
+		{
+		
+		}
+		
+		public BodyCharMoveResponse(byte[] bytes)
+		{
+			// Same layout as the move request: vector, name, then an 8-byte time.
+			SizeOfVector = BitConverter.ToInt32(bytes, 0);
+			if (SizeOfVector < 0 || SizeOfVector > bytes.Length - 4)
+				throw new ArgumentOutOfRangeException("bytes");
+			buffVector = new byte[SizeOfVector];
+			Array.Copy(bytes, 4, buffVector, 0, SizeOfVector);
+			
+			UNSize = BitConverter.ToInt32(bytes, 4+SizeOfVector);
+			// The 8 accounts for the two int prefixes; the trailing time is read without a
+			// separate bound check.
+			if (UNSize < 0 || UNSize > bytes.Length - 8 - SizeOfVector)
+				throw new ArgumentOutOfRangeException("bytes");
+			UserName = new byte[UNSize];
+			Array.Copy(bytes, 4+SizeOfVector+4, UserName, 0, UNSize);
+			
+			// The time starts right after the name bytes; for example, 12 and 5 bytes put it at
+			// 25.
+			fTime = BitConverter.ToInt64(bytes, 4+SizeOfVector+4+UNSize);
+		}
+		
+		public byte[] GetBytes()
+		{
+			byte[] tmp = new byte[GetSize()];
+			
+			byte[] _tmp = BitConverter.GetBytes(SizeOfVector);
+			Array.Copy(_tmp, 0, tmp, 0, _tmp.Length);
+			Array.Copy(buffVector, 0, tmp, _tmp.Length, buffVector.Length);
+			
+			byte[] _tmp2 = BitConverter.GetBytes(UNSize);
+			Array.Copy(_tmp2, 0, tmp, _tmp.Length + buffVector.Length, _tmp2.Length);
+			Array.Copy(UserName, 0, tmp, _tmp.Length + buffVector.Length + _tmp2.Length, UserName.Length);
+			
+			byte[] _tmp3 = BitConverter.GetBytes(fTime);
+			Array.Copy(_tmp3, 0, tmp, _tmp.Length + buffVector.Length +_tmp2.Length + UserName.Length, _tmp3.Length);
+			
+			return tmp;
+		}
+		
+		public int GetSize()
+		{
+			// Size is 16 bytes of fixed fields plus both variable arrays.
+			return sizeof (int) +  buffVector.Length + sizeof(int) + UserName.Length + sizeof(long);
+		}
+	}
+}
