@@ -1,0 +1,176 @@
+// Stand-ins for the engine's animation, audio, rendering and physics: clips and art are not shipped, so an
+// animation clip is a placeholder one second long, audio plays nothing and raycasts hit nothing.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class AnimationState
+	{
+		public string name;
+		public float time;
+		public float speed = 1f;
+		public float weight = 1f;
+		public bool enabled;
+		public WrapMode wrapMode = WrapMode.Default;
+		public float length { get { return 1f; } }
+		public float normalizedTime { get { return time / length; } set { time = value * length; } }
+		public AnimationClip clip { get { return new AnimationClip { name = name }; } }
+	}
+
+	public class AnimationClip : Object
+	{
+		public float length { get { return 1f; } }
+		public WrapMode wrapMode { get; set; }
+	}
+
+	/// <summary>Plays placeholder clips: the playing clip's time runs with the frames.</summary>
+	public class Animation : Behaviour, IEnumerable
+	{
+		readonly Dictionary<string, AnimationState> _states = new Dictionary<string, AnimationState>();
+		AnimationState _playing;
+
+		public WrapMode wrapMode { get; set; } = WrapMode.Default;
+		public bool playAutomatically { get; set; } = true;
+		public AnimationClip clip { get; set; }
+
+		public AnimationState this[string name]
+		{
+			get
+			{
+				if (!_states.TryGetValue(name, out AnimationState s)) _states[name] = s = new AnimationState { name = name, wrapMode = wrapMode };
+				return s;
+			}
+		}
+		public IEnumerator GetEnumerator() { return _states.Values.GetEnumerator(); }
+		public int GetClipCount() { return _states.Count; }
+		public AnimationClip GetClip(string name) { return this[name].clip; }
+		public void AddClip(AnimationClip clip, string newName) { AnimationState s = this[newName]; }
+
+		public bool isPlaying { get { return _playing != null && IsRunning(_playing); } }
+		public bool IsPlaying(string name) { return _playing != null && _playing.name == name && IsRunning(_playing); }
+		static bool IsRunning(AnimationState s) { return s.wrapMode == WrapMode.Loop || s.wrapMode == WrapMode.PingPong || s.wrapMode == WrapMode.ClampForever || s.time < s.length; }
+
+		public bool Play() { return _playing != null && Play(_playing.name); }
+		public bool Play(string name)
+		{
+			_playing = this[name];
+			_playing.time = 0f;
+			_playing.enabled = true;
+			return true;
+		}
+		public bool Play(string name, PlayMode mode) { return Play(name); }
+		public void CrossFade(string name) { Play(name); }
+		public void CrossFade(string name, float fadeLength) { Play(name); }
+		public void CrossFade(string name, float fadeLength, PlayMode mode) { Play(name); }
+		public AnimationState CrossFadeQueued(string name) { Play(name); return _playing; }
+		public AnimationState PlayQueued(string name) { Play(name); return _playing; }
+		public void Stop() { if (_playing != null) _playing.enabled = false; _playing = null; }
+		public void Stop(string name) { if (_playing != null && _playing.name == name) Stop(); }
+		public void Sample() { }
+
+		void Update()
+		{
+			if (_playing != null) _playing.time += Time.deltaTime * _playing.speed;
+		}
+	}
+
+	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
+
+	public class AudioClip : Object
+	{
+		public float length { get { return 0f; } }
+	}
+
+	/// <summary>Plays nothing; keeps its settings.</summary>
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip { get; set; }
+		public float volume { get; set; } = 1f;
+		public float pitch { get; set; } = 1f;
+		public bool loop { get; set; }
+		public bool mute { get; set; }
+		public bool playOnAwake { get; set; }
+		public bool isPlaying { get { return false; } }
+		public float time { get; set; }
+		public void Play() { }
+		public void Play(ulong delay) { }
+		public void PlayOneShot(AudioClip clip) { }
+		public void PlayOneShot(AudioClip clip, float volumeScale) { }
+		public void Stop() { }
+		public void Pause() { }
+	}
+	public class AudioListener : Behaviour
+	{
+		public static float volume { get; set; } = 1f;
+		public static bool pause { get; set; }
+	}
+
+	public class Texture : Object
+	{
+		public int width { get; set; }
+		public int height { get; set; }
+	}
+	public class Texture2D : Texture
+	{
+		public Texture2D() { }
+		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+		public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
+	}
+	public class Shader : Object
+	{
+		public static Shader Find(string name) { return new Shader { name = name }; }
+	}
+	public class Material : Object
+	{
+		public Material() { }
+		public Material(Shader shader) { this.shader = shader; }
+		public Shader shader { get; set; }
+		public Color color { get; set; } = Color.white;
+		public Texture mainTexture { get; set; }
+	}
+	public class Renderer : Component
+	{
+		public bool enabled { get; set; } = true;
+		public Material material { get; set; } = new Material();
+		public Material sharedMaterial { get { return material; } set { material = value; } }
+		public Material[] materials { get; set; } = new Material[0];
+	}
+	public class MeshRenderer : Renderer { }
+
+	public class Collider : Component
+	{
+		public bool enabled { get; set; } = true;
+		public bool isTrigger { get; set; }
+	}
+	public class BoxCollider : Collider
+	{
+		public Vector3 center { get; set; }
+		public Vector3 size { get; set; } = Vector3.one;
+	}
+
+	public struct Ray
+	{
+		public Vector3 origin, direction;
+		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
+		public Vector3 GetPoint(float distance) { return origin + direction * distance; }
+	}
+	public struct RaycastHit
+	{
+		public Vector3 point;
+		public float distance;
+		public Collider collider;
+		public Transform transform { get { return collider?.transform; } }
+	}
+	/// <summary>No colliders are simulated: every raycast misses.</summary>
+	public static class Physics
+	{
+		public static bool Raycast(Ray ray, out RaycastHit hit) { hit = new RaycastHit(); return false; }
+		public static bool Raycast(Ray ray, out RaycastHit hit, float distance) { hit = new RaycastHit(); return false; }
+		public static bool Raycast(Ray ray, out RaycastHit hit, float distance, int layerMask) { hit = new RaycastHit(); return false; }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance) { hit = new RaycastHit(); return false; }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance, int layerMask) { hit = new RaycastHit(); return false; }
+		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { return false; }
+	}
+}
