@@ -191,6 +191,8 @@ namespace WebProtocol.ToServer
 
         public int character_idx = 1;		//	1:amos, 2:andra
         public int skill_idx = 1;			//	1-3 index
+        public int atk;
+        public int spatk;
         public BuySkill() { }
 
         override public string GetURL()
@@ -204,6 +206,8 @@ namespace WebProtocol.ToServer
 
             retValue.Add("character_idx", character_idx);
             retValue.Add("skill_idx", skill_idx);
+            retValue.Add("atk", atk);
+            retValue.Add("spatk", spatk);
             return retValue;
         }
         
@@ -239,9 +243,9 @@ namespace WebProtocol.ToServer
         {
             Hashtable retValue = new Hashtable();
 
-            retValue.Add("character_idx", 1);
-            retValue.Add("skin_idx", 1);
-            retValue.Add("progress", 0);
+            retValue.Add("character_idx", character_idx);
+            retValue.Add("skin_idx", skin_idx);
+            retValue.Add("progress", progress);
 
             retValue.Add("amos_index", amos_index);
             retValue.Add("amos_progress", amos_progress);

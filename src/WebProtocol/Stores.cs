@@ -1,0 +1,4 @@
+// The store requests (purchase, exchange) import this namespace; nothing of it is used yet.
+namespace Stores
+{
+}
