@@ -587,7 +587,7 @@ public class StageClearSceneManager : MonoBehaviour
         }
 
         //<!--2017.04.12추가 : 무한모드일 시 버튼 위치 수정
-        if (GIS.GetGameType() != GameType.Game)
+        if (GIS.GetGameType() != Constants.GAME_TYPE.STAGEGAME)
         {
             _retryButton.gameObject.SetActive(true);
             _nextSceneButton.gameObject.SetActive(true);
