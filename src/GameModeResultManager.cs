@@ -112,9 +112,6 @@ public class GameModeResultManager : MonoBehaviour {
 			timeScore = GameInformationStorage.GetSharedInstance().GetTimeScore();
 			finalScore = GameInformationStorage.GetSharedInstance().GetStageScore(isClear);
 
-			// The score is stored before the best-score check, so the comparison that follows
-			// compares against this same value.
-			GameInformationStorage.GetSharedInstance().SetTimeAttackKillScore(finalScore);
 			//Cheak HighestScore
 			if(finalScore > GameInformationStorage.GetSharedInstance().GetTimeAttackKillScore() &&
 			   GameInformationStorage.GetSharedInstance().GetIsTimeAttackScoreSetting() == true) {
