@@ -1,12 +1,12 @@
 namespace WebProtocol
 {
-    /// <summary>
-    /// Dungeon difficulty as the server counts it; the same numbers as DungeonType.
-    /// </summary>
-    public enum DifficultLevel
-    {
-        Easy = 0,
-        Normal,
-        Hard
-    }
+	/// <summary>
+	/// The difficulty sent to the server (stage_level, mission_level), numbered like DungeonType.
+	/// </summary>
+	public enum DifficultLevel
+	{
+		Easy = 0,
+		Normal = 1,
+		Hard = 2,
+	}
 }
