@@ -8,6 +8,18 @@ namespace Start
 	{
 		public static void Register()
 		{
+			// The first scene: the logo's controller sits under the camera it colours; its exit popup
+			// is hidden until Escape.
+			Host.Scenes["0.SceneLogo"] = () =>
+			{
+				Host.Build("Camera").AddComponent<Camera>();
+				Host.Build("Camera/LogoSceneManager/Panel (backbutton)").SetActive(false);
+				Host.Build("Camera/LogoSceneManager").AddComponent<LogoSceneManager>();
+			};
+			// The title holds its failure popup and the exit popup (AdPopupManager) as direct children.
+			Host.AddScene("1.SceneTitle", "TitleSceneManager", typeof(TitleSceneManager));
+			Host.AddScene("2.ScenePrologue", "PrologueSceneManager", typeof(PrologueSceneManager));
+			Host.AddScene("9.SceneLoad", "LoadingSceneManager", typeof(LoadingSceneManager));
 		}
 	}
 }

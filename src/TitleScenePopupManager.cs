@@ -33,7 +33,7 @@ public class TitleScenePopupManager : MonoBehaviour {
 		Failed_Registration,
 	}
 	
-	void Akeak(){
+	void Awake(){
 		_message = transform.FindChild("UILabel (Message)").GetComponent<UILabel>();
 		
 		_confirmButton = transform.FindChild("Button (yes)").GetComponent<UIButton>();
