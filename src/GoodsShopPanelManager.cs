@@ -3,7 +3,11 @@ using UnityEngine.Purchasing;
 using System.Collections.Generic;
 using System;
 
-public class GameShopPanelManager : MonoBehaviour,IStoreListener
+/// <summary>
+/// The goods shop: red soul packs for money through the store, the beginner pack as the special
+/// offer, and gold and black soul packs exchanged for red souls (through the server when signed in).
+/// </summary>
+public class GoodsShopPanelManager : MonoBehaviour,IStoreListener
 {
 	#region Field plus set/get
 	
@@ -28,6 +32,15 @@ public class GameShopPanelManager : MonoBehaviour,IStoreListener
 	private UILabel _pageLabel											;
 	private List<GoodsInformation> _redSoulInformationList 
 							= new List<GoodsInformation>()		;
+	private List<GoodsInformation> _goldInformationList
+							= new List<GoodsInformation>()		;
+	private List<GoodsInformation> _blackSoulInformationList
+							= new List<GoodsInformation>()		;
+	private List<GoodsInformation> _specialInformationList
+							= new List<GoodsInformation>()		;
+	private List<GoodsInformation> _goodsInformationList			;
+	private GoodsType _goodsType									;
+	private CurrentScene _currentScene								;
 		
 	private int _selectIndex										;
 	
@@ -49,6 +62,16 @@ public class GameShopPanelManager : MonoBehaviour,IStoreListener
 		_redSoulInformationList.Add(new GoodsInformation(GoodsInformation.Type.RedSoul, 120, GoodsInformation.Type.Cash, 9.99f, 0 /*Not Using*/, 110))	;
 		_redSoulInformationList.Add(new GoodsInformation(GoodsInformation.Type.RedSoul, 55, GoodsInformation.Type.Cash, 5.99f, 0 /*Not Using*/, 105))		;
 		_redSoulInformationList.Add(new GoodsInformation(GoodsInformation.Type.RedSoul, 10, GoodsInformation.Type.Cash, 0.99f, 0 /*Not Using*/, 100))		;
+		_specialInformationList.Add(new GoodsInformation(GoodsInformation.Type.Special, 1, GoodsInformation.Type.Cash, 9.99f, 0, 0))						;
+		
+		// Gold and black soul packs in the order of the server's exchange types g1..g6 and b1..b6.
+		int[] exchangeQuantity = {1000, 5500, 12000, 25000, 65000, 140000}												;
+		int[] exchangePrice = {10, 50, 100, 200, 500, 1000}																;
+		for(int i = 0;i<exchangePrice.Length;i++)
+		{
+			_goldInformationList.Add(new GoodsInformation(GoodsInformation.Type.Gold, exchangeQuantity[i], GoodsInformation.Type.RedSoul, exchangePrice[i], 0, 0))		;
+			_blackSoulInformationList.Add(new GoodsInformation(GoodsInformation.Type.BlackSoul, exchangeQuantity[i] / 2, GoodsInformation.Type.RedSoul, exchangePrice[i], 0, 0))	;
+		}
 		
 		for(int i = 0;i<6;i++)
 		{
@@ -58,9 +81,6 @@ public class GameShopPanelManager : MonoBehaviour,IStoreListener
 		
 		for(int j = 0;j<_buyButtonList.Count;j++)
 		{
-			((_buyButtonList[j].transform.FindChild("Label (Amount)")).GetComponent<UILabel>()).text = "x"+_redSoulInformationList[j].Quantity.ToString("n0");
-			((_buyButtonList[j].transform.FindChild("Label (Price)")).GetComponent<UILabel>()).text = "[f0ebdc]"+ScriptManager.Instance.GetLabel(120+j);
-			((_buyButtonList[j].transform.FindChild("Label_Buy")).GetComponent<UILabel>()).text = ScriptManager.Instance.GetLabel(93);
 			UIEventListener.Get(_buyButtonList[j].gameObject).onClick+=ProcessBuyButton								;
 		}
 		
@@ -83,27 +103,48 @@ public class GameShopPanelManager : MonoBehaviour,IStoreListener
 	/// <summary>
 	/// Handling game shop panel activating.
 	/// </summary>
+	/// <param name="goodsType"> The goods to sell</param>
 	/// <param name="popupManager"> Parent Popup Manager</param>
-	public void Open(PopupManager popupManager)
+	/// <param name="currentScene"> The scene whose labels a purchase redraws</param>
+	public void Open(GoodsType goodsType, PopupManager popupManager, CurrentScene currentScene)
 	{
 		_popupManager = popupManager                                                                                ;
+		_goodsType = goodsType																						;
+		_currentScene = currentScene																				;
+		
+		if(_goodsType == GoodsType.Gold)
+			_goodsInformationList = _goldInformationList															;
+		else if(_goodsType == GoodsType.BlackSoul)
+			_goodsInformationList = _blackSoulInformationList														;
+		else if(_goodsType == GoodsType.PopupSpecial)
+			_goodsInformationList = _specialInformationList															;
+		else
+			_goodsInformationList = _redSoulInformationList															;
+		
+		for(int j = 0;j<_goodsInformationList.Count;j++)
+		{
+			GoodsInformation goods = _goodsInformationList[j]														;
+			((_buyButtonList[j].transform.FindChild("Label (Amount)")).GetComponent<UILabel>()).text = "x"+goods.Quantity.ToString("n0");
+			// Red soul packs show the store's price text; the others their price.
+			if(goods.GoodsType == GoodsInformation.Type.RedSoul)
+				((_buyButtonList[j].transform.FindChild("Label (Price)")).GetComponent<UILabel>()).text = "[f0ebdc]"+ScriptManager.Instance.GetLabel(120+j);
+			else if(goods.PriceType == GoodsInformation.Type.Cash)
+				((_buyButtonList[j].transform.FindChild("Label (Price)")).GetComponent<UILabel>()).text = "[f0ebdc]$ "+goods.Price.ToString();
+			else
+				((_buyButtonList[j].transform.FindChild("Label (Price)")).GetComponent<UILabel>()).text = "[f0ebdc]"+goods.Price.ToString("n0");
+			((_buyButtonList[j].transform.FindChild("Label_Buy")).GetComponent<UILabel>()).text = ScriptManager.Instance.GetLabel(93);
+		}
+		
 		(_backButton).gameObject.SetActive(false)																	;
-		(_nextButton).gameObject.SetActive(true)																	;
+		(_nextButton).gameObject.SetActive(_goodsInformationList.Count > 3)											;
 		
 		for(int i = 0;i<6;i++)
 		{
-			if(i < 3)
-			{
-				(_buyButtonList[i]).gameObject.SetActive(true)														;
-			}
-			else
-			{
-				(_buyButtonList[i]).gameObject.SetActive(false)														;
-			}
+			(_buyButtonList[i]).gameObject.SetActive(i < 3 && i < _goodsInformationList.Count)						;
 		}
 		
 		_currentPage = 1																							;
-		_pageLabel.text = "[f0ebdc]"+_currentPage+" / 2"															;
+		_pageLabel.text = _goodsInformationList.Count > 3 ? "[f0ebdc]"+_currentPage+" / 2" : string.Empty			;
 		GameInformationStorage.GetSharedInstance().SetPayMent(true)													;
 		this.gameObject.SetActive(true)                                                                             ;
 	}
@@ -181,13 +222,86 @@ public class GameShopPanelManager : MonoBehaviour,IStoreListener
 		AudioManager.GetSharedInstance().PlaySoundWithName("button")												;
 		
 		_selectIndex = int.Parse(((sender).name).Substring(9))														;
-		_popupManager.SetPopupType(PopupManager.PopupType.BuyRedSoul,BuyRedSoul,_redSoulInformationList[_selectIndex].Quantity.ToString("n0"),"$ "+_redSoulInformationList[_selectIndex].Price.ToString(),null,null,null)																;
+		GoodsInformation goods = _goodsInformationList[_selectIndex]												;
+		if(goods.PriceType == GoodsInformation.Type.Cash)
+		{
+			_popupManager.SetPopupType(PopupManager.PopupType.BuyRedSoul,BuyRedSoul,goods.Quantity.ToString("n0"),"$ "+goods.Price.ToString(),null,null,null)																;
+		}
+		else if(GameInformationStorage.GetSharedInstance().IsHaveRedSoul((int)goods.Price))
+		{
+			_popupManager.SetPopupType(PopupManager.PopupType.BuyItemForRedSoul,ExchangeGoods,goods.Price.ToString("n0"),goods.Quantity.ToString("n0"),null,null,null)	;
+		}
+		else
+		{
+			_popupManager.SetPopupType(PopupManager.PopupType.EnoughRedSoul,OpenRedSoulShop,string.Empty,string.Empty,null,null,null)	;
+		}
 	}
 	
 	void BuyRedSoul(object obj)
 	{
 		_progressObject.SetActive(true)																						;
-		BuyProductID("bw_redsoul_00"+_selectIndex)																			;
+		BuyProductID(_goodsType == GoodsType.PopupSpecial ? productId1 : "bw_redsoul_00"+_selectIndex)						;
+	}
+	
+	void OpenRedSoulShop(object obj)
+	{
+		Open(GoodsType.RedSoul, _popupManager, _currentScene)																;
+	}
+	
+	/// <summary>
+	/// Pays a gold or black soul pack with red souls: signed in, only once the server agrees.
+	/// </summary>
+	void ExchangeGoods(object obj)
+	{
+		int index = _selectIndex																							;
+		bool isGold = _goodsType == GoodsType.Gold																			;
+		if(DefineManager.Instance().GetDefine(DefineType.GuestMode).ToString() == "false")
+		{
+			WebServerManagerInstance.Instance().AsyncProcess(() =>
+			{
+				WebProtocol.ToServer.Exchange req = new WebProtocol.ToServer.Exchange()										;
+				req.type = (WebProtocol.ToServer.Exchange.ExchangeType)((isGold ? 0 : 6) + index)							;
+				return req																									;
+			}, (WebProtocol.Response res) =>
+			{
+				if(res.code == 0)
+				{
+					GrantExchange(index)																					;
+				}
+				else
+				{
+					_popupManager.SetPopupType(PopupManager.PopupType.FailedToConnect)										;
+				}
+			})																												;
+		}
+		else
+		{
+			GrantExchange(index)																							;
+		}
+	}
+	
+	void GrantExchange(int index)
+	{
+		GoodsInformation goods = _goodsInformationList[index]																;
+		GameInformationStorage.GetSharedInstance().UseRedSoul((int)goods.Price)												;
+		if(goods.GoodsType == GoodsInformation.Type.Gold)
+			GameInformationStorage.GetSharedInstance().AddGold(goods.Quantity)												;
+		else
+			GameInformationStorage.GetSharedInstance().AddBlackSoul(goods.Quantity)											;
+		GameInformationStorage.GetSharedInstance().ReloadData()																;
+		RefreshScene()																										;
+	}
+	
+	/// <summary>
+	/// In the menu the top bar is redrawn after a purchase; the game and clear scenes read the
+	/// balance when they need it.
+	/// </summary>
+	void RefreshScene()
+	{
+		if(_currentScene == CurrentScene.MenuScene)
+		{
+			transform.parent.GetComponent<MenuSceneManager>().RefreshLabel()												;
+		}
 	}
 	
 	public void In_App_CompleteDelegate(string strId)
@@ -229,6 +343,7 @@ public class GameShopPanelManager : MonoBehaviour,IStoreListener
 		}
 		
 		GameInformationStorage.GetSharedInstance().ReloadData()																;
+		RefreshScene()																										;
 		
 		_progressObject.SetActive(false)																					;
 		_popupManager.SetPopupType(PopupManager.PopupType.SuccessBuyResSoul,PaymentOff,itemQuantity,string.Empty,this.gameObject,null,null)						;
