@@ -184,7 +184,10 @@ public class DayRewardPanelManager : MonoBehaviour
         {
             // Saves the key before opening, so a second call on the same day does nothing.
             DefineManager.Instance().SetDefine(DefineType.DayRewardDay, day);
-            Open();
+            // The device-date path is the guest's: each new day moves the calendar on (1 to 10,
+            // then round again) and the reward is credited here.
+            DefineManager.Instance().SetDefine(DefineType.DailyReward, (int.Parse(DefineManager.Instance().GetDefine(DefineType.DailyReward).ToString()) % _dayMax + 1).ToString());
+            Open(true);
         }
     }
 
