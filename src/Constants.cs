@@ -141,13 +141,7 @@ public class Constants
 		}
 		return candidates[Random.Range(0, candidates.Count)];
 	}
-using UnityEngine;
 
-/// <summary>
-/// The game's shared constants.
-/// </summary>
-public class Constants
-{
 	// ---- start group ----
 	// The language the labels, tips and missions are read in; LogoSceneManager sets it from the
 	// saved Language define and the option panel changes it.
