@@ -1,0 +1,6 @@
+/// <summary>
+/// A boss monster: an EnemyObject; CharacterManager switches it off on the copy shown in the boss intro.
+/// </summary>
+public class Sytry : EnemyObject
+{
+}
