@@ -463,8 +463,8 @@ public class EnemyObject : MonoBehaviour
 
 	/// <summary>
 	/// Runs the attack's timeline, every time in seconds since the attack began: the step forward at the
-	/// attack's move timing, and per time entry its effect, its sound, and in its window one hit on the hero
-	/// (or one fireball shot at it). The attack ends with its clip.
+	/// attack's move timing, and per time entry its effect, its sound, and one hit on the hero in its window
+	/// (or one fireball shot at it from its begin time). The attack ends with its clip.
 	/// </summary>
 	private void ProcessAttack()
 	{
@@ -502,7 +502,8 @@ public class EnemyObject : MonoBehaviour
 				}
 			}
 
-			if(!bAttackHitDone[i] && attackTime.fBeginTime <= attackExecutedTime && attackTime.fEndTime >= attackExecutedTime)
+			// A blow lands within its window; a fireball is shot once its begin time is reached.
+			if(!bAttackHitDone[i] && attackTime.fBeginTime <= attackExecutedTime && (0 <= attackTime.nFireballType || attackTime.fEndTime >= attackExecutedTime))
 			{
 				bAttackHitDone[i] = HitPlayer(attackTime);
 			}
