@@ -913,7 +913,7 @@ public class CharacterManager : MonoBehaviour
         characterObject.name = "Enemy" + characterObject.name;
 
         PlayerObject characterObjectObject = characterObject.GetComponent<PlayerObject>();
-        characterObjectObject.InitCharacterWithTypeAndID(currentPlayerStatus.characterType);
+        characterObjectObject.InitCharacterWithTypeAndID(currentPlayerStatus.characterType, 0);
         characterObjectObject.SetPositionTarget(characterObject.transform.position);
         // Named "Player1" like the local main hero, so name-based lookups treat it as a first
         // player.

@@ -37,8 +37,13 @@ public class Constants
 
 	public enum MISSION_TYPE
 	{
-		MONSTER_KILL,
-		STAGE_CLEAR,
+		ENCHANT_WEAPON,
+		ENCHANT_ANGEL,
+		BUY_POTION,
+		CLEAR_STAGE,
+		GET_GOLD,
+		GET_BLACKSOUL,
+		COMBO,
 	}
 
 	public enum DAYREWARD_TYPE

@@ -79,8 +79,8 @@ public class GameModePanelManager : MonoBehaviour
         SetSpriteRatio(_gameModeButton[1].transform.FindChild("Background").GetComponent<UISprite>(), 0.38f, 0.355f);
         SetSpriteRatio(_gameModeButton[2].transform.FindChild("Background").GetComponent<UISprite>(), 0.38f, 0.355f);
 
-        LandscapeUIUtility.Set_ZALVEDOR_UIAlignment(transform.FindChild("Sprite (BackGround)/Sprite").gameObject, LandscapeUIUtility.AlignmentType.Alignment_Top);
-        LandscapeUIUtility.Set_ZALVEDOR_UIAlignment(_navigationObject[0].transform.parent.parent.gameObject, LandscapeUIUtility.AlignmentType.Alignment_Bottom);
+        LandscapeUIUtility.Set_IMAX_UIAlignment(transform.FindChild("Sprite (BackGround)/Sprite").gameObject, LandscapeUIUtility.AlignmentType.Alignment_Top);
+        LandscapeUIUtility.Set_IMAX_UIAlignment(_navigationObject[0].transform.parent.parent.gameObject, LandscapeUIUtility.AlignmentType.Alignment_Bottom);
 
         _backGroundEffectTween.PlayForward();
 

@@ -24,8 +24,8 @@ namespace UnityEngine
 		public WrapMode wrapMode { get; set; }
 	}
 
-	/// <summary>Plays placeholder clips: the playing clip's time runs with the frames.</summary>
-	public class Animation : Behaviour, IEnumerable
+	/// <summary>Plays placeholder clips: the playing clip's time runs with the frames (the host updates it like a script).</summary>
+	public class Animation : MonoBehaviour, IEnumerable
 	{
 		readonly Dictionary<string, AnimationState> _states = new Dictionary<string, AnimationState>();
 		AnimationState _playing;
@@ -68,6 +68,8 @@ namespace UnityEngine
 		public void Stop() { if (_playing != null) _playing.enabled = false; _playing = null; }
 		public void Stop(string name) { if (_playing != null && _playing.name == name) Stop(); }
 		public void Sample() { }
+		public void Rewind() { if (_playing != null) _playing.time = 0f; }
+		public void Rewind(string name) { this[name].time = 0f; }
 
 		void Update()
 		{
@@ -163,14 +165,38 @@ namespace UnityEngine
 		public Collider collider;
 		public Transform transform { get { return collider?.transform; } }
 	}
-	/// <summary>No colliders are simulated: every raycast misses.</summary>
+	/// <summary>Rays against the scene's enabled box colliders (axis-aligned, scaled by their transform); art has none.</summary>
 	public static class Physics
 	{
-		public static bool Raycast(Ray ray, out RaycastHit hit) { hit = new RaycastHit(); return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hit, float distance) { hit = new RaycastHit(); return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hit, float distance, int layerMask) { hit = new RaycastHit(); return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance) { hit = new RaycastHit(); return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance, int layerMask) { hit = new RaycastHit(); return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { return false; }
+		public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray.origin, ray.direction, out hit, float.PositiveInfinity); }
+		public static bool Raycast(Ray ray, out RaycastHit hit, float distance) { return Raycast(ray.origin, ray.direction, out hit, distance); }
+		public static bool Raycast(Ray ray, out RaycastHit hit, float distance, int layerMask) { return Raycast(ray.origin, ray.direction, out hit, distance); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance, int layerMask) { return Raycast(origin, direction, out hit, distance); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { return Raycast(origin, direction, out RaycastHit hit, distance); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance)
+		{
+			hit = new RaycastHit { distance = float.PositiveInfinity };
+			Vector3 d = direction.normalized;
+			foreach (Object o in Object.FindObjectsOfType(typeof(BoxCollider)))
+			{
+				BoxCollider box = (BoxCollider)o;
+				if (!box.enabled) continue;
+				Vector3 c = box.transform.TransformPoint(box.center);
+				Vector3 half = Vector3.Scale(box.size, box.transform.lossyScale) * 0.5f;
+				float near = 0f, far = distance;
+				bool miss = false;
+				for (int i = 0; i < 3 && !miss; i++)
+				{
+					float lo = c[i] - System.Math.Abs(half[i]), hi = c[i] + System.Math.Abs(half[i]);
+					if (System.Math.Abs(d[i]) < 1e-6f) { miss = origin[i] < lo || origin[i] > hi; continue; }
+					float t1 = (lo - origin[i]) / d[i], t2 = (hi - origin[i]) / d[i];
+					near = System.Math.Max(near, System.Math.Min(t1, t2));
+					far = System.Math.Min(far, System.Math.Max(t1, t2));
+					miss = near > far;
+				}
+				if (!miss && near < hit.distance) hit = new RaycastHit { point = origin + d * near, distance = near, collider = box };
+			}
+			return hit.collider != null;
+		}
 	}
 }

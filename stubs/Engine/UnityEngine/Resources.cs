@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Resources and TextAsset: data files come from Resources/ beside the program; art
-// and prefabs are not shipped, so any other path gives a blank placeholder named after it.
+// and prefabs are not shipped, so any other path gives a blank placeholder named after it. A path in one of
+// the shipped data folders that names no file gives null, as Unity does for a missing asset.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,7 +27,10 @@ namespace UnityEngine
 
 		public static Object Load(string path)
 		{
-			return (Object)LoadText(path) ?? Placeholder(path);
+			TextAsset text = LoadText(path);
+			if (text != null) return text;
+			string folder = Path.GetDirectoryName(path);
+			return !string.IsNullOrEmpty(folder) && Directory.Exists(Path.Combine(Folder, folder)) ? null : Placeholder(path);
 		}
 
 		public static Object Load(string path, Type type)
