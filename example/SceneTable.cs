@@ -20,6 +20,17 @@ namespace Start
 			Host.AddScene("1.SceneTitle", "TitleSceneManager", typeof(TitleSceneManager));
 			Host.AddScene("2.ScenePrologue", "PrologueSceneManager", typeof(PrologueSceneManager));
 			Host.AddScene("9.SceneLoad", "LoadingSceneManager", typeof(LoadingSceneManager));
+
+			// The menu.
+			Host.AddScene("3.SceneMenu", "MenuSceneManager", typeof(MenuSceneManager));
+
+			// The game.
+			Host.AddScene("SceneGame", "GameStageManager", typeof(GameStageManager));
+
+			// The clear bonus.
+			Host.AddScene("SceneClearBonus", "StageClearSceneManager", typeof(StageClearSceneManager));
+
+			// Scenes of other versions of the game.
 		}
 	}
 }

@@ -3,7 +3,6 @@ using UnityEngine;
 
 public class Constants
 {
-	// ---- data group ----
 
 	/// <summary>
 	/// The play modes. BASIC is the older name of the dungeon (stage) mode; WORLDMAP is the older
@@ -147,7 +146,6 @@ public class Constants
 		return candidates[Random.Range(0, candidates.Count)];
 	}
 
-	// ---- start group ----
 	// The language the labels, tips and missions are read in; LogoSceneManager sets it from the
 	// saved Language define and the option panel changes it.
 	public static Language SystemLanguage = Language.English;
@@ -167,5 +165,4 @@ public class Constants
 	public const string SOUND_REGEN_MONSTER_S = "Regen_Monster_S";
 	public const string SOUND_REGEN_MONSTER_M = "Regen_Monster_M";
 	public const string SOUND_REGEN_MONSTER_L = "Regen_Monster_L";
-	// ---- end start group ----
 }
