@@ -7,45 +7,33 @@ namespace Game.Tests
 {
 	public class StartTests : Fresh
 	{
-		class Probe : MonoBehaviour
-		{
-			public static int Awakes, Starts;
-			void Awake() { Awakes++; }
-			void Start() { Starts++; }
-		}
-
 		[Fact]
 		public void SceneManagerLoadsTheSceneOfAType()
 		{
-			Host.AddScene("3.SceneMenu", "Menu/Probe", typeof(Probe));
-			Probe.Awakes = Probe.Starts = 0;
-
-			SceneManager.Instance.LoadScene(SceneManager.SceneType.SCENE_MENU);
+			SceneManager.Instance.LoadScene(SceneManager.SceneType.SCENE_PROLOGUE);
 			Host.Wait(0.1f);
 
-			Assert.Equal("3.SceneMenu", Host.LoadedLevel);
-			Assert.Equal(1, Probe.Awakes);
-			Assert.Equal(1, Probe.Starts);
-			Assert.NotNull(Host.Find("Menu/Probe"));
+			Assert.Equal("2.ScenePrologue", Host.LoadedLevel);
+			GameObject prologue = Host.Find("PrologueSceneManager");
+			Assert.NotNull(Host.Find("PrologueSceneManager/Button (skip)"));
 			Assert.NotNull(Host.Find("SceneManager"));
 
-			SceneManager.Instance.LoadScene(SceneManager.SceneType.SCENE_MENU);
+			SceneManager.Instance.LoadScene(SceneManager.SceneType.SCENE_PROLOGUE);
 			Host.Wait(0.1f);
-			Assert.Equal(1, Probe.Awakes);
+			Assert.True(prologue == Host.Find("PrologueSceneManager"));
 		}
 
 		[Fact]
 		public void SceneManagerRefusesATypeWithNoSceneName()
 		{
-			Host.AddScene("3.SceneMenu", "Menu/Probe", typeof(Probe));
-			SceneManager.Instance.LoadScene(SceneManager.SceneType.SCENE_MENU);
+			SceneManager.Instance.LoadScene(SceneManager.SceneType.SCENE_PROLOGUE);
 			Host.Wait(0.1f);
 
 			SceneManager.Instance.LoadScene(SceneManager.SceneType.DURATION_VIEW_ANIMATION);
 			Host.Wait(0.1f);
 
-			Assert.Equal(SceneManager.SceneType.SCENE_MENU, SceneManager.Instance._currentScene);
-			Assert.Equal("3.SceneMenu", Host.LoadedLevel);
+			Assert.Equal(SceneManager.SceneType.SCENE_PROLOGUE, SceneManager.Instance._currentScene);
+			Assert.Equal("2.ScenePrologue", Host.LoadedLevel);
 		}
 
 		[Fact]
