@@ -14,8 +14,6 @@ using WebProtocol;
 public class TitleSceneManager : MonoBehaviour
 {
 	private const float TITLE_TIME = 2f;
-	// The login's platform: a device account, the first value after the unknown 0.
-	private const int PLATFORM_DEVICE = 1;
 
 	//============================================================
 	// Public Variables
@@ -84,7 +82,7 @@ public class TitleSceneManager : MonoBehaviour
 		{
 			WebProtocol.ToServer.Authorized req = new WebProtocol.ToServer.Authorized();
 			req._gameVersion = Application.version;
-			req._platformType = (PlatformType)PLATFORM_DEVICE;
+			req._platformType = PlatformType.Guest;
 			return req;
 		},
 		(WebProtocol.Response res) =>
@@ -129,14 +127,14 @@ public class TitleSceneManager : MonoBehaviour
 				WebProtocol.ToServer.RegistOldUser regist = new WebProtocol.ToServer.RegistOldUser();
 				regist._data = MakeLocalData();
 				regist._gameVersion = Application.version;
-				regist._platformType = (PlatformType)PLATFORM_DEVICE;
+				regist._platformType = PlatformType.Guest;
 				return regist;
 			}
 
 			WebProtocol.ToServer.UpdateGuestData update = new WebProtocol.ToServer.UpdateGuestData();
 			update._data = MakeLocalData();
 			update._gameVersion = Application.version;
-			update._platformType = (PlatformType)PLATFORM_DEVICE;
+			update._platformType = PlatformType.Guest;
 			return update;
 		},
 		(WebProtocol.Response res) =>
