@@ -31,6 +31,27 @@ namespace Start
 			Host.AddScene("SceneClearBonus", "StageClearSceneManager", typeof(StageClearSceneManager));
 
 			// Scenes of other versions of the game.
+			// The old logo; its user-agreement popup is hidden, as nothing shows it.
+			Host.Scenes["SceneLogo"] = () =>
+			{
+				Host.Build("ScriptLogo/popupData").SetActive(false);
+				Host.Build("ScriptLogo").AddComponent<ScriptLogo>();
+			};
+			// The old main menu, where the old logo goes: its menu tutorials and the posting tutorial
+			// (three pages, named after their sprites).
+			Host.Scenes["SceneMain"] = () =>
+			{
+				Host.Build("MenuTutorialManager").AddComponent<MenuTutorialManager>();
+				Host.Build("PostingTutorial").AddComponent<PostingTutorial>().postingTutorialMessages = new System.Collections.Generic.List<string> { "Challenge", "Cafe", "Posting" };
+			};
+			Host.AddScene("SceneCharacterSelection", "CharacterSelectionManager", typeof(CharacterSelectionManager));
+			Host.AddScene("SceneDungeonSelection", "DungeonModeManager", typeof(DungeonModeManager));
+			// The PvP lobby and its (empty) game manager.
+			Host.Scenes["RaidLobbyScene"] = () =>
+			{
+				Host.Build("RaidLobbyController").AddComponent<RaidLobbyController>();
+				Host.Build("RaidGameManager").AddComponent<RaidGameManager>();
+			};
 		}
 	}
 }
