@@ -21,8 +21,8 @@ public class GoodsShopPanelManager : MonoBehaviour,IStoreListener
 	public const string productId7 = "bw_redsoul_004"  	;	//55 red soul
 	public const string productId8 = "bw_redsoul_005"  	;	//10 red soul
 	
-	private static IStoreController storeController;          // The store controller.
-	private static IExtensionProvider extensionProvider;      // The store-specific Purchasing subsystems.
+	private IStoreController storeController;          // The store controller.
+	private IExtensionProvider extensionProvider;      // The store-specific Purchasing subsystems.
 	
 	private PopupManager _popupManager							;
 	private List<UIButton> _buyButtonList						;

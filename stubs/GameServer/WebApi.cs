@@ -30,6 +30,7 @@ public class WebApi
 		public string nickname = string.Empty;
 		public int attend;
 		public DateTime lastAttend;
+		public bool attendRewardDue;
 		public int lastCharacter = 1, lastAngel = 1;
 		public int gold, blackSoul, redSoul;
 		public int[] clear = new int[3];
@@ -147,6 +148,7 @@ public class WebApi
 		{
 			user.attend++;
 			user.lastAttend = DateTime.Today;
+			user.attendRewardDue = true;
 		}
 		Dictionary<string, object> fields = Missions(user);
 		fields["new"] = newAttend ? 1 : 0;
@@ -205,9 +207,32 @@ public class WebApi
 		}
 	}
 
+	// The ten-day attendance calendar DayRewardPanelManager shows: day 1 potions (sundries 1), 2/4/6 black souls,
+	// 3/7 gold, 5/8/10 red souls, 9 a holy grail (sundries 2).
+	static readonly int[] _attendRewardAmount = { 2, 500, 500, 1000, 5, 2000, 3000, 10, 1, 20 };
+
+	/// <summary>A new day's attendance reward, credited with the first GetUserInfo after the login, so the device data
+	/// the title uploads in between (RegistOldUser, UpdateGuestData) doesn't overwrite it.</summary>
+	static void CreditAttendReward(UserData user)
+	{
+		if (!user.attendRewardDue) return;
+		user.attendRewardDue = false;
+		int day = (user.attend - 1) % 10 + 1, amount = _attendRewardAmount[day - 1];
+		if (day == 2 || day == 4 || day == 6) user.blackSoul += amount;
+		else if (day == 3 || day == 7) user.gold += amount;
+		else if (day == 5 || day == 8 || day == 10) user.redSoul += amount;
+		else
+		{
+			int slot = day == 1 ? 1 : 2;
+			user.sundries.TryGetValue(slot, out int count);
+			user.sundries[slot] = count + amount;
+		}
+	}
+
 	HttpResponse GetUserInfo(HttpRequest request)
 	{
 		UserData user = User(request);
+		CreditAttendReward(user);
 		Dictionary<string, object> general = new Dictionary<string, object>
 		{
 			{ "attend", user.attend }, { "nickname", user.nickname },
