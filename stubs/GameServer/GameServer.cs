@@ -25,6 +25,8 @@ public class GameServer
 	/// <summary>The PvP socket server, once started.</summary>
 	public PvpServer Pvp { get; private set; }
 	public int SocketPort { get { return Pvp == null ? 0 : Pvp.Port; } }
+	/// <summary>Raised with each web request and the answer it got.</summary>
+	public event Action<HttpRequest, HttpResponse> Answered;
 
 	/// <summary>Starts the web server on the port (0: any free one) and the socket server on SocketServerManager's default port.</summary>
 	public void Start(int port) { Start(port, SocketServerManager.DEFAULT_PORT); }
@@ -71,6 +73,7 @@ public class GameServer
 				HttpRequest request = HttpRequest.Read(stream);
 				if (request == null) return;
 				HttpResponse response = _api.Handle(request);
+				Answered?.Invoke(request, response);
 				response.Write(stream);
 			}
 			catch (Exception e)
