@@ -804,14 +804,14 @@ public class ItemShopPanelManager : MonoBehaviour {
 			
 			if (currentLevel == 0) {
 				if (GIS.IsHaveBlackSoul(GetPriceSkill(_currentIndex))) {
-					_menuSceneManager._popupManager.SetPopupType (PopupManager.PopupType.BuySkillForBlackSoul, SaveSkillShopping, GetPriceSkill(_currentIndex).ToString ("n0"), ScriptManager.Instance.GetLabel (skillIndex));
+					_menuSceneManager._popupManager.SetPopupType (PopupManager.PopupType.BuySkillForBlackSoul, BuySkill, GetPriceSkill(_currentIndex).ToString ("n0"), ScriptManager.Instance.GetLabel (skillIndex));
 				} else {
 					_menuSceneManager._popupManager.SetPopupType (PopupManager.PopupType.EnoughBlackSoul, _menuSceneManager.AddBlackSoul);
 				}
 				
 			} else if (currentLevel < 10) {
 				if (GIS.IsHaveBlackSoul(GetPriceSkill(_currentIndex))) {
-					_menuSceneManager._popupManager.SetPopupType (PopupManager.PopupType.EnchantSkillForBlackSoul, SaveSkillShopping, GetPriceSkill(_currentIndex).ToString ("n0"), ScriptManager.Instance.GetLabel (skillIndex));
+					_menuSceneManager._popupManager.SetPopupType (PopupManager.PopupType.EnchantSkillForBlackSoul, BuySkill, GetPriceSkill(_currentIndex).ToString ("n0"), ScriptManager.Instance.GetLabel (skillIndex));
 				} else {
 					_menuSceneManager._popupManager.SetPopupType (PopupManager.PopupType.EnoughBlackSoul, _menuSceneManager.AddBlackSoul);
 				}
@@ -1100,8 +1100,44 @@ public class ItemShopPanelManager : MonoBehaviour {
 		SetItemInfo ();
 	}
 
+	private void BuySkill (object obj) {
+		_itemBuyButton.isEnabled = false;
+
+		if (DefineManager.Instance ().GetDefine (DefineType.GuestMode).ToString () == "false") {
+			WebServerManagerInstance wsInstance = WebServerManagerInstance.Instance ();
+			
+			WebServerManagerInstance.RequstDelegate requestDelegate = () => {
+				
+				WebProtocol.ToServer.BuySkill buyInfo = new WebProtocol.ToServer.BuySkill ();
+				buyInfo.character_idx = (int)GIS.GetCurrentCharacterType () + 1;
+				buyInfo.skill_idx = _currentIndex + 1;
+				
+				return buyInfo;
+			};
+			
+			WebServerManagerInstance.ResponseDelegate responseDelegate = (WebProtocol.Response res) => {
+				
+				WebProtocol.ToClient.BuySkill buyInfoRes = res as WebProtocol.ToClient.BuySkill;
+				_itemBuyButton.isEnabled = true;
+				
+				if (buyInfoRes.code == 0) {
+					SaveSkillShopping (obj);
+				} else {
+					_menuSceneManager._popupManager.SetPopupType (PopupManager.PopupType.FailedToConnect);
+				}
+			};
+			
+			
+			wsInstance.AsyncProcess (requestDelegate, responseDelegate);
+		} else {
+			_itemBuyButton.isEnabled = true;
+
+			SaveSkillShopping (obj);
+		}
+	}
+
 	/// <summary>
-	/// Skills send no server request in either mode. The popup callback charges and saves locally.
+	/// Charges and saves a skill level, after the server's code 0 or in guest mode.
 	/// </summary>
 	private void SaveSkillShopping (object obj) {
 		// The price is read before the level is raised, so the charge matches the price that was

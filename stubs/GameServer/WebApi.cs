@@ -317,13 +317,13 @@ public class WebApi
 		return Ok();
 	}
 
-	/// <summary>Grants the skin (1 body, 2 weapon) with its progress.</summary>
+	/// <summary>Grants the skin (1 body, 2 weapon): its progress becomes 1000, owned (the game sends the unlock progress, 0).</summary>
 	HttpResponse BuySkin(HttpRequest request)
 	{
 		int idx = request.IntField("skin_idx");
 		if (!Character(request, out CharacterData c) || idx < 1)
 			return Fail(CODE_BAD_REQUEST, "bad character_idx or skin_idx");
-		c.skin[idx] = request.IntField("progress");
+		c.skin[idx] = Math.Max(1000, request.IntField("progress"));
 		return Ok();
 	}
 
