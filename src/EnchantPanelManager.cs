@@ -87,11 +87,11 @@ public class EnchantPanelManager : MonoBehaviour
             case EnchantType.Weapon:
                 if (GameInformationStorage.GetSharedInstance().GetCurrentCharacterType() == CharacterType.AMOS)
                 {
-                    // A stored level above 1000 selects the sprite with the "C" suffix and is
+                    // A stored level above 1000 selects the sprite with the "_C" suffix and is
                     // shown with 1000 subtracted.
                     if (this._targetLevel > 1000)
                     {
-                        this._targetSprite.spriteName = "Ch01_Weapon" + string.Format("{0:00}", targetIndex + 1)+"C";
+                        this._targetSprite.spriteName = "Ch01_Weapon" + string.Format("{0:00}", targetIndex + 1) + "_C";
                     }
                     else
                     {
@@ -104,7 +104,7 @@ public class EnchantPanelManager : MonoBehaviour
                 {
                     if (this._targetLevel > 1000)
                     {
-                        this._targetSprite.spriteName = "Ch02_Weapon" + string.Format("{0:00}", targetIndex + 1) + "C";
+                        this._targetSprite.spriteName = "Ch02_Weapon" + string.Format("{0:00}", targetIndex + 1) + "_C";
                     }
                     else
                     {
@@ -156,7 +156,7 @@ public class EnchantPanelManager : MonoBehaviour
 
                 break;
             case EnchantType.Angel:
-                _targetSprite.spriteName = "Item_Angel" + (targetIndex + 1).ToString();
+                _targetSprite.spriteName = "Item_Angel" + targetIndex.ToString();
                 _targetAtkLabel.text = "[f0ebdc]" +GameInformationStorage.GetSharedInstance().GetAngelAtk(this._targetIndex).ToString("n0") + " + " + GameInformationStorage.GetSharedInstance().GetAngelBonusAtk(this._targetIndex, 0);
 
                 _targetLevelLabel.text = "[f0ebdc]" + GameInformationStorage.GetSharedInstance().GetAngelList()[this._targetIndex];

@@ -586,7 +586,7 @@ public class ItemShopPanelManager : MonoBehaviour {
 		
 		int misc = GIS.GetMiscList () [_currentIndex];
 		
-		_itemSprite.spriteName = "Item_Potion0" + (_currentIndex + 1);
+		_itemSprite.spriteName = "Item_Potion" + string.Format ("{0:00}", _currentIndex + 1);
 		_itemSprite.MakePixelPerfect ();
 		_itemNameLabel.text = ScriptManager.Instance.GetLabel (58 + _currentIndex);
 		
