@@ -128,7 +128,7 @@ public class CharacterManager : MonoBehaviour
 
                     // Only the first hero's angel starts active. The second hero's angel stays
                     // hidden until a swap.
-                    InitAngel(GIS.GetEuipmenetAngel(), characterObject.transform, true, true, false);
+                    InitAngel(GIS.GetEuipmenetAngel(), characterObject.transform, characterID == 0, characterID == 0, false);
                 }
                 break;
             case (int)DefineManager.CharacterType.ANDRA:
@@ -140,7 +140,7 @@ public class CharacterManager : MonoBehaviour
                     GIS.SetSecondPlayerSkills(GIS.GetAmosSkillList()[0], GIS.GetAmosSkillList()[1], GIS.GetAmosSkillList()[2]); // For Causion: multi
                     GIS.SetPlayerSecond(characterObjectObject);
 
-                    InitAngel(GIS.GetEuipmenetAngel(), characterObject.transform, false, false, false);
+                    InitAngel(GIS.GetEuipmenetAngel(), characterObject.transform, characterID == 0, characterID == 0, false);
                 }
                 break;
         }

@@ -142,6 +142,9 @@ public class GameStageManager : MonoBehaviour {
 			stageData = new GameStageDataObject ();
 			stageData.Init ();
 			stageData.LoadStageInformation (nStageNumber, nDungeonNumber);
+			// The first wave's sector event is under way from the start, so clearing it opens the next wave.
+			if (0 < stageData.dictionaryStageSectorEvents.Count)
+				stageData.dictionaryStageSectorEvents [0].bAlreadyUsed = true;
 			
 			AudioManager.GetSharedInstance ().PlayBGM ("FW_InGame_Mastered");
 			

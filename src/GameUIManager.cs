@@ -93,6 +93,28 @@ public class GameUIManager : MonoBehaviour
 		_bossCameraObject.SetActive(false);
 
 		UIEventListener.Get(transform.FindChild("Camera/Anchor/PanelMain/TopRightAnchor/Button (Pause)").gameObject).onClick += ProcessPauseButton;
+
+		// The play buttons reach the game through GameStageManager's button handlers; the special
+		// attack lasts while its button is held; the potion and the hero swap have their own buttons.
+		UIEventListener.Get(transform.FindChild("Camera/Anchor/PanelMain/BottomRightAnchor/Button (Attack)").gameObject).onClick += go => GameStageManager.GetSharedInstance().SendMessage("Attack");
+		UIEventListener.Get(transform.FindChild("Camera/Anchor/PanelMain/BottomRightAnchor/Button (AttackSpecial)").gameObject).onPress += ProcessAttackSpecialButton;
+		UIEventListener.Get(transform.FindChild("Camera/Anchor/PanelMain/BottomRightAnchor/Button (Skill1)").gameObject).onClick += go => GameStageManager.GetSharedInstance().SendMessage("Skill1");
+		UIEventListener.Get(transform.FindChild("Camera/Anchor/PanelMain/BottomRightAnchor/Button (Skill2)").gameObject).onClick += go => GameStageManager.GetSharedInstance().SendMessage("Skill2");
+		UIEventListener.Get(transform.FindChild("Camera/Anchor/PanelMain/BottomRightAnchor/Button (Skill3)").gameObject).onClick += go => GameStageManager.GetSharedInstance().SendMessage("Skill3");
+		UIEventListener.Get(transform.FindChild("Camera/Anchor/PanelMain/BottomRightAnchor/Button (Potion)").gameObject).onClick += go => GameStageManager.GetSharedInstance().UseHPPotion();
+		UIEventListener.Get(transform.FindChild("Camera/Anchor/PanelMain/TopLeftAnchor/Button (Swap)").gameObject).onClick += go => CharacterManager.GetSharedInstance().SwapPlayers();
+	}
+
+	private void ProcessAttackSpecialButton(GameObject sender, bool isPressed)
+	{
+		if (isPressed)
+		{
+			GameStageManager.GetSharedInstance().SendMessage("AttackSpecial");
+		}
+		else
+		{
+			CharacterManager.GetSharedInstance().AttackEnd(false);
+		}
 	}
 
 	void Update()

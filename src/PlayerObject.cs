@@ -225,6 +225,7 @@ public class PlayerObject : MonoBehaviour
 	public void InitCharacterWithTypeAndID(int type, int characterID)
 	{
 		nCharacterType = type;
+		_characterType = (CharacterType)type;
 		nID = characterID;
 		
 		InitAttackObjects();
