@@ -77,9 +77,15 @@ namespace Start
 			pad.AddComponent<VirtualPadManager>();
 		}
 
-		/// <summary>A hero prefab: the hero with its ten weapon models and their evolved forms.</summary>
+		/// <summary>
+		/// A hero prefab: the hero with its ten weapon models and their evolved forms; its normal attack
+		/// clips (normal_0T_S) are 0.6 s long.
+		/// </summary>
 		static void Hero(string path)
 		{
+			for (int type = 1; type <= 3; type++)
+				for (int step = 1; step <= 4; step++)
+					Animation.Lengths["normal_0" + type + "_" + step] = 0.6f;
 			GameObject hero = Resources.Load<GameObject>(path);
 			if (hero.TryGetComponent(out PlayerObject player)) return;
 			player = hero.AddComponent<PlayerObject>();

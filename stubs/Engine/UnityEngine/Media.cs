@@ -13,7 +13,7 @@ namespace UnityEngine
 		public float weight = 1f;
 		public bool enabled;
 		public WrapMode wrapMode = WrapMode.Default;
-		public float length { get { return 1f; } }
+		public float length { get { float l; return Animation.Lengths.TryGetValue(name, out l) ? l : 1f; } }
 		public float normalizedTime { get { return time / length; } set { time = value * length; } }
 		public AnimationClip clip { get { return new AnimationClip { name = name }; } }
 	}
@@ -29,6 +29,8 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, AnimationState> _states = new Dictionary<string, AnimationState>();
 		AnimationState _playing;
+		/// <summary>The art's clip lengths by clip name, where the host gives one; any other clip is 1 s long.</summary>
+		public static readonly Dictionary<string, float> Lengths = new Dictionary<string, float>();
 
 		public WrapMode wrapMode { get; set; } = WrapMode.Default;
 		public bool playAutomatically { get; set; } = true;
