@@ -325,7 +325,7 @@ public class DungeonTypePanelManager : MonoBehaviour
 		if(GameInformationStorage.GetSharedInstance().IsHaveRedSoul(_dungeonPrice[1]) == true)
 		{
 			_menuSceneManager._popupManager.SetPopupType(PopupManager.PopupType.BuyDungeon, new PopupManager.EventHandler(BuyHardDungeon),
-														 ScriptManager.Instance.GetLabel(111), _dungeonPrice[1].ToString("n0"));
+														 _dungeonPrice[1].ToString("n0"), ScriptManager.Instance.GetLabel(111));
 		}
 		else
 		{

@@ -159,9 +159,14 @@ public class MenuSceneManager : MonoBehaviour
 		AddRedSoul(null);
 	}
 
+	/// <summary>
+	/// After a purchase, an enchant or a claim: the currencies, and the mission badge, since what was
+	/// done may have finished a mission.
+	/// </summary>
 	public void RefreshLabel()
 	{
 		_topPanelManager.RefreshGoodsLabel();
+		RefreshMissionNoti();
 	}
 
 	/// <summary>

@@ -4,9 +4,10 @@ using System;
 /// <summary>
 /// The day's Easy, Normal and Hard missions. The mission table (ScriptManager.GetMissionDictionary)
 /// holds one mission of each type per level, in the order of _missionTypeOrder: Easy 0..6, Normal
-/// 7..13, Hard 14..20; its "complete" value is the goal. A guest gets a random mission of each level
-/// on the first start of a day; signed in, the login answer's easy/normal/hard_mission are used.
-/// Indexes, progress and taken rewards are kept in PlayerPrefs, so they survive restarts.
+/// 7..13, Hard 14..20; its "complete" value is the goal. A random mission of each level is picked on
+/// the first start of a day; signed in, the login answer's easy/normal/hard_mission (1: that level's
+/// reward was taken today) mark rewards taken elsewhere. Indexes, progress and taken rewards are kept
+/// in PlayerPrefs, so they survive restarts.
 /// </summary>
 public class MissionManager
 {
@@ -50,16 +51,21 @@ public class MissionManager
 	}
 
 	/// <summary>
-	/// Takes the missions the server gave at login. Progress starts again when they differ from the
-	/// kept ones or a new day began.
+	/// Takes the day's rewards the server says were taken (1), so a reward claimed on another device
+	/// or before a reinstall is not paid again.
 	/// </summary>
-	public void SetServerMission(int easyIndex, int normalIndex, int hardIndex)
+	public void SetServerMission(int easyMission, int normalMission, int hardMission)
 	{
-		if (PlayerPrefs.GetString("missionDay") != Today()
-			|| _missionData.EasyIndex != easyIndex || _missionData.NormalIndex != normalIndex || _missionData.HardIndex != hardIndex)
-		{
-			StartDay(easyIndex, normalIndex, hardIndex);
-		}
+		CheckDay();
+
+		if (easyMission == 1)
+			_missionData.EasyAlreadyReward = true;
+		if (normalMission == 1)
+			_missionData.NormalAlreadyReward = true;
+		if (hardMission == 1)
+			_missionData.HardAlreadyReward = true;
+
+		Save();
 	}
 
 	public void EnchantWeapon(int count)

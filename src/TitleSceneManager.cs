@@ -102,6 +102,7 @@ public class TitleSceneManager : MonoBehaviour
 				DefineManager.Instance().SetDefine( DefineType.DailyReward, (authorized.dailyCount - 1) % 10 + 1 );
 			}
 			DefineManager.Instance().SetDefine( DefineType.IsDailyReward, authorized.isNewAttend ? "true" : "false" );
+			MissionManager.Instance().SetServerMission( authorized.easy_mission, authorized.normal_mission, authorized.hard_mission );
 
 			if( _lastGuestMode == "false" )
 			{

@@ -38,7 +38,6 @@ public class WebApi
 		public SortedDictionary<int, int> angel = new SortedDictionary<int, int> { { 1, 1 } };
 		public SortedDictionary<int, int> sundries = new SortedDictionary<int, int>();
 		public List<int> package = new List<int>();
-		public HashSet<int> stages = new HashSet<int>();
 		public CharacterData[] characters = { new CharacterData(), new CharacterData() };
 		public Dictionary<string, string> tables = new Dictionary<string, string>();
 
@@ -327,13 +326,17 @@ public class WebApi
 		return Ok();
 	}
 
-	/// <summary>Opens the dungeon difficulty (1 Normal, 2 Hard).</summary>
+	static readonly int[] _stagePrice = { 0, 300, 500 };
+
+	/// <summary>Opens the dungeon difficulty (1 Normal, 2 Hard) for its red souls: its first stage is reached.</summary>
 	HttpResponse BuyStage(HttpRequest request)
 	{
 		int level = request.IntField("stage_level", -1);
 		if (level < 0 || level > 2)
 			return Fail(CODE_BAD_REQUEST, "bad stage_level");
-		User(request).stages.Add(level);
+		UserData user = User(request);
+		user.redSoul -= _stagePrice[level];
+		user.clear[level] = Math.Max(user.clear[level], 1);
 		return Ok();
 	}
 

@@ -13,9 +13,28 @@ public class UICenterOnChild : MonoBehaviour
 	}
 
 	// Centres the active child nearest the view's middle, its local origin. The view does not move here,
-	// so a child centred before stays centred unless another is nearer.
+	// so a child centred before stays centred unless another is nearer; after a drag along x the next
+	// active child in the drag's direction is centred instead (a finger moving left brings in the child
+	// after the centred one), as on a row of children laid out one view apart.
 	public void Recenter()
 	{
+		UIScrollView view;
+		if (mCenteredObject != null && mCenteredObject.transform.parent == transform && TryGetComponent(out view) && view.dragX != 0f)
+		{
+			int step = view.dragX < 0f ? 1 : -1;
+			int current = 0;
+			while (transform.GetChild(current) != mCenteredObject.transform) current++;
+			for (int i = current + step; i >= 0 && i < transform.childCount; i += step)
+			{
+				if (transform.GetChild(i).gameObject.activeInHierarchy)
+				{
+					mCenteredObject = transform.GetChild(i).gameObject;
+					return;
+				}
+			}
+			return;
+		}
+
 		Transform nearest = null;
 		float best = float.MaxValue;
 		if (mCenteredObject != null && mCenteredObject.activeInHierarchy && mCenteredObject.transform.parent == transform)
