@@ -110,7 +110,7 @@ namespace Game.Tests
 
 			// Too few red souls for a gold pack: the popup leads to the red soul packs.
 			Run("click " + Menu + "Camera/AnchorTop/PanelTop/Gold/Button (Gold)", "click " + Menu + "PanelInapp/ButtonBuy0");
-			Assert.Equal("Not enough red souls. Go to the shop?", Text("PanelPopup/Label (Message)"));
+			Assert.Equal("Not enough red souls. Get more in the shop?", Text("PanelPopup/Label (Message)"));
 			Run("click " + Menu + "PanelPopup/Button (yes)");
 			Assert.Equal("x1,500", Text("PanelInapp/ButtonBuy0/Label (Amount)"));
 
