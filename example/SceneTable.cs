@@ -24,13 +24,86 @@ namespace Start
 			// The menu.
 			Host.AddScene("3.SceneMenu", "MenuSceneManager", typeof(MenuSceneManager));
 
-			// The game.
-			Host.AddScene("SceneGame", "GameStageManager", typeof(GameStageManager));
+			// The game: the camera that follows the hero (the boss intro reads its x), the ground under the
+			// stage that takes the characters' ground rays, the effect and fireball managers with their
+			// prefabs, then the stage manager, which brings in the "GameUI" prefab and the characters.
+			Host.Scenes["SceneGame"] = () =>
+			{
+				GameObject camera = Host.Build("Camera");
+				camera.tag = "MainCamera";
+				camera.AddComponent<Camera>();
+				camera.AddComponent<CameraManager>();
+				BoxCollider ground = Host.Build("Ground").AddComponent<BoxCollider>();
+				ground.center = new Vector3(0f, -0.5f, 0f);
+				ground.size = new Vector3(1000f, 1f, 4f);
+				EffectManager effects = Host.Build("EffectManager").AddComponent<EffectManager>();
+				for (int i = 0; i < 59; i++) effects.listEffects.Add(Prefab<EffectDestroyer>("Effects/Effect" + i).gameObject);
+				Host.Build("FireballManager").AddComponent<FireballManager>().listFireballs.Add(Prefab<Fireball>("Effects/Fireball").gameObject);
+				GameUI();
+				Hero("Characters/Amos");
+				Hero("Characters/Andra");
+				Host.Build("GameStageManager").AddComponent<GameStageManager>();
+			};
 
-			// The clear bonus.
-			Host.AddScene("SceneClearBonus", "StageClearSceneManager", typeof(StageClearSceneManager));
+			// The clear bonus: the reward, the box's effects, the gashapon popup with its stop line and confirm
+			// button, and the buttons that lead on wait hidden until the box opens.
+			Host.Scenes["SceneClearBonus"] = () =>
+			{
+				foreach (string hidden in new[] { "_itemBoxObject/GoldEff", "_itemBoxObject/Eff_BlackSoulSmoke", "_itemBoxObject/Eff_RedSoulSmoke",
+					"PanelMain/AnchorCenter/RewardObject", "PanelMain/AnchorCenter/Button (retry)", "PanelMain/AnchorCenter/Button (menu_scene)",
+					"PanelMain/AnchorCenter/Button (next_stage)", "PanelMain/GashaponPopup", "PanelMain/GashaponPopup/PanelNumber/Sprite (Ui_Line)",
+					"PanelMain/GashaponPopup/Button (confirm)" })
+					Host.Build("StageClearSceneManager/" + hidden).SetActive(false);
+				Host.Build("StageClearSceneManager").AddComponent<StageClearSceneManager>();
+			};
 
 			// Scenes of other versions of the game.
+		}
+
+		/// <summary>The prefab at the path, with its component T.</summary>
+		static T Prefab<T>(string path) where T : Component
+		{
+			GameObject prefab = Resources.Load<GameObject>(path);
+			return prefab.TryGetComponent(out T component) ? component : prefab.AddComponent<T>();
+		}
+
+		/// <summary>
+		/// The in-game UI prefab: its manager and the damage labels' pool on the root, the UI camera that
+		/// hands touches to the UI, and the move pad (a 200-pixel button at screen (150, 150); the prefab
+		/// comes in at y 2000).
+		/// </summary>
+		static void GameUI()
+		{
+			GameObject ui = Resources.Load<GameObject>("Prefebs/3.Play/GameUI");
+			if (ui.TryGetComponent(out GameUIManager manager)) return;
+			ui.AddComponent<GameUIManager>();
+			ui.AddComponent<DamageLabelManager>();
+			ui.transform.Find("Camera").gameObject.AddComponent<UICamera>();
+			GameObject pad = ui.transform.Find("Camera/Anchor/PanelMain/BottomLeftAnchor/Button (Move)").gameObject;
+			pad.transform.localPosition = new Vector3(150f, 150f - 2000f, 0f);
+			pad.AddComponent<UIButton>();
+			pad.AddComponent<BoxCollider>().size = new Vector3(200f, 200f, 1f);
+			pad.AddComponent<VirtualPadManager>();
+			// The tutorial points at the eight parts of the play screen its pages show and at the six skill
+			// icons; the results' Next buttons wait hidden until the count is over.
+			TutorialManager tutorial = ui.transform.Find("Camera/Anchor/PanelTutorial").GetComponent<TutorialManager>();
+			for (int i = 0; i < 8; i++) tutorial.pointSpriteList.Add(tutorial.transform.Find("Point" + i).GetComponent<UISprite>());
+			for (int i = 0; i < 6; i++) tutorial.skillIconSpriteList.Add(tutorial.transform.Find("SkillIcon" + i).GetComponent<UISprite>());
+			ui.transform.Find("Camera/Anchor/PanelResult/ButtonNext").gameObject.SetActive(false);
+			ui.transform.Find("Camera/Anchor/PanelGameModeResult/ButtonModeNext").gameObject.SetActive(false);
+		}
+
+		/// <summary>A hero prefab: the hero with its ten weapon models and their evolved forms.</summary>
+		static void Hero(string path)
+		{
+			GameObject hero = Resources.Load<GameObject>(path);
+			if (hero.TryGetComponent(out PlayerObject player)) return;
+			player = hero.AddComponent<PlayerObject>();
+			for (int i = 1; i <= 10; i++)
+			{
+				player.listWeapons.Add(hero.transform.Find("Weapon" + i.ToString("00")).gameObject);
+				player.listEvolvedWeapons.Add(hero.transform.Find("WeaponEvolved" + i.ToString("00")).gameObject);
+			}
 		}
 	}
 }

@@ -561,29 +561,6 @@ public class StageClearSceneManager : MonoBehaviour
         else
         {
             _nextStageButton.gameObject.SetActive(true);
-
-            // This applies the same wrap onto the next difficulty as the Next Stage button, so
-            // after cancel the stored selection already points past the final stage. Pressing Next
-            // Stage then applies the wrap rule a second time from that updated selection.
-            if (selectedStageIndex >= 44)
-            {
-                if (GameInformationStorage.GetSharedInstance().GetSelectedDungeonType() == DungeonType.Easy)
-                {
-                    GameInformationStorage.GetSharedInstance().SetSelectedDungeonType(DungeonType.Normal);
-                }
-                else
-                {
-                    GameInformationStorage.GetSharedInstance().SetSelectedDungeonType(DungeonType.Hard);
-                }
-
-                GameInformationStorage.GetSharedInstance().SetSelectedDungeonStage(0);
-                GameInformationStorage.GetSharedInstance().SetSelectedDungeonIndex(0);
-            }
-            else
-            {
-                GameInformationStorage.GetSharedInstance().SetSelectedDungeonStage(selectedStageIndex/9);
-                GameInformationStorage.GetSharedInstance().SetSelectedDungeonIndex(selectedStageIndex%9);
-            }
         }
 
         //<!--2017.04.12추가 : 무한모드일 시 버튼 위치 수정
@@ -601,7 +578,6 @@ public class StageClearSceneManager : MonoBehaviour
         {
             _retryButton.gameObject.SetActive(true);
             _nextSceneButton.gameObject.SetActive(true);
-            _nextStageButton.gameObject.SetActive(true);
         }
         _rewardAmontLabel.text = "[f0ebdc]" + _currentRewardAmont;
     }

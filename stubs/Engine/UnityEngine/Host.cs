@@ -186,6 +186,8 @@ namespace UnityEngine
 
 		internal static void Awaken(Component c)
 		{
+			// A prefab's components (Resources assets) sleep until they are instantiated, as in Unity.
+			if (c.transform.root.gameObject._isAsset) return;
 			if (c is MonoBehaviour b)
 			{
 				object r = Call(b, "Awake");
