@@ -45,8 +45,17 @@ namespace Start
 				Host.Build("GameStageManager").AddComponent<GameStageManager>();
 			};
 
-			// The clear bonus.
-			Host.AddScene("SceneClearBonus", "StageClearSceneManager", typeof(StageClearSceneManager));
+			// The clear bonus: the reward, the box's effects, the gashapon popup with its stop line and confirm
+			// button, and the buttons that lead on wait hidden until the box opens.
+			Host.Scenes["SceneClearBonus"] = () =>
+			{
+				foreach (string hidden in new[] { "_itemBoxObject/GoldEff", "_itemBoxObject/Eff_BlackSoulSmoke", "_itemBoxObject/Eff_RedSoulSmoke",
+					"PanelMain/AnchorCenter/RewardObject", "PanelMain/AnchorCenter/Button (retry)", "PanelMain/AnchorCenter/Button (menu_scene)",
+					"PanelMain/AnchorCenter/Button (next_stage)", "PanelMain/GashaponPopup", "PanelMain/GashaponPopup/PanelNumber/Sprite (Ui_Line)",
+					"PanelMain/GashaponPopup/Button (confirm)" })
+					Host.Build("StageClearSceneManager/" + hidden).SetActive(false);
+				Host.Build("StageClearSceneManager").AddComponent<StageClearSceneManager>();
+			};
 
 			// Scenes of other versions of the game.
 			// The old logo; its user-agreement popup is hidden, as nothing shows it.
@@ -96,6 +105,13 @@ namespace Start
 			pad.AddComponent<UIButton>();
 			pad.AddComponent<BoxCollider>().size = new Vector3(200f, 200f, 1f);
 			pad.AddComponent<VirtualPadManager>();
+			// The tutorial points at the eight parts of the play screen its pages show and at the six skill
+			// icons; the results' Next buttons wait hidden until the count is over.
+			TutorialManager tutorial = ui.transform.Find("Camera/Anchor/PanelTutorial").GetComponent<TutorialManager>();
+			for (int i = 0; i < 8; i++) tutorial.pointSpriteList.Add(tutorial.transform.Find("Point" + i).GetComponent<UISprite>());
+			for (int i = 0; i < 6; i++) tutorial.skillIconSpriteList.Add(tutorial.transform.Find("SkillIcon" + i).GetComponent<UISprite>());
+			ui.transform.Find("Camera/Anchor/PanelResult/ButtonNext").gameObject.SetActive(false);
+			ui.transform.Find("Camera/Anchor/PanelGameModeResult/ButtonModeNext").gameObject.SetActive(false);
 		}
 
 		/// <summary>
