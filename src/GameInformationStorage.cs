@@ -399,11 +399,6 @@ public class GameInformationStorage : MonoBehaviour {
 		_isPayMent = isPayMent;
 	}
 
-	public bool GetPayMent()
-	{
-		return _isPayMent;
-	}
-
 	#endregion
 
 	#region Heroes and equipment
@@ -421,15 +416,6 @@ public class GameInformationStorage : MonoBehaviour {
 	public CharacterType GetCurrentCharacterType()
 	{
 		return _currentCharacterType;
-	}
-
-	/// <summary>
-	/// Selects the hero (kept for the next start).
-	/// </summary>
-	public void SetCurrentCharacterType(CharacterType type)
-	{
-		_currentCharacterType = type;
-		PlayerPrefs.SetInt(KEY_CHARACTER_TYPE, (int)type);
 	}
 
 	public List<int> GetWeaponList(CharacterType type)

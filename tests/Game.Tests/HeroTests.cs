@@ -12,8 +12,9 @@ namespace Game.Tests
 		/// <summary>Starts stage 1-1 with the hero chosen, as the menu's play button leaves it.</summary>
 		static void Play(CharacterType hero = CharacterType.AMOS)
 		{
+			PlayerPrefs.SetInt("CurrentCharacterType", (int)hero);
 			GameInformationStorage gis = GameInformationStorage.GetSharedInstance();
-			gis.SetCurrentCharacterType(hero);
+			gis.ReloadData();
 			gis.SetSelectedDungeonStage(0);
 			gis.SetSelectedDungeonIndex(0);
 			gis.SetGameType(Constants.GAME_TYPE.STAGEGAME);

@@ -194,7 +194,8 @@ namespace Game.Tests
 		[Fact]
 		public void CharacterStatusShowsTheCurrentHerosStats()
 		{
-			GIS.SetCurrentCharacterType(CharacterType.ANDRA);
+			PlayerPrefs.SetInt("CurrentCharacterType", (int)CharacterType.ANDRA);
+			GIS.ReloadData();
 			OpenMenu();
 			Run("click " + Menu + "Camera/AnchorBottom/Button (Status)");
 			CharacterInformation info = GIS.GetCharacterInformation(CharacterType.ANDRA);
