@@ -7,17 +7,8 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return true; } }
 		public static int targetFrameRate { get; set; } = 60;
-		public static bool runInBackground { get; set; }
 		public static string version { get { return "1.0"; } }
-		public static string persistentDataPath { get { return Environment.CurrentDirectory; } }
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
-		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
-		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
-		public static string loadedLevelName { get { return Host.LoadedLevel; } }
-		public static bool isLoadingLevel { get { return false; } }
 
 		public static void LoadLevel(string name) { Host.LoadLevel(name); }
 		public static AsyncOperation LoadLevelAsync(string name) { return Host.LoadLevelAsync(name); }
@@ -26,11 +17,9 @@ namespace UnityEngine
 			Host.Log("[host] Application.Quit");
 			Host.QuitRequested = true;
 		}
-		public static void OpenURL(string url) { Host.Log("[host] open " + url); }
 	}
 
 	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer }
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
 	public enum SystemLanguage
 	{
@@ -44,11 +33,8 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Host.Log(message?.ToString()); }
-		public static void LogWarning(object message) { Host.Log("Warning: " + message); }
 		public static void LogError(object message) { Host.Log("Error: " + message); }
 		public static void LogException(Exception e) { Host.Log("Exception: " + e); }
-		public static void DrawLine(Vector3 a, Vector3 b) { }
-		public static void DrawRay(Vector3 a, Vector3 d) { }
 	}
 
 	/// <summary>Stand-in for UnityEngine.Screen: a landscape phone screen.</summary>
@@ -56,11 +42,7 @@ namespace UnityEngine
 	{
 		public static int width { get; set; } = 1280;
 		public static int height { get; set; } = 720;
-		public static float dpi { get { return 320f; } }
-		public static int sleepTimeout { get; set; }
-		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
 	}
-	public enum ScreenOrientation { Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
 	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
 	/// <summary>Stand-in for UnityEngine.SystemInfo: this machine as the device.</summary>
@@ -69,6 +51,5 @@ namespace UnityEngine
 		public static string deviceUniqueIdentifier { get { return "device-" + Environment.MachineName; } }
 		public static string deviceName { get { return Environment.MachineName; } }
 		public static string deviceModel { get { return "Host"; } }
-		public static string operatingSystem { get { return "Android OS"; } }
 	}
 }

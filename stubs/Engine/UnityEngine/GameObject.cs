@@ -55,7 +55,6 @@ namespace UnityEngine
 			foreach (Behaviour b in after)
 				if (!before.Contains(b)) Host.Call(b, "OnEnable");
 		}
-		public void SetActiveRecursively(bool value) { SetActive(value); }
 
 		internal void Attach(Component c)
 		{
@@ -156,8 +155,6 @@ namespace UnityEngine
 			return parts.Length == 1 ? root : root.transform.FindChild(string.Join("/", parts, 1, parts.Length - 1)).gameObject;
 		}
 		public static GameObject FindWithTag(string tag) { return Host.AllObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag); }
-		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-		public static GameObject[] FindGameObjectsWithTag(string tag) { return Host.AllObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray(); }
 	}
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }

@@ -37,28 +37,17 @@ namespace UnityEngine
 		}
 
 		public static bool GetKeyDown(KeyCode key) { return _down.Contains(key); }
-		public static bool GetKey(KeyCode key) { return _down.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return false; }
 		public static bool anyKeyDown { get { return _down.Count > 0 || _touchBegan; } }
-		public static bool anyKey { get { return _down.Count > 0 || _touch != null; } }
 		public static int touchCount { get { return _touch == null ? 0 : 1; } }
 		public static Touch GetTouch(int index) { return _touch.Value; }
 		public static Touch[] touches { get { return _touch == null ? new Touch[0] : new[] { _touch.Value }; } }
-		public static bool GetMouseButtonDown(int button) { return button == 0 && _touchBegan; }
-		public static bool GetMouseButton(int button) { return button == 0 && _touch != null && !_touchEnded; }
-		public static bool GetMouseButtonUp(int button) { return button == 0 && _touchEnded; }
-		public static Vector3 mousePosition { get { return _touch == null ? Vector3.zero : (Vector3)_touch.Value.position; } }
-		public static Vector3 acceleration { get { return Vector3.zero; } }
-		public static bool multiTouchEnabled { get; set; }
 	}
 
 	public struct Touch
 	{
 		public int fingerId;
 		public Vector2 position;
-		public Vector2 deltaPosition;
 		public TouchPhase phase;
-		public int tapCount;
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }

@@ -5,8 +5,6 @@ namespace UnityEngine
 	{
 		public Texture2D lightmapFar { get; set; }
 		public Texture2D lightmapNear { get; set; }
-		public Texture2D lightmapColor { get { return lightmapFar; } set { lightmapFar = value; } }
-		public Texture2D lightmapDir { get { return lightmapNear; } set { lightmapNear = value; } }
 	}
 
 	public static class LightmapSettings
@@ -18,6 +16,5 @@ namespace UnityEngine
 	{
 		public static Color fogColor { get; set; }
 		public static Color ambientLight { get; set; }
-		public static bool fog { get; set; }
 	}
 }

@@ -10,11 +10,9 @@ namespace UnityEngine
 		public string name;
 		public float time;
 		public float speed = 1f;
-		public float weight = 1f;
 		public bool enabled;
 		public WrapMode wrapMode = WrapMode.Default;
 		public float length { get { float l; return Animation.Lengths.TryGetValue(name, out l) ? l : 1f; } }
-		public float normalizedTime { get { return time / length; } set { time = value * length; } }
 		public AnimationClip clip { get { return new AnimationClip { name = name }; } }
 	}
 
@@ -33,7 +31,6 @@ namespace UnityEngine
 		public static readonly Dictionary<string, float> Lengths = new Dictionary<string, float>();
 
 		public WrapMode wrapMode { get; set; } = WrapMode.Default;
-		public bool playAutomatically { get; set; } = true;
 		public AnimationClip clip { get; set; }
 
 		public AnimationState this[string name]
@@ -45,9 +42,6 @@ namespace UnityEngine
 			}
 		}
 		public IEnumerator GetEnumerator() { return _states.Values.GetEnumerator(); }
-		public int GetClipCount() { return _states.Count; }
-		public AnimationClip GetClip(string name) { return this[name].clip; }
-		public void AddClip(AnimationClip clip, string newName) { AnimationState s = this[newName]; }
 
 		public bool isPlaying { get { return _playing != null && IsRunning(_playing); } }
 		public bool IsPlaying(string name) { return _playing != null && _playing.name == name && IsRunning(_playing); }
@@ -65,8 +59,6 @@ namespace UnityEngine
 		public void CrossFade(string name) { Play(name); }
 		public void CrossFade(string name, float fadeLength) { Play(name); }
 		public void CrossFade(string name, float fadeLength, PlayMode mode) { Play(name); }
-		public AnimationState CrossFadeQueued(string name) { Play(name); return _playing; }
-		public AnimationState PlayQueued(string name) { Play(name); return _playing; }
 		public void Stop() { if (_playing != null) _playing.enabled = false; _playing = null; }
 		public void Stop(string name) { if (_playing != null && _playing.name == name) Stop(); }
 		public void Sample() { }
@@ -94,7 +86,6 @@ namespace UnityEngine
 		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
 		public bool playOnAwake { get; set; }
 		public bool isPlaying { get { return false; } }
 		public float time { get; set; }
@@ -120,7 +111,6 @@ namespace UnityEngine
 	{
 		public Texture2D() { }
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-		public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
 	}
 	public class Shader : Object
 	{
@@ -132,21 +122,17 @@ namespace UnityEngine
 		public Material(Shader shader) { this.shader = shader; }
 		public Shader shader { get; set; }
 		public Color color { get; set; } = Color.white;
-		public Texture mainTexture { get; set; }
 	}
 	public class Renderer : Component
 	{
 		public bool enabled { get; set; } = true;
 		public Material material { get; set; } = new Material();
-		public Material sharedMaterial { get { return material; } set { material = value; } }
-		public Material[] materials { get; set; } = new Material[0];
 	}
 	public class MeshRenderer : Renderer { }
 
 	public class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
-		public bool isTrigger { get; set; }
 	}
 	public class BoxCollider : Collider
 	{
@@ -158,7 +144,6 @@ namespace UnityEngine
 	{
 		public Vector3 origin, direction;
 		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-		public Vector3 GetPoint(float distance) { return origin + direction * distance; }
 	}
 	public struct RaycastHit
 	{

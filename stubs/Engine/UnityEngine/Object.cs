@@ -16,9 +16,7 @@ namespace UnityEngine
 		internal bool _keepOnLoad;
 
 		public virtual string name { get { return _name; } set { _name = value; } }
-		public HideFlags hideFlags { get; set; }
 
-		public int GetInstanceID() { return _id; }
 
 		public override string ToString() { return name; }
 		public override bool Equals(object other) { return other is Object o ? this == o : other == null && !this; }
@@ -40,7 +38,6 @@ namespace UnityEngine
 			if (!Alive(obj)) return;
 			Host.ScheduleDestroy(obj, Time.time + t);
 		}
-		public static void DestroyImmediate(Object obj) { Host.DestroyNow(obj); }
 
 		public static void DontDestroyOnLoad(Object target)
 		{
@@ -173,6 +170,4 @@ namespace UnityEngine
 			return value;
 		}
 	}
-
-	public enum HideFlags { None = 0, HideInHierarchy = 1, DontSave = 52, HideAndDontSave = 61 }
 }

@@ -34,7 +34,6 @@ namespace UnityEngine
 		static bool TryGet(string key, out string value) { return Values.TryGetValue(key, out value); }
 
 		public static void SetInt(string key, int value) { Set(key, value.ToString(CultureInfo.InvariantCulture)); }
-		public static void SetFloat(string key, float value) { Set(key, value.ToString("R", CultureInfo.InvariantCulture)); }
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue)
@@ -49,7 +48,6 @@ namespace UnityEngine
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { return TryGet(key, out string v) ? v : defaultValue; }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
 		public static void DeleteAll() { Values.Clear(); Save(); }
 		public static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(Values)); }
 	}

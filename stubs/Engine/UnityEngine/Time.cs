@@ -7,10 +7,6 @@ namespace UnityEngine
 		public static float deltaTime { get; internal set; } = Host.FrameTime;
 		public static float unscaledTime { get; internal set; }
 		public static float unscaledDeltaTime { get; internal set; } = Host.FrameTime;
-		public static float realtimeSinceStartup { get { return unscaledTime; } }
-		public static float timeSinceLevelLoad { get { return time; } }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale { get; set; } = 1f;
-		public static int frameCount { get { return Host.FrameCount; } }
 	}
 }
