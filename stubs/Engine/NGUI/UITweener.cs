@@ -15,12 +15,6 @@ public abstract class UITweener : MonoBehaviour
 	float mStartTime;
 
 	// How far the tween has gone, 0 (from) to 1 (to).
-	public float tweenFactor
-	{
-		get { return mFactor; }
-		set { mFactor = Mathf.Clamp01(value); }
-	}
-
 	// NGUI's Start runs the first step at once.
 	protected void Start()
 	{
@@ -72,13 +66,6 @@ public abstract class UITweener : MonoBehaviour
 	}
 
 	// Back to the start of the current direction, without playing.
-	public void ResetToBeginning()
-	{
-		mStarted = false;
-		mFactor = mDirection < 0 ? 1f : 0f;
-		Sample(mFactor, false);
-	}
-
 	// Sets the value at a point of the tween (linear, as NGUI's default curve is).
 	public void Sample(float factor, bool isFinished)
 	{

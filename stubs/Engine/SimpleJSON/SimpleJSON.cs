@@ -27,10 +27,6 @@ namespace SimpleJSON
 			}
 		}
 		public float AsFloat { get { return float.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : 0f; } }
-		public double AsDouble { get { return double.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out double d) ? d : 0.0; } }
-		public bool AsBool { get { return bool.TryParse(Value, out bool b) ? b : AsInt != 0; } }
-		public JSONArray AsArray { get { return this as JSONArray; } }
-		public JSONClass AsObject { get { return this as JSONClass; } }
 
 		public virtual IEnumerator<JSONNode> GetEnumerator() { yield break; }
 		IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
@@ -67,7 +63,6 @@ namespace SimpleJSON
 			set { if (index >= 0 && index < _keys.Count) _items[_keys[index]] = value; }
 		}
 		public override int Count { get { return _items.Count; } }
-		public IEnumerable<string> Keys { get { return _keys; } }
 		public override IEnumerator<JSONNode> GetEnumerator() { foreach (string k in _keys) yield return _items[k]; }
 	}
 

@@ -21,7 +21,6 @@ namespace UnityEngine
 			if (callback != null) callback(false);
 		}
 
-		public static void ShowAchievementsUI() { }
 		public static void ShowLeaderboardUI() { }
 
 		class LocalUser : ILocalUser

@@ -24,7 +24,6 @@ namespace GoogleMobileAds.Api
 		}
 
 		public void Show() { _client.ShowBannerView(); }
-		public void Hide() { _client.HideBannerView(); }
 		public void Destroy() { _client.DestroyBannerView(); }
 	}
 }

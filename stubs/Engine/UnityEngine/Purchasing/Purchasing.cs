@@ -85,7 +85,6 @@ namespace UnityEngine.Purchasing
 		internal ProductCollection(List<Product> products) { _products = products; }
 		public Product[] all { get { return _products.ToArray(); } }
 		public Product WithID(string id) { return _products.FirstOrDefault(p => p.definition.id == id); }
-		public Product WithStoreSpecificID(string id) { return _products.FirstOrDefault(p => p.definition.storeSpecificId == id); }
 	}
 
 	public class PurchaseEventArgs
