@@ -125,7 +125,8 @@ public class GameStageDataObject
 		//! 만약 해당 스테이지 파일이 없는 경우(즉, 마지막 스테이지보다 큰 경우)
 		if(null == textAssetDataFile)
 		{
-			// Falls back to stage1_1, whose Stage1 elements are read below whatever the subStage.
+			// Falls back to stage1_1, but the element tag read below still uses the requested
+			// subStage, so a missing file for sub-stage 3 reads Stage3 elements from stage1_1.
 			stringFileName   = "StageInformation/stage1_1";
 			textAssetDataFile = (TextAsset)(Resources.Load(stringFileName));
 		}
@@ -136,7 +137,7 @@ public class GameStageDataObject
 		xmlDocument.LoadXml (textAssetDataFile.text);
 		// Only elements named after the sub-stage are read, e.g. subStage 2 reads every Stage2
 		// element; with the event file and subStage 1 that is Stage1.
-		stringFileName   = ("StageInformation/stage1_1" == stringFileName) ? "Stage1" : "Stage" + subStage;
+		stringFileName   = "Stage" + subStage;
 		//! Xml의 해당 스테이지를 읽어옴
 		System.Xml.XmlNodeList xlmeleList = xmlDocument.GetElementsByTagName (stringFileName);
 		foreach (System.Xml.XmlNode xmlElement in xlmeleList)
