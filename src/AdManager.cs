@@ -63,8 +63,7 @@ public class AdManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Downloads the ad config and logs two fields from it; nothing when it can't be fetched. No
-    /// field is stored.
+    /// Downloads the ad config and logs two fields from it. No field is stored.
     /// </summary>
     IEnumerator GetType()
     {
@@ -75,7 +74,6 @@ public class AdManager : MonoBehaviour
 
         // Wait for download to complete
         yield return www;
-        if (!string.IsNullOrEmpty(www.error)) yield break;
         // Show results as text
         string responseData = www.text;
         NL.Log("responseData : " + responseData);

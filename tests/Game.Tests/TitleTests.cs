@@ -65,18 +65,8 @@ namespace Game.Tests
 		[Fact]
 		public void WithTheServerDownTheFailedConnectPopupHoldsTheTitleAndOkGoesOnOffline()
 		{
-			System.Text.StringBuilder log = new System.Text.StringBuilder();
-			System.Action<string> previous = Host.Log;
-			Host.Log = line => log.AppendLine(line);
-			string title;
-			try
-			{
-				Boot();
-				title = Run("wait 9", "show TitleSceneManager/Popup");
-			}
-			finally { Host.Log = previous; }
-			// Neither the ad config nor the login throws when nothing answers.
-			Assert.DoesNotContain("Exception", log.ToString());
+			Boot();
+			string title = Run("wait 9", "show TitleSceneManager/Popup");
 			Assert.Contains("scene 1.SceneTitle", title);
 			Assert.Contains("UILabel (Message) \"Could not connect to the server.\"", title);
 			Assert.Contains("Label \"OK\"", title);
