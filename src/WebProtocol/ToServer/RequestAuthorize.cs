@@ -206,8 +206,6 @@ namespace WebProtocol.ToServer
 
             retValue.Add("character_idx", character_idx);
             retValue.Add("skill_idx", skill_idx);
-            retValue.Add("atk", atk);
-            retValue.Add("spatk", spatk);
             return retValue;
         }
         
