@@ -274,35 +274,20 @@ public class GameInformationStorage : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Spends the price; a price above the balance spends nothing.
+	/// Spends the price (callers check the balance first).
 	/// </summary>
 	public void UseGold(int price)
 	{
-		if(!IsHaveGold(price))
-		{
-			NL.Log("GameInformationStorage UseGold: not enough gold for " + price);
-			return;
-		}
 		AddGold(-price);
 	}
 
 	public void UseBlackSoul(int price)
 	{
-		if(!IsHaveBlackSoul(price))
-		{
-			NL.Log("GameInformationStorage UseBlackSoul: not enough black souls for " + price);
-			return;
-		}
 		AddBlackSoul(-price);
 	}
 
 	public void UseRedSoul(int price)
 	{
-		if(!IsHaveRedSoul(price))
-		{
-			NL.Log("GameInformationStorage UseRedSoul: not enough red souls for " + price);
-			return;
-		}
 		AddRedSoul(-price);
 	}
 

@@ -210,16 +210,16 @@ public class TitleSceneManager : MonoBehaviour
 		if( int.Parse( define.GetDefine( DefineType.UpgradePack ).ToString() ) == 1 )
 			data.paidPackage.Add( AllData.Package.Upgrade );
 
-		ReadLevels( data.angel, DefineType.Angel, 10 );
-		ReadLevels( data.sundries, DefineType.Potion, 10 );
+		ReadLevels( data.angel, gis.GetAngelList(), 10 );
+		ReadLevels( data.sundries, gis.GetMiscList(), 10 );
 
-		ReadCharacter( data.characters[0], DefineType.WeaponAmos, DefineType.SkillAmos, DefineType.SkinsAmosCharacter );
-		ReadCharacter( data.characters[1], DefineType.WeaponAndra, DefineType.SkillAndra, DefineType.SkinsAndraCharacter );
+		ReadCharacter( data.characters[0], gis.GetWeaponList( CharacterType.AMOS ), gis.GetAmosSkillList(), DefineType.SkinsAmosCharacter );
+		ReadCharacter( data.characters[1], gis.GetWeaponList( CharacterType.ANDRA ), gis.GetAndraSkillList(), DefineType.SkinsAndraCharacter );
 
 		return data;
 	}
 
-	private void ReadCharacter( Character character, DefineType weapon, DefineType skill, DefineType skin )
+	private void ReadCharacter( Character character, List<int> weapon, List<int> skill, DefineType skin )
 	{
 		ReadLevels( character.weapon, weapon, 10 );
 		ReadLevels( character.skill, skill, 3 );
@@ -253,23 +253,23 @@ public class TitleSceneManager : MonoBehaviour
 		define.SetDefine( DefineType.StarterPack, data.paidPackage.Contains( AllData.Package.Starter ) ? 1 : 0 );
 		define.SetDefine( DefineType.UpgradePack, data.paidPackage.Contains( AllData.Package.Upgrade ) ? 1 : 0 );
 
-		int equippedAngel = data.lastAngel > 0 ? data.lastAngel - 1 : ReadList( DefineType.Angel )[10];
+		int equippedAngel = data.lastAngel > 0 ? data.lastAngel - 1 : gis.GetEuipmenetAngel();
 		define.SetDefine( DefineType.Angel, JoinLevels( data.angel, 10, "{0}" ) + ", " + equippedAngel );
 		define.SetDefine( DefineType.Potion, JoinLevels( data.sundries, 10, "{0}" ) );
 
-		WriteCharacter( userInfo._characters[0], DefineType.WeaponAmos, DefineType.SkillAmos, DefineType.SkinsAmosCharacter );
-		WriteCharacter( userInfo._characters[1], DefineType.WeaponAndra, DefineType.SkillAndra, DefineType.SkinsAndraCharacter );
+		WriteCharacter( userInfo._characters[0], CharacterType.AMOS, DefineType.WeaponAmos, DefineType.SkillAmos, DefineType.SkinsAmosCharacter );
+		WriteCharacter( userInfo._characters[1], CharacterType.ANDRA, DefineType.WeaponAndra, DefineType.SkillAndra, DefineType.SkinsAndraCharacter );
 
 		gis.ReloadData();
 	}
 
-	private void WriteCharacter( WebProtocol.ToClient.GetUserInfo.UserCharacter character, DefineType weapon, DefineType skill, DefineType skin )
+	private void WriteCharacter( WebProtocol.ToClient.GetUserInfo.UserCharacter character, CharacterType type, DefineType weapon, DefineType skill, DefineType skin )
 	{
 		// A character the answer left out keeps what this device has.
 		if( character == null )
 			return;
 
-		int equippedWeapon = character.last_weapon > 0 ? character.last_weapon - 1 : ReadList( weapon )[10];
+		int equippedWeapon = character.last_weapon > 0 ? character.last_weapon - 1 : GameInformationStorage.GetSharedInstance().GetEuipmenetWeapon( type );
 		DefineManager.Instance().SetDefine( weapon, JoinLevels( character.weapon, 10, "{0:0000}" ) + ", " + equippedWeapon );
 		DefineManager.Instance().SetDefine( skill, JoinLevels( character.skill, 3, "{0}" ) );
 
@@ -279,25 +279,10 @@ public class TitleSceneManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The numbers of a list define ("a, b, c").
+	/// The first count levels of a list, into a table by one-based index; zeros are left out.
 	/// </summary>
-	private List<int> ReadList( DefineType type )
+	private void ReadLevels( Dictionary<int, int> table, List<int> list, int count )
 	{
-		List<int> list = new List<int>();
-		foreach( string item in DefineManager.Instance().GetDefine( type ).ToString().Split( ',' ) )
-		{
-			list.Add( int.Parse( item.Trim() ) );
-		}
-		return list;
-	}
-
-	/// <summary>
-	/// The first count numbers of a list define, into a table by one-based index; zeros are left out.
-	/// </summary>
-	private void ReadLevels( Dictionary<int, int> table, DefineType type, int count )
-	{
-		List<int> list = ReadList( type );
-
 		table.Clear();
 		for( int i = 0; i < count && i < list.Count; i++ )
 		{
