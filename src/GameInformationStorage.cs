@@ -25,12 +25,6 @@ public class GameInformationStorage : MonoBehaviour {
 	private const string KEY_WAVE_SCORE = "WaveScore";
 	private const string KEY_TIME_ATTACK_KILL_SCORE = "TimeAttackKillScore";
 
-	// What a new player owns: weapon 0, angel 0 and skill 0 at level 1, both equipped.
-	private const string DEFAULT_WEAPON = "0001, 0000, 0000, 0000, 0000, 0000, 0000, 0000, 0000, 0000, 0";
-	private const string DEFAULT_ANGEL = "1, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0";
-	private const string DEFAULT_SKILL = "1, 0, 0";
-	private const string DEFAULT_POTION = "0, 0, 0, 0, 0, 0, 0, 0, 0, 0";
-
 	private const int NUMBER_OF_ITEMS = 10;
 	private const int NUMBER_OF_SKILLS = 3;
 
@@ -158,35 +152,35 @@ public class GameInformationStorage : MonoBehaviour {
 		_currentCharacterType = (CharacterType)PlayerPrefs.GetInt(KEY_CHARACTER_TYPE, (int)CharacterType.AMOS);
 
 		// Weapons: ten levels, then the equipped index.
-		List<int> weapon = ReadList(DefineType.WeaponAmos, DEFAULT_WEAPON, NUMBER_OF_ITEMS + 1);
+		List<int> weapon = ReadList(DefineType.WeaponAmos, NUMBER_OF_ITEMS + 1);
 		_amosEquipmentWeapon = weapon[NUMBER_OF_ITEMS];
 		_amosWeaponList = weapon.GetRange(0, NUMBER_OF_ITEMS);
 
-		weapon = ReadList(DefineType.WeaponAndra, DEFAULT_WEAPON, NUMBER_OF_ITEMS + 1);
+		weapon = ReadList(DefineType.WeaponAndra, NUMBER_OF_ITEMS + 1);
 		_andraEquipmentWeapon = weapon[NUMBER_OF_ITEMS];
 		_andraWeaponList = weapon.GetRange(0, NUMBER_OF_ITEMS);
 
 		// Angels: ten levels, then the equipped index.
-		List<int> angel = ReadList(DefineType.Angel, DEFAULT_ANGEL, NUMBER_OF_ITEMS + 1);
+		List<int> angel = ReadList(DefineType.Angel, NUMBER_OF_ITEMS + 1);
 		_equipmentAngel = angel[NUMBER_OF_ITEMS];
 		_angelList = angel.GetRange(0, NUMBER_OF_ITEMS);
 
-		_amosSkillList = ReadList(DefineType.SkillAmos, DEFAULT_SKILL, NUMBER_OF_SKILLS);
-		_andraSkillList = ReadList(DefineType.SkillAndra, DEFAULT_SKILL, NUMBER_OF_SKILLS);
+		_amosSkillList = ReadList(DefineType.SkillAmos, NUMBER_OF_SKILLS);
+		_andraSkillList = ReadList(DefineType.SkillAndra, NUMBER_OF_SKILLS);
 
-		_miscList = ReadList(DefineType.Potion, DEFAULT_POTION, NUMBER_OF_ITEMS);
+		_miscList = ReadList(DefineType.Potion, NUMBER_OF_ITEMS);
 	}
 
 	/// <summary>
-	/// A define holding numbers joined by ", ". An unset or short value gives the default.
+	/// A define holding numbers joined by ", " (DefineManager gives the default when unset); missing ones are 0.
 	/// </summary>
-	private List<int> ReadList(DefineType type, string defaultValue, int count)
+	private List<int> ReadList(DefineType type, int count)
 	{
 		object define = DefineManager.Instance().GetDefine(type);
 		List<int> list = ParseList((null == define) ? string.Empty : define.ToString());
-		if(list.Count < count)
+		while(list.Count < count)
 		{
-			list = ParseList(defaultValue);
+			list.Add(0);
 		}
 		return list.GetRange(0, count);
 	}
