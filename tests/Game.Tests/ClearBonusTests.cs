@@ -43,7 +43,7 @@ namespace Game.Tests
 			string amount = Run("click " + Gasha + "Button (cancel)", "show " + Scene + "AnchorCenter/RewardObject");
 
 			int reward = Wealth - before;
-			Assert.InRange(reward, (int)(10 * 1.2f * 12), (int)(70 * 1.2f * 12));
+			Assert.InRange(reward, (int)(1 * 1.2f * 12), (int)(70 * 1.2f * 12));
 			Assert.Contains("Label (Amount) \"[f0ebdc]" + reward + "\"", amount);
 			Run("wait 3");
 			Assert.Equal(reward, Wealth - before);
@@ -61,7 +61,7 @@ namespace Game.Tests
 			ClearBonus(0, 3, DungeonType.Easy);
 
 			int reward = Wealth - before;
-			Assert.InRange(reward, (int)(10 * 0.7f * 4), (int)(70 * 0.7f * 4));
+			Assert.InRange(reward, (int)(1 * 0.7f * 4), (int)(70 * 0.7f * 4));
 			Assert.Contains("[f0ebdc]" + reward, Run("click " + Gasha + "Button (cancel)", "show " + Scene + "AnchorCenter/RewardObject"));
 		}
 

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>A clean host for each test: no objects, time at zero, empty saved settings, no server.</summary>
+	/// <summary>A clean host for each test: no objects, time at zero, the same random draws, empty saved settings, no server.</summary>
 	public abstract class Fresh : IDisposable
 	{
 		GameServer _server;
@@ -18,6 +18,7 @@ namespace Game.Tests
 			Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:9");
 			Environment.SetEnvironmentVariable("SOCKET_SERVER", "127.0.0.1:9");
 			Host.Reset();
+			UnityEngine.Random.InitState(1);
 			PlayerPrefs.DeleteAll();
 			Start.SceneTable.Register();
 		}
