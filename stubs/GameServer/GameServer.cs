@@ -28,9 +28,6 @@ public class GameServer
 	/// <summary>Raised with each web request and the answer it got.</summary>
 	public event Action<HttpRequest, HttpResponse> Answered;
 
-	/// <summary>Starts the web server on the port (0: any free one) and the socket server on SocketServerManager's default port.</summary>
-	public void Start(int port) { Start(port, SocketServerManager.DEFAULT_PORT); }
-
 	/// <summary>Starts the web server and the socket server; a port of 0 takes any free one.</summary>
 	public void Start(int port, int socketPort)
 	{

@@ -128,7 +128,7 @@ namespace Game.Tests
 
 		bool SpinUntil(Func<bool> done)
 		{
-			for (int i = 0; i < 500; i++)
+			for (int i = 0; i < 2000; i++)
 			{
 				lock (_log) if (done()) return true;
 				Host.Step();

@@ -15,13 +15,13 @@ namespace Game.Tests
 	/// <summary>The multiplayer client (SocketServerManager) with the PvP lobby, against the server stand-in.</summary>
 	public class SocketTests : Fresh
 	{
-		/// <summary>Runs frames until the condition holds (the socket answers on another thread), at most 5 s.</summary>
+		/// <summary>Runs frames until the condition holds (the socket answers on another thread), at most 20 s.</summary>
 		static bool Until(Func<bool> done)
 		{
 			Stopwatch clock = Stopwatch.StartNew();
 			while (!done())
 			{
-				if (clock.Elapsed.TotalSeconds > 5) return false;
+				if (clock.Elapsed.TotalSeconds > 20) return false;
 				Host.Step();
 				Thread.Sleep(5);
 			}

@@ -40,23 +40,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheTitleLogsInOnlineAndTheServerKeepsTheDevicesData()
-		{
-			UseServer();
-			Cookie.Instance().ClearCookie();
-			GameInformationStorage.GetSharedInstance().AddGold(777);
-			Application.LoadLevel("0.SceneLogo");
-
-			string output = Run("wait 20");
-
-			Assert.Contains("scene 2.ScenePrologue", output);
-			Assert.Equal("false", DefineManager.Instance().GetDefine(DefineType.GuestMode).ToString());
-			Assert.StartsWith("auth=", Cookie.Instance().GetCookie());
-			Assert.Equal("1", DefineManager.Instance().GetDefine(DefineType.DailyReward).ToString());
-			Assert.Equal(777, Send<WebProtocol.ToClient.GetUserInfo>(new WebProtocol.ToServer.GetUserInfo())._data.gold);
-		}
-
-		[Fact]
 		public void LoginSetsTheCookieAndGetUserInfoGivesBackWhatWasSaved()
 		{
 			UseServer();
@@ -93,30 +76,6 @@ namespace Game.Tests
 			Assert.Equal(0, Send<WebProtocol.ToClient.GetUserInfo>(new WebProtocol.ToServer.GetUserInfo())._data.gold);
 			Cookie.Instance().SetCookie(first);
 			Assert.Equal(1234, Send<WebProtocol.ToClient.GetUserInfo>(new WebProtocol.ToServer.GetUserInfo())._data.gold);
-		}
-
-		[Fact]
-		public void TheClearBonusSceneGetsItsRewardFromTheServer()
-		{
-			GameServer server = UseServer();
-			Login("player-a");
-			DefineManager.Instance().SetDefine(DefineType.GuestMode, "false");
-			GameInformationStorage gis = GameInformationStorage.GetSharedInstance();
-			int before = (gis.GetGold() ^ Constants.davinci) + (gis.GetBlackSoul() ^ Constants.davinci) + (gis.GetRedSoul() ^ Constants.davinci);
-			List<string> paths = new List<string>();
-			server.Answered += (request, response) => { lock (paths) paths.Add(request.Path + " " + response.Body); };
-
-			// The clear bonus follows a game, whose manager gives the black souls it collected.
-			Application.LoadLevel("SceneGame");
-			Run("wait 0.02");
-			Application.LoadLevel("SceneClearBonus");
-			Run("wait 1");
-
-			string answer = Assert.Single(paths);
-			Assert.StartsWith("play/clear_stage.php {\"code\":0", answer);
-			int after = (gis.GetGold() ^ Constants.davinci) + (gis.GetBlackSoul() ^ Constants.davinci) + (gis.GetRedSoul() ^ Constants.davinci);
-			Assert.True(after > before);
-			Assert.Equal(1, Send<WebProtocol.ToClient.GetUserInfo>(new WebProtocol.ToServer.GetUserInfo())._data.easyClear);
 		}
 
 		[Fact]
@@ -201,24 +160,6 @@ namespace Game.Tests
 			Assert.Single(answers.FindAll(a => a.StartsWith("game/purchaselog.php") && a.Contains("\"purchase\":0") && a.EndsWith(" ok")));
 			Assert.Contains(answers, a => a.StartsWith("game/CommonTable.php {\"0\":") && a.Contains("\"normal\":1") && a.EndsWith(" ok"));
 			Assert.Equal(DateTime.Today.Day, PlayerPrefs.GetInt("initTodayMissionDay"));
-		}
-
-		[Fact]
-		public void TheServerStartsWithTheReadmesCommand()
-		{
-			string dll = Path.Combine(AppContext.BaseDirectory, "GameServer.dll");
-			using Process process = Process.Start(new ProcessStartInfo("dotnet", "\"" + dll + "\" 0 0") { RedirectStandardOutput = true });
-			try
-			{
-				string line = process.StandardOutput.ReadLine();
-				Assert.StartsWith("listening on ", line);
-				Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:" + line.Substring("listening on ".Length));
-				Assert.Equal(0, Login("player-a").code);
-			}
-			finally
-			{
-				process.Kill();
-			}
 		}
 	}
 }

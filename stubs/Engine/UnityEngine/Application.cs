@@ -43,7 +43,6 @@ namespace UnityEngine
 		public static int width { get; set; } = 1280;
 		public static int height { get; set; } = 720;
 	}
-	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
 	/// <summary>Stand-in for UnityEngine.SystemInfo: this machine as the device.</summary>
 	public static class SystemInfo

@@ -12,8 +12,6 @@ namespace UnityEngine
 				return FindObjectOfType(typeof(Camera)) as Camera;
 			}
 		}
-		public static Camera current { get { return main; } }
-		public static Camera currentCamera { get { return main; } }
 
 		public Color backgroundColor { get; set; } = Color.black;
 		public float orthographicSize { get; set; } = 1f;

@@ -25,8 +25,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName) { _gameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { _gameObject.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { _gameObject.SendMessage(methodName, value, options); }
-		public void BroadcastMessage(string methodName, object value = null) { _gameObject.BroadcastMessage(methodName, value); }
-		public bool CompareTag(string value) { return _gameObject.tag == value; }
 	}
 
 	public class Behaviour : Component

@@ -31,7 +31,6 @@ namespace UnityEngine
 		public Transform transform { get { return _transform; } }
 		public GameObject gameObject { get { return this; } }
 		public string tag { get; set; } = "Untagged";
-		public int layer { get; set; }
 		public bool activeSelf { get { return _activeSelf; } }
 		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 		public bool activeInHierarchy
@@ -137,15 +136,9 @@ namespace UnityEngine
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			foreach (GameObject go in _transform.Descendants(true))
-				if (go.activeInHierarchy) go.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-		}
 
-		public bool CompareTag(string value) { return tag == value; }
 
-		/// <summary>Finds an active object by name or by a path with '/'; creates a root object when none matches.</summary>
+		/// <summary>Finds a live object by name or by a path with '/'; creates a root object when none matches.</summary>
 		public static GameObject Find(string name)
 		{
 			GameObject found = Host.Find(name);
@@ -154,7 +147,6 @@ namespace UnityEngine
 			GameObject root = new GameObject(parts[0]);
 			return parts.Length == 1 ? root : root.transform.FindChild(string.Join("/", parts, 1, parts.Length - 1)).gameObject;
 		}
-		public static GameObject FindWithTag(string tag) { return Host.AllObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag); }
 	}
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }

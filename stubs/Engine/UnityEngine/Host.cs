@@ -92,8 +92,7 @@ namespace UnityEngine
 		{
 			FrameCount++;
 			Time.deltaTime = FrameTime * Time.timeScale;
-			Time.unscaledDeltaTime = FrameTime;
-			if (FrameCount > 1) { Time.time += Time.deltaTime; Time.unscaledTime += FrameTime; }
+			if (FrameCount > 1) Time.time += Time.deltaTime;
 			ProcessLoad();
 
 			List<MonoBehaviour> live = LiveBehaviours();
@@ -382,11 +381,6 @@ namespace UnityEngine
 		internal static void CancelInvoke(MonoBehaviour owner, string method)
 		{
 			_invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return _invokes.Any(i => i.owner == (object)owner && (method == null || i.method == method));
 		}
 
 		static void RunInvokes()

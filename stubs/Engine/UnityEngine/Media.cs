@@ -13,13 +13,6 @@ namespace UnityEngine
 		public bool enabled;
 		public WrapMode wrapMode = WrapMode.Default;
 		public float length { get { float l; return Animation.Lengths.TryGetValue(name, out l) ? l : 1f; } }
-		public AnimationClip clip { get { return new AnimationClip { name = name }; } }
-	}
-
-	public class AnimationClip : Object
-	{
-		public float length { get { return 1f; } }
-		public WrapMode wrapMode { get; set; }
 	}
 
 	/// <summary>Plays placeholder clips: the playing clip's time runs with the frames (the host updates it like a script).</summary>
@@ -31,7 +24,6 @@ namespace UnityEngine
 		public static readonly Dictionary<string, float> Lengths = new Dictionary<string, float>();
 
 		public WrapMode wrapMode { get; set; } = WrapMode.Default;
-		public AnimationClip clip { get; set; }
 
 		public AnimationState this[string name]
 		{
@@ -83,7 +75,6 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip { get; set; }
-		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
 		public bool playOnAwake { get; set; }
@@ -91,15 +82,8 @@ namespace UnityEngine
 		public float time { get; set; }
 		public void Play() { }
 		public void Play(ulong delay) { }
-		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 		public void Stop() { }
 		public void Pause() { }
-	}
-	public class AudioListener : Behaviour
-	{
-		public static float volume { get; set; } = 1f;
-		public static bool pause { get; set; }
 	}
 
 	public class Texture : Object
@@ -114,19 +98,10 @@ namespace UnityEngine
 	}
 	public class Shader : Object
 	{
-		public static Shader Find(string name) { return new Shader { name = name }; }
-	}
-	public class Material : Object
-	{
-		public Material() { }
-		public Material(Shader shader) { this.shader = shader; }
-		public Shader shader { get; set; }
-		public Color color { get; set; } = Color.white;
 	}
 	public class Renderer : Component
 	{
 		public bool enabled { get; set; } = true;
-		public Material material { get; set; } = new Material();
 	}
 	public class MeshRenderer : Renderer { }
 

@@ -108,7 +108,6 @@ namespace UnityEngine
 			GameObject copy = new GameObject(source.name);
 			copy._activeSelf = source.activeSelf;
 			copy.tag = source.tag;
-			copy.layer = source.layer;
 			if (parent != null) copy.transform.SetParent(parent, false);
 			copy.transform.localPosition = source.transform.localPosition;
 			copy.transform.localRotation = source.transform.localRotation;

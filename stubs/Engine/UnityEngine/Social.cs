@@ -27,8 +27,6 @@ namespace UnityEngine
 		{
 			public bool authenticated { get { return false; } }
 			public string id { get { return "0"; } }
-			public string userName { get { return string.Empty; } }
-			public void Authenticate(Action<bool> callback) { if (callback != null) callback(false); }
 		}
 	}
 }
@@ -39,7 +37,5 @@ namespace UnityEngine.SocialPlatforms
 	{
 		bool authenticated { get; }
 		string id { get; }
-		string userName { get; }
-		void Authenticate(Action<bool> callback);
 	}
 }

@@ -5,8 +5,6 @@ namespace UnityEngine
 	{
 		public static float time { get; internal set; }
 		public static float deltaTime { get; internal set; } = Host.FrameTime;
-		public static float unscaledTime { get; internal set; }
-		public static float unscaledDeltaTime { get; internal set; } = Host.FrameTime;
 		public static float timeScale { get; set; } = 1f;
 	}
 }

@@ -22,7 +22,6 @@ namespace UnityEngine
 		public Dictionary<string, string> responseHeaders { get; private set; } = new Dictionary<string, string>();
 		public bool isDone { get { return _done; } }
 		public float progress { get { return _done ? 1f : 0f; } }
-		public byte[] bytes { get { return _bytes; } }
 		public string text { get { return Encoding.UTF8.GetString(_bytes); } }
 
 		public WWW(string url) : this(url, (byte[])null, null) { }

@@ -11,7 +11,6 @@ namespace GoogleMobileAds.Api
 		private bool _isLoaded;
 
 		public event EventHandler<EventArgs> OnAdLoaded;
-		public event EventHandler<EventArgs> OnAdOpening;
 		public event EventHandler<Reward> OnAdRewarded;
 		public event EventHandler<EventArgs> OnAdClosed;
 
@@ -32,7 +31,6 @@ namespace GoogleMobileAds.Api
 			if (!_isLoaded) return;
 			_isLoaded = false;
 			Debug.Log("[ads] rewarded video shown");
-			Raise(OnAdOpening, EventArgs.Empty);
 			Raise(OnAdRewarded, new Reward { Type = "reward", Amount = 1 });
 			Raise(OnAdClosed, EventArgs.Empty);
 		}
