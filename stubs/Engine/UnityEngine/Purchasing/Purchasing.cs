@@ -1,6 +1,6 @@
 // Stand-in for Unity's in-app purchasing (UnityEngine.Purchasing): no store is reached. The store
 // initializes at once with the products the builder names, and every purchase fails as declined
-// (PaymentDeclined): nothing is ever paid, unless a test sets StandInStore.Pays.
+// (PaymentDeclined): nothing is ever paid.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -8,12 +8,6 @@ using System.Linq;
 
 namespace UnityEngine.Purchasing
 {
-	/// <summary>The stand-in's own switch: only a test sets it, to have purchases paid.</summary>
-	public static class StandInStore
-	{
-		public static bool Pays;
-	}
-
 	public enum ProductType { Consumable, NonConsumable, Subscription }
 	public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
 	public enum PurchaseProcessingResult { Complete, Pending }
@@ -73,9 +67,6 @@ namespace UnityEngine.Purchasing
 	{
 		public ProductDefinition definition { get; private set; }
 		public bool availableToPurchase { get { return true; } }
-		public string transactionID { get; internal set; }
-		public string receipt { get; internal set; }
-		public bool hasReceipt { get { return !string.IsNullOrEmpty(receipt); } }
 		internal Product(ProductDefinition definition) { this.definition = definition; }
 	}
 
@@ -121,11 +112,10 @@ namespace UnityEngine.Purchasing
 		}
 	}
 
-	/// <summary>The store: answers each purchase at once, declined unless StandInStore.Pays.</summary>
+	/// <summary>The store: answers each purchase at once, declined.</summary>
 	class StandInStoreController : IStoreController, IExtensionProvider, IAppleExtensions
 	{
 		readonly IStoreListener _listener;
-		int _transactions;
 
 		public ProductCollection products { get; private set; }
 
@@ -144,16 +134,8 @@ namespace UnityEngine.Purchasing
 
 		public void InitiatePurchase(Product product)
 		{
-			if (!StandInStore.Pays)
-			{
-				Debug.Log("[store] purchase declined " + product.definition.id);
-				_listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
-				return;
-			}
-			product.transactionID = "stand-in-" + (++_transactions);
-			product.receipt = "{\"Store\":\"StandIn\",\"TransactionID\":\"" + product.transactionID + "\"}";
-			Debug.Log("[store] purchase paid " + product.definition.id);
-			_listener.ProcessPurchase(new PurchaseEventArgs(product));
+			Debug.Log("[store] purchase declined " + product.definition.id);
+			_listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
 		}
 
 		public void ConfirmPendingPurchase(Product product) { }
