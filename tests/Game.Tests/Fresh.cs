@@ -41,6 +41,18 @@ namespace Game.Tests
 			return output.ToString();
 		}
 
+		/// <summary>From the logo to the menu: a guest when no server answers (the failure popup is confirmed), else signed in.</summary>
+		protected static void ToMenu(bool online)
+		{
+			// A player who has started once before: no prologue.
+			DefineManager.Instance().SetDefine(DefineType.GuestMode, "true");
+			Application.LoadLevel("0.SceneLogo");
+			Run("wait 7");
+			if (!online) Run("click TitleSceneManager/Popup/Button (yes)");
+			Run("wait 8");
+			Assert.Equal("3.SceneMenu", Host.LoadedLevel);
+		}
+
 		public virtual void Dispose()
 		{
 			Host.Reset();

@@ -19,18 +19,6 @@ namespace Game.Tests
 			MissionManager.Instance().GetReward();
 		}
 
-		/// <summary>From the logo to the menu: a guest when no server answers (the failure popup is confirmed), else signed in.</summary>
-		static void ToMenu(bool online)
-		{
-			// A player who has started once before: no prologue.
-			DefineManager.Instance().SetDefine(DefineType.GuestMode, "true");
-			Application.LoadLevel("0.SceneLogo");
-			Run("wait 7");
-			if (!online) Run("click TitleSceneManager/Popup/Button (yes)");
-			Run("wait 8");
-			Assert.Equal("3.SceneMenu", Host.LoadedLevel);
-		}
-
 		static string Text(string path) { return Host.Find(path).GetComponent<UILabel>().text; }
 		static bool Shown(string path) { GameObject go = Host.Find(path); return go != null && go.activeInHierarchy; }
 		static int BlackSoul() { return GameInformationStorage.GetSharedInstance().GetBlackSoul() ^ Constants.davinci; }

@@ -12,18 +12,6 @@ namespace Game.Tests
 		const string Select = Center + "PanelDungeon/PanelDungeonSelect/";
 		const string Popup = "MenuSceneManager/PanelPopup/";
 
-		/// <summary>From the logo to the menu: a guest when no server answers (the failure popup is confirmed), else signed in.</summary>
-		static void ToMenu(bool online)
-		{
-			// A player who has started once before: no prologue.
-			DefineManager.Instance().SetDefine(DefineType.GuestMode, "true");
-			Application.LoadLevel("0.SceneLogo");
-			Run("wait 7");
-			if (!online) Run("click TitleSceneManager/Popup/Button (yes)");
-			Run("wait 8");
-			Assert.Equal("3.SceneMenu", Host.LoadedLevel);
-		}
-
 		/// <summary>Opens the mode carousel and drags it the given number of times (negative: to the right), then picks the centred mode.</summary>
 		static void ChooseMode(int dragsLeft, string button)
 		{
