@@ -18,11 +18,20 @@ namespace Start
 			};
 			// The title holds its failure popup and the exit popup (AdPopupManager) as direct children.
 			Host.AddScene("1.SceneTitle", "TitleSceneManager", typeof(TitleSceneManager));
-			Host.AddScene("2.ScenePrologue", "PrologueSceneManager", typeof(PrologueSceneManager));
+			// The prologue's animation (the art's length is not shipped: 30 s here) ends in the menu.
+			Host.Scenes["2.ScenePrologue"] = () =>
+			{
+				Animation.Lengths["Prologue"] = 30f;
+				Host.Build("PrologueSceneManager").AddComponent<PrologueSceneManager>();
+			};
 			Host.AddScene("9.SceneLoad", "LoadingSceneManager", typeof(LoadingSceneManager));
 
-			// The menu.
-			Host.AddScene("3.SceneMenu", "MenuSceneManager", typeof(MenuSceneManager));
+			// The menu; the goods shop's purchase spinner waits hidden.
+			Host.Scenes["3.SceneMenu"] = () =>
+			{
+				Host.Build("MenuSceneManager/PanelInapp/Progress").SetActive(false);
+				Host.Build("MenuSceneManager").AddComponent<MenuSceneManager>();
+			};
 
 			// The game: the camera that follows the hero (the boss intro reads its x), the ground under the
 			// stage that takes the characters' ground rays, the effect and fireball managers with their
@@ -46,9 +55,10 @@ namespace Start
 			};
 
 			// The clear bonus: the reward, the box's effects, the gashapon popup with its stop line and confirm
-			// button, and the buttons that lead on wait hidden until the box opens.
+			// button, and the buttons that lead on wait hidden until the box opens; so does the goods shop's spinner.
 			Host.Scenes["SceneClearBonus"] = () =>
 			{
+				Resources.Load<GameObject>("Prefebs/0_PANELS/2_MenuScene/PanelInapp").transform.Find("Progress").gameObject.SetActive(false);
 				foreach (string hidden in new[] { "_itemBoxObject/GoldEff", "_itemBoxObject/Eff_BlackSoulSmoke", "_itemBoxObject/Eff_RedSoulSmoke",
 					"PanelMain/AnchorCenter/RewardObject", "PanelMain/AnchorCenter/Button (retry)", "PanelMain/AnchorCenter/Button (menu_scene)",
 					"PanelMain/AnchorCenter/Button (next_stage)", "PanelMain/GashaponPopup", "PanelMain/GashaponPopup/PanelNumber/Sprite (Ui_Line)",
@@ -106,12 +116,13 @@ namespace Start
 			pad.AddComponent<BoxCollider>().size = new Vector3(200f, 200f, 1f);
 			pad.AddComponent<VirtualPadManager>();
 			// The tutorial points at the eight parts of the play screen its pages show and at the six skill
-			// icons; the results' Next buttons wait hidden until the count is over.
+			// icons; the results' Next buttons wait hidden until the count is over, the goods shop's spinner until a purchase.
 			TutorialManager tutorial = ui.transform.Find("Camera/Anchor/PanelTutorial").GetComponent<TutorialManager>();
 			for (int i = 0; i < 8; i++) tutorial.pointSpriteList.Add(tutorial.transform.Find("Point" + i).GetComponent<UISprite>());
 			for (int i = 0; i < 6; i++) tutorial.skillIconSpriteList.Add(tutorial.transform.Find("SkillIcon" + i).GetComponent<UISprite>());
 			ui.transform.Find("Camera/Anchor/PanelResult/ButtonNext").gameObject.SetActive(false);
 			ui.transform.Find("Camera/Anchor/PanelGameModeResult/ButtonModeNext").gameObject.SetActive(false);
+			ui.transform.Find("PanelInapp/Progress").gameObject.SetActive(false);
 		}
 
 		/// <summary>

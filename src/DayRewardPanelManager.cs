@@ -186,7 +186,7 @@ public class DayRewardPanelManager : MonoBehaviour
             DefineManager.Instance().SetDefine(DefineType.DayRewardDay, day);
             // The device-date path is the guest's: each new day moves the calendar on (1 to 10,
             // then round again) and the reward is credited here.
-            DefineManager.Instance().SetDefine(DefineType.DailyReward, (int.Parse(DefineManager.Instance().GetDefine(DefineType.DailyReward).ToString()) % _dayMax + 1).ToString());
+            DefineManager.Instance().SetDefine(DefineType.DailyReward, (int.Parse(DefineManager.Instance().GetDefine(DefineType.DailyReward).ToString()) % _dayMax + 1));
             Open(true);
         }
     }

@@ -397,6 +397,12 @@ public class GameInformationStorage : MonoBehaviour {
 		return _currentCharacterType;
 	}
 
+	public void SetCurrentCharacterType(CharacterType type)
+	{
+		_currentCharacterType = type;
+		PlayerPrefs.SetInt(KEY_CHARACTER_TYPE, (int)type);
+	}
+
 	public List<int> GetWeaponList(CharacterType type)
 	{
 		return (CharacterType.AMOS == type) ? _amosWeaponList : _andraWeaponList;

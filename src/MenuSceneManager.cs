@@ -4,8 +4,8 @@ using UnityEngine;
 /// Root of "3.SceneMenu". It finds the menu's panels by path: the popups, option, mission, day
 /// reward, evolve, ad popup and goods shop as direct children; the top bar and the center panels
 /// three levels down (Camera/Anchor/Panel); the difficulty and stage panels four levels down. Its
-/// buttons open the panels, the play button starts the chosen game through the loading scene, and
-/// Escape opens the ad popup.
+/// buttons open the panels (one center panel at a time), a tap on the hero switches the hero, the
+/// play button starts the chosen game through the loading scene, and Escape opens the ad popup.
 /// </summary>
 public class MenuSceneManager : MonoBehaviour
 {
@@ -85,6 +85,7 @@ public class MenuSceneManager : MonoBehaviour
 		UIEventListener.Get(transform.FindChild("Camera/AnchorBottom/Button (Status)").gameObject).onClick += ProcessStatusButton;
 		UIEventListener.Get(transform.FindChild("Camera/AnchorBottom/Button (GameMode)").gameObject).onClick += ProcessGameModeButton;
 		UIEventListener.Get(transform.FindChild("Camera/AnchorBottom/Button (Play)").gameObject).onClick += ProcessPlayButton;
+		UIEventListener.Get(_characterSprite.gameObject).onClick += ProcessCharacterButton;
 	}
 
 	void Start()
@@ -215,7 +216,9 @@ public class MenuSceneManager : MonoBehaviour
 	{
 		if (type == ItemShopType.Weapon)
 		{
-			_weaponSprite.spriteName = _characterSprite.spriteName + "_Weapon" + string.Format("{0:00}", index + 1);
+			// An evolved weapon (level above 1000) has the "_C" sprite, as the shop shows it.
+			_weaponSprite.spriteName = _characterSprite.spriteName + "_Weapon" + string.Format("{0:00}", index + 1)
+				+ (GameInformationStorage.GetSharedInstance().GetCurrentCharacterWeaponList()[index] > 1000 ? "_C" : "");
 		}
 		else if (type == ItemShopType.Angel)
 		{
@@ -281,29 +284,60 @@ public class MenuSceneManager : MonoBehaviour
 		_missionPanelManager.Open();
 	}
 
+	/// <summary>
+	/// A tap on the hero switches to the other hero; the open panels show the new hero's items.
+	/// </summary>
+	private void ProcessCharacterButton(GameObject sender)
+	{
+		AudioManager.GetSharedInstance().PlaySoundWithName("button");
+		GameInformationStorage gis = GameInformationStorage.GetSharedInstance();
+		gis.SetCurrentCharacterType(gis.GetCurrentCharacterType() == CharacterType.AMOS ? CharacterType.ANDRA : CharacterType.AMOS);
+		InitCharacter();
+		if (_itemShopPanelManager.gameObject.activeSelf)
+			_itemShopPanelManager.SwitchCharacter();
+		if (_skinPanelManager.gameObject.activeSelf)
+			_skinPanelManager.SwitchCharacter();
+	}
+
+	/// <summary>
+	/// The centre panels show one at a time: the open one closes before another opens.
+	/// </summary>
+	private void CloseCenterPanels()
+	{
+		_itemShopPanelManager.Close();
+		_enchantPanelManager.Close();
+		_skinPanelManager.Close();
+		_characterStatusPanelManager.Close();
+		_gameModePanelManager.gameObject.SetActive(false);
+		_dungeonTypePanelManager.Close();
+		_dungeonSelectPanelManager.Close();
+	}
+
 	private void ProcessShopButton(GameObject sender)
 	{
 		AudioManager.GetSharedInstance().PlaySoundWithName("button");
+		CloseCenterPanels();
 		_itemShopPanelManager.Open();
 	}
 
 	private void ProcessSkinButton(GameObject sender)
 	{
 		AudioManager.GetSharedInstance().PlaySoundWithName("button");
+		CloseCenterPanels();
 		_skinPanelManager.Open();
 	}
 
 	private void ProcessStatusButton(GameObject sender)
 	{
 		AudioManager.GetSharedInstance().PlaySoundWithName("button");
+		CloseCenterPanels();
 		_characterStatusPanelManager.Open();
 	}
 
 	private void ProcessGameModeButton(GameObject sender)
 	{
 		// The mode panel plays its own sound.
-		_dungeonTypePanelManager.Close();
-		_dungeonSelectPanelManager.Close();
+		CloseCenterPanels();
 		_gameModePanelManager.Open();
 	}
 

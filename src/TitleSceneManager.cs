@@ -9,7 +9,7 @@ using WebProtocol;
 /// GetUserInfo brings the account's data down. GuestMode becomes "false" when that works; when the
 /// server can't be reached the failure popup shows and the game goes on offline (GuestMode "true").
 /// After at least TITLE_TIME seconds it goes through the loading scene to the prologue on a first
-/// start, else to the menu. Escape opens the exit popup, which holds the title while it is open.
+/// start, else to the menu. Escape opens and closes the exit popup, which holds the title while it is open.
 /// </summary>
 public class TitleSceneManager : MonoBehaviour
 {
@@ -56,10 +56,13 @@ public class TitleSceneManager : MonoBehaviour
 
 	private void Update()
 	{
-		if( Input.GetKeyDown( KeyCode.Escape ) && !_isBackbutton )
+		if( Input.GetKeyDown( KeyCode.Escape ) )
 		{
-			_isBackbutton = true;
-			_adPopupManager.OpenAdPopup( AdPopupManager.ADPopupType.Title );
+			_isBackbutton = !_isBackbutton;
+			if( _isBackbutton )
+				_adPopupManager.OpenAdPopup( AdPopupManager.ADPopupType.Title );
+			else
+				_adPopupManager.Close();
 		}
 
 		if( _isLoginEnded && !_isBackbutton && !_isSceneChanging && Time.time - _startTime >= TITLE_TIME )
@@ -253,6 +256,7 @@ public class TitleSceneManager : MonoBehaviour
 		define.SetDefine( DefineType.StarterPack, data.paidPackage.Contains( AllData.Package.Starter ) ? 1 : 0 );
 		define.SetDefine( DefineType.UpgradePack, data.paidPackage.Contains( AllData.Package.Upgrade ) ? 1 : 0 );
 
+		if( data.lastCharacter > 0 ) gis.SetCurrentCharacterType( (CharacterType)( data.lastCharacter - 1 ) );
 		int equippedAngel = data.lastAngel > 0 ? data.lastAngel - 1 : gis.GetEuipmenetAngel();
 		define.SetDefine( DefineType.Angel, JoinLevels( data.angel, 10, "{0}" ) + ", " + equippedAngel );
 		define.SetDefine( DefineType.Potion, JoinLevels( data.sundries, 10, "{0}" ) );

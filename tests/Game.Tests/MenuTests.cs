@@ -48,11 +48,13 @@ namespace Game.Tests
 			Run("wait 2", "click " + Menu + "PanelDayReward/Button (Confirm)");
 			Assert.False(Shown("PanelDayReward"));
 
-			// A second start the same day: straight to the menu, no reward.
+			// A second start the same day: straight to the menu, no reward, with the server's last hero.
+			Run("click " + Menu + "CharacterPreview/Sprite (Character)");
 			Host.Reset();
 			StartGame();
 			Run("wait 14");
 			Assert.Equal("3.SceneMenu", Host.LoadedLevel);
+			Assert.Equal(CharacterType.AMOS, GIS.GetCurrentCharacterType());
 			Assert.False(Shown("PanelDayReward"));
 			Assert.Equal(2, GIS.GetNumberOfPotions(0));
 		}
@@ -206,6 +208,22 @@ namespace Game.Tests
 
 			Run("click " + Menu + "Camera/AnchorCenter/PanelCharacterStatus/ButtonClose");
 			Assert.False(Shown("Camera/AnchorCenter/PanelCharacterStatus"));
+		}
+
+		[Fact]
+		public void ATapOnTheHeroSwitchesItAndOneCenterPanelShowsAtATime()
+		{
+			OpenMenu();
+			Run("click " + Menu + "Camera/AnchorBottom/Button (Shop)", "click " + Menu + "Camera/AnchorBottom/Button (Skin)", "click " + Menu + "CharacterPreview/Sprite (Character)");
+			Assert.Equal(CharacterType.ANDRA, GIS.GetCurrentCharacterType());
+			Assert.Equal((int)CharacterType.ANDRA, PlayerPrefs.GetInt("CurrentCharacterType"));
+			Assert.Equal("Ch02", Host.Find(Menu + "CharacterPreview/Sprite (Character)").GetComponent<UISprite>().spriteName);
+			Assert.Equal("Andra Weapon Skin", Text("Camera/AnchorCenter/PanelSkin/Label (SkinName)"));
+			Assert.False(Shown("Camera/AnchorCenter/PanelItemShop"));
+
+			Run("click " + Menu + "Camera/AnchorBottom/Button (GameMode)");
+			Assert.False(Shown("Camera/AnchorCenter/PanelSkin"));
+			Assert.True(Shown("Camera/AnchorCenter/PanelGameMode"));
 		}
 
 		[Fact]
