@@ -324,6 +324,7 @@ public class CharacterManager : MonoBehaviour
         }
         // Activated last, after its target, angel and position are set.
         gameObjectPlayer.SetActive(true);
+        GameUIManager.GetSharedInstance().UpdateStatFaces();
     }
 
     public GameObject GetEnemyObjectWithID(int characterID)

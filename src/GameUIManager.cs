@@ -5,7 +5,7 @@ using System.Collections;
 /// Root of the "GameUI" prefab of the game scene. It finds its panels by path (the popups as direct
 /// children, the pause, continue, result, tutorial and ad panels three levels down under
 /// Camera/Anchor, the play HUD under Camera/Anchor/PanelMain) and hands each call of the game to the
-/// panel or label it concerns. The pause button and Escape open the pause panel.
+/// panel or label it concerns. The pause button opens the pause panel; Escape opens the exit popup and closes it.
 /// </summary>
 public class GameUIManager : MonoBehaviour
 {
@@ -105,6 +105,13 @@ public class GameUIManager : MonoBehaviour
 		UIEventListener.Get(transform.FindChild("Camera/Anchor/PanelMain/TopLeftAnchor/Button (Swap)").gameObject).onClick += go => CharacterManager.GetSharedInstance().SwapPlayers();
 	}
 
+	void Start()
+	{
+		// The first wave is under way from the start.
+		if (GameInformationStorage.GetSharedInstance().GetGameType() == Constants.GAME_TYPE.WAVEGAME)
+			RunWaveInfoAction();
+	}
+
 	private void ProcessAttackSpecialButton(GameObject sender, bool isPressed)
 	{
 		if (isPressed)
@@ -121,7 +128,10 @@ public class GameUIManager : MonoBehaviour
 	{
 		if (Input.GetKeyDown(KeyCode.Escape))
 		{
-			OpenPause();
+			if (_isBackbutton)
+				_adPopupManager.SendMessage("ProcessCancelButton", gameObject);
+			else
+				OpenPause(true);
 		}
 
 		if (CharacterManager.GetSharedInstance() != null && CharacterManager.GetSharedInstance().GetPlayerObject() != null)
@@ -139,13 +149,13 @@ public class GameUIManager : MonoBehaviour
 	private void ProcessPauseButton(GameObject sender)
 	{
 		AudioManager.GetSharedInstance().PlaySoundWithName("button");
-		OpenPause();
+		OpenPause(false);
 	}
 
 	/// <summary>
-	/// Stops the game under the pause panel; nothing happens while another panel holds the game.
+	/// Stops the game under the pause panel, or under the exit popup; nothing happens while another panel holds the game.
 	/// </summary>
-	private void OpenPause()
+	private void OpenPause(bool isAdPopup)
 	{
 		if (_isGameOver || _pausePanelManager.gameObject.activeSelf || _continuePanelManager.GetIsActive()
 			|| _adPopupManager.IsActive() || _tutorialManager.gameObject.activeSelf || GameStageManager.GetSharedInstance().GetPauseState())
@@ -154,7 +164,13 @@ public class GameUIManager : MonoBehaviour
 		GameStageManager.GetSharedInstance().SetLastTimeScale(Time.timeScale);
 		GameStageManager.GetSharedInstance().SetPauseState(true);
 		GameStageManager.GetSharedInstance().PauseGame(true);
-		_pausePanelManager.Open();
+		if (isAdPopup)
+		{
+			_isBackbutton = true;
+			_adPopupManager.OpenAdPopup(AdPopupManager.ADPopupType.Play);
+		}
+		else
+			_pausePanelManager.Open();
 	}
 
 	public void EvadeAttack()
@@ -345,14 +361,18 @@ public class GameUIManager : MonoBehaviour
 		{
 			_resultPanelManager.Open();
 		}
+		AdManager.GetSharedInstance().ShowInterstitialAd();
 	}
 
 	/// <summary>
-	/// The face of the hero in play beside its HP bar.
+	/// The face of the hero in play beside its HP bar, and its skill buttons: a skill of level 0 has none usable.
 	/// </summary>
 	public void UpdateStatFaces()
 	{
-		_faceSprite.spriteName = (int)GameInformationStorage.GetSharedInstance().GetCurrentCharacterType() == 0 ? "Ui_PlayerHp01" : "Ui_PlayerHp02";
+		bool isAmos = CharacterManager.GetSharedInstance().GetPlayerObject().GetCharacterType() == CharacterType.AMOS;
+		_faceSprite.spriteName = isAmos ? "Ui_PlayerHp01" : "Ui_PlayerHp02";
+		for (int i = 0; i < 3; i++)
+			transform.FindChild("Camera/Anchor/PanelMain/BottomRightAnchor/Button (Skill" + (i + 1) + ")").GetComponent<UIButton>().isEnabled = GameInformationStorage.GetSharedInstance().GetSkill(isAmos ? i + 3 : i) > 0;
 	}
 
 	/// <summary>

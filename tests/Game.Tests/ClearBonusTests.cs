@@ -15,6 +15,7 @@ namespace Game.Tests
 		/// <summary>A stage (act, slot, difficulty) played and cleared, its result passed, then the clear scene until the gashapon offer.</summary>
 		static void ClearBonus(int stage, int index, DungeonType type)
 		{
+			AdManager.GetSharedInstance();
 			GIS.SetGameType(Constants.GAME_TYPE.STAGEGAME);
 			GIS.SetSelectedDungeonType(type);
 			GIS.SetSelectedDungeonStage(stage);

@@ -136,12 +136,14 @@ namespace Game.Tests
 		public void WaveModeRunsItsWavesOneAfterAnother()
 		{
 			Play(Constants.GAME_TYPE.WAVEGAME);
+			Assert.Equal("Wave Dungeon 1", Host.Find("WaveInfo/Label").GetComponent<UILabel>().text);
 			WalkRight(0.2f);
 			Assert.All(Monsters(0), m => Assert.True(m.IsActive()));
 			Assert.All(Monsters(1), m => Assert.False(m.gameObject.activeSelf));
 
 			Kill(0);
 			Assert.True(Host.Find("WaveInfo").activeSelf);
+			Assert.Equal("Wave Dungeon 2", Host.Find("WaveInfo/Label").GetComponent<UILabel>().text);
 			Assert.All(Monsters(1), m => Assert.True(m.IsActive()));
 
 			Kill(1);

@@ -45,7 +45,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void PauseStopsTheGameResumeGoesOnExitGoesToTheMenu()
+		public void PauseStopsTheGameResumeGoesOnEscapeTogglesTheExitPopupExitGoesToTheMenu()
 		{
 			Play(Constants.GAME_TYPE.STAGEGAME);
 
@@ -55,9 +55,13 @@ namespace Game.Tests
 			Assert.Equal(1f, Time.timeScale);
 			Assert.Equal("", Run("show " + UI + "PanelPause"));
 
-			Run("key Escape");
+			Assert.Contains("\"MENU\"", Run("key Escape", "show " + UI + "PanelAdPopup"));
 			Assert.Equal(0f, Time.timeScale);
-			Run("click " + UI + "PanelPause/Button (exit)", "wait 4");
+			Run("key Escape");
+			Assert.Equal(1f, Time.timeScale);
+			Assert.Equal("", Run("show " + UI + "PanelAdPopup"));
+
+			Run("click " + UI + "PanelMain/TopRightAnchor/Button (Pause)", "click " + UI + "PanelPause/Button (exit)", "wait 4");
 			Assert.Equal("3.SceneMenu", Host.LoadedLevel);
 			Assert.Equal(1f, Time.timeScale);
 		}
@@ -176,7 +180,9 @@ namespace Game.Tests
 			Assert.Contains("[Ui_MoveController]", page);
 			Assert.DoesNotContain("buttonBack", page);
 			for (int i = 0; i < 4; i++) Run("click " + UI + "PanelTutorial/buttonNext");
-			Assert.Contains("[Ui_potion]", Run("show " + UI + "PanelTutorial"));
+			page = Run("show " + UI + "PanelTutorial");
+			Assert.Contains("[Ui_potion]", page);
+			Assert.Contains("Drink a potion", page);
 			Run("click " + UI + "PanelTutorial/buttonClose");
 			Assert.Contains("Label (SkillName)", Run("show " + UI + "PanelTutorial"));
 			Run("click " + UI + "PanelTutorial/buttonNext", "click " + UI + "PanelTutorial/buttonClose");

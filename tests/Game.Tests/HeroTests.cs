@@ -146,6 +146,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void OnlyTheActiveHerosLearntSkillsHaveUsableButtonsAndItsFaceShows()
+		{
+			DefineManager.Instance().SetDefine(DefineType.SkillAndra, "0, 1, 0");
+			Play();
+			Assert.StartsWith("clicked", Run("click Button (Skill1)"));
+			Assert.StartsWith("disabled", Run("click Button (Skill2)"));
+
+			Run("click Button (Swap)");
+			Assert.StartsWith("disabled", Run("click Button (Skill1)"));
+			Assert.StartsWith("clicked", Run("click Button (Skill2)"));
+			Assert.Equal("Ui_PlayerHp02", Host.Find("Sprite (Face)").GetComponent<UISprite>().spriteName);
+		}
+
+		[Fact]
 		public void TheSelectedHeroLeadsWithItsOwnAngel()
 		{
 			Play(CharacterType.ANDRA);
