@@ -35,6 +35,7 @@ public class GameUIManager : MonoBehaviour
 	private GameObject _bossCameraObject;
 	private UISlider _hpBar;
 	private UISprite _faceSprite;
+	private UILabel _timeLabel;
 
 	private bool _isGameOver = false;
 	private bool _isPassingBossScene = false;
@@ -83,6 +84,7 @@ public class GameUIManager : MonoBehaviour
 		_bossCameraObject = transform.FindChild("BossCamera").gameObject;
 		_hpBar = transform.FindChild("Camera/Anchor/PanelMain/TopLeftAnchor/HPBar").GetComponent<UISlider>();
 		_faceSprite = transform.FindChild("Camera/Anchor/PanelMain/TopLeftAnchor/Sprite (Face)").GetComponent<UISprite>();
+		_timeLabel = transform.FindChild("Camera/Anchor/PanelMain/TopAnchor/Label (Time)").GetComponent<UILabel>();
 
 		_missObject.SetActive(false);
 		_warningObject.SetActive(false);
@@ -91,6 +93,7 @@ public class GameUIManager : MonoBehaviour
 		_waveInfoObject.SetActive(false);
 		_bossNameObject.SetActive(false);
 		_bossCameraObject.SetActive(false);
+		_timeLabel.gameObject.SetActive(GameInformationStorage.GetSharedInstance().GetGameType() == Constants.GAME_TYPE.TIMEATTACK);
 
 		UIEventListener.Get(transform.FindChild("Camera/Anchor/PanelMain/TopRightAnchor/Button (Pause)").gameObject).onClick += ProcessPauseButton;
 
@@ -128,6 +131,12 @@ public class GameUIManager : MonoBehaviour
 		{
 			PlayerObject player = CharacterManager.GetSharedInstance().GetPlayerObject();
 			_hpBar.value = player.GetHPMax() > 0 ? (float)player.GetHP() / player.GetHPMax() : 0f;
+		}
+
+		// The time-attack countdown, which also ends the game at its limit.
+		if (_timeLabel.gameObject.activeSelf)
+		{
+			_timeLabel.text = GameStageManager.GetSharedInstance().GetRemainGameTimeStr();
 		}
 	}
 
