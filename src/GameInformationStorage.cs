@@ -873,12 +873,12 @@ public class GameInformationStorage : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Points for the seconds under the mode's standard time; negative when over it.
+	/// Points for the seconds the game in play has run under the mode's standard time; negative when over it.
 	/// </summary>
 	public int GetTimeScore()
 	{
 		int standard = (Constants.GAME_TYPE.TIMEATTACK == _gameType) ? TIME_ATTACK_STANDARD_SECONDS : WAVE_STANDARD_SECONDS;
-		return (standard - _gameTime) * TIME_SCORE_RATE;
+		return (standard - GameStageManager.GetSharedInstance().GetIntegerPlayingTime()) * TIME_SCORE_RATE;
 	}
 
 	/// <summary>
