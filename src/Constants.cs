@@ -91,7 +91,7 @@ public class Constants
 	public static float timeAttackRewardLevelBaseVal = 1f;
 	public static float timeAttackRewardMultipleVal = 0.5f;
 
-	// Reward multiplier by difficulty (Easy, Normal, Hard).
+	// Reward and monster level multiplier by difficulty (Easy, Normal, Hard).
 	public static float[] bonusValOfDifficulty = { 0.7f, 1.2f, 1.5f };
 
 	// Wave and time-attack scores: every game scores at least MinimumScore; a clear adds

@@ -692,12 +692,12 @@ public class GameInformationStorage : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The monster level of a stage (1-45) at the selected difficulty: each difficulty goes on
-	/// from the last stage of the one before.
+	/// The monster level of a stage (1-45) at the selected difficulty: the stage number times the
+	/// difficulty's multiplier, as the clear rewards are scaled.
 	/// </summary>
 	public float GetStageLevel(int stageNumber)
 	{
-		return stageNumber + 45 * (int)_selectedDungeonType;
+		return stageNumber * Constants.bonusValOfDifficulty[(int)_selectedDungeonType];
 	}
 
 	public string GetSelectedFriendID()
