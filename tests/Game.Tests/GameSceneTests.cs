@@ -44,6 +44,23 @@ namespace Game.Tests
 			Host.Wait(1.5f);
 		}
 
+		/// <summary>Plays by input as a player does: walks on while no monster is up, else turns to the nearest, closes in and
+		/// attacks with skills 1 and 2 when they are ready; gives whether the stage was cleared before the hero fell.</summary>
+		static bool PlayToTheEnd()
+		{
+			PlayerObject hero = CharacterManager.GetSharedInstance().GetPlayerObject();
+			for (int i = 0; i < 1000 && !hero.IsDead() && !GameUIManager.GetSharedInstance().GetIsGameOver(); i++)
+			{
+				EnemyObject target = CharacterManager.GetSharedInstance().GetListOfMonsters().Select(m => m.GetComponent<EnemyObject>())
+					.Where(e => e.IsActive() && !e.IsDead()).OrderBy(e => Mathf.Abs(e.transform.position.x - hero.transform.position.x)).FirstOrDefault();
+				if (target == null) { WalkRight(0.15f); continue; }
+				float dx = target.transform.position.x - hero.transform.position.x;
+				Run(dx > 0 ? "touch 250 150" : "touch 50 150", Mathf.Abs(dx) > 1.5f ? "wait 0.2" : "wait 0.02", "release");
+				if (Mathf.Abs(dx) <= 1.5f) Run("click Button (Skill1)", "click Button (Skill2)", "click Button (Attack)", "wait 0.62");
+			}
+			return GameUIManager.GetSharedInstance().GetIsGameOver() && !hero.IsDead();
+		}
+
 		[Fact]
 		public void TheStageLoadsItsDataAndTheFirstSectorSpawnsWithItsEffects()
 		{
@@ -168,6 +185,65 @@ namespace Game.Tests
 			Assert.Equal(8, monsters.Count(m => m.activeSelf));
 			Assert.Equal(1, GameInformationStorage.GetSharedInstance().GetMonsterKillCntForTimeAttack());
 			Assert.StartsWith("[f0ebdc]1:5", GameStageManager.GetSharedInstance().GetRemainGameTimeStr());
+		}
+
+		[Fact]
+		public void AfterTheFirstGroupATapBackStillLetsTheHeroWalkOnToTheNext()
+		{
+			Play(Constants.GAME_TYPE.STAGEGAME);
+			WalkRight(0.3f);
+			Kill(0);
+
+			Run("touch 50 150", "release");
+			WalkRight(5f);
+
+			Assert.All(Monsters(1), m => Assert.True(m.IsActive()));
+		}
+
+		[Fact]
+		public void AHardStageIsClearedByAHeroWithBoughtGear()
+		{
+			// What the easier stages pay for: the fifth weapon and the fourth angel (55,000 gold), enchanted, and skill 2.
+			DefineManager.Instance().SetDefine(DefineType.WeaponAmos, "0001, 0001, 0001, 0001, 0021, 0000, 0000, 0000, 0000, 0000, 4");
+			DefineManager.Instance().SetDefine(DefineType.Angel, "1, 1, 1, 11, 0, 0, 0, 0, 0, 0, 3");
+			DefineManager.Instance().SetDefine(DefineType.SkillAmos, "1, 1, 0");
+			GameInformationStorage.GetSharedInstance().ReloadData();
+			GameInformationStorage.GetSharedInstance().SetSelectedDungeonType(DungeonType.Hard);
+			Play(Constants.GAME_TYPE.STAGEGAME);
+
+			Assert.True(PlayToTheEnd());
+			Assert.True(Host.Find("PanelResult").activeSelf);
+		}
+
+		[Fact]
+		public void TheTimeAttackCountdownIsShownAndEndsTheGameWithItsResult()
+		{
+			Play(Constants.GAME_TYPE.TIMEATTACK);
+			PlayerObject hero = CharacterManager.GetSharedInstance().GetPlayerObject();
+			hero.nHPMax = hero.nHP = 1000000;
+			WalkRight(0.2f);
+			Assert.StartsWith("[f0ebdc]1:59:", Host.Find("Label (Time)").GetComponent<UILabel>().text);
+
+			Host.Wait(120f);
+
+			Assert.True(GameUIManager.GetSharedInstance().GetIsGameOver());
+			Assert.True(Host.Find("TimeAttackScoreTitle").activeSelf);
+		}
+
+		[Fact]
+		public void AWaveGiveUpScoresTheTimeOfItsOwnGame()
+		{
+			Play(Constants.GAME_TYPE.WAVEGAME);
+			WalkRight(0.2f);
+			Host.Wait(120f);
+			Assert.True(GameUIManager.GetSharedInstance().IsShowingContinuePopup());
+
+			Run("click PanelContinue/TweenObject/Button (Main)");
+			for (int i = 0; i < 50 && !Host.Find("PanelGameModeResult").activeSelf; i++) Host.Wait(0.1f);
+			int played = GameStageManager.GetSharedInstance().GetIntegerPlayingTime();
+			Host.Wait(10f);
+
+			Assert.Equal(((300 - played) * 10).ToString("n0"), Host.Find("PanelGameModeResult/Label (TimeScore)").GetComponent<UILabel>().text);
 		}
 
 		[Fact]
