@@ -698,12 +698,12 @@ public class GameInformationStorage : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The monster level of a stage (1-45) at the selected difficulty: each difficulty goes on
-	/// from the last stage of the one before.
+	/// The monster level of a stage (1-45) at the selected difficulty: the stage number times the
+	/// difficulty's multiplier, as the clear rewards are scaled.
 	/// </summary>
 	public float GetStageLevel(int stageNumber)
 	{
-		return stageNumber + 45 * (int)_selectedDungeonType;
+		return stageNumber * Constants.bonusValOfDifficulty[(int)_selectedDungeonType];
 	}
 
 	public string GetSelectedFriendID()
@@ -879,12 +879,12 @@ public class GameInformationStorage : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Points for the seconds under the mode's standard time; negative when over it.
+	/// Points for the seconds the game in play has run under the mode's standard time; negative when over it.
 	/// </summary>
 	public int GetTimeScore()
 	{
 		int standard = (Constants.GAME_TYPE.TIMEATTACK == _gameType) ? TIME_ATTACK_STANDARD_SECONDS : WAVE_STANDARD_SECONDS;
-		return (standard - _gameTime) * TIME_SCORE_RATE;
+		return (standard - GameStageManager.GetSharedInstance().GetIntegerPlayingTime()) * TIME_SCORE_RATE;
 	}
 
 	/// <summary>
