@@ -32,6 +32,7 @@ public class WebApi
 		public DateTime lastAttend;
 		public bool attendRewardDue;
 		public int lastCharacter = 1, lastAngel = 1;
+		public bool registered;		// its data came up once (RegistOldUser or UpdateGuestData)
 		public int gold, blackSoul, redSoul;
 		public int[] clear = new int[3];
 		public bool[] mission = new bool[3];
@@ -163,7 +164,7 @@ public class WebApi
 			return Fail(CODE_BAD_REQUEST, "game_version and platform are required");
 
 		string cookie = Login(request, out UserData user);
-		SaveAllData(request, user);
+		if (!user.registered) SaveAllData(request, user);
 		HttpResponse response = Ok(Missions(user));
 		response.SetCookie = cookie;
 		return response;
@@ -181,6 +182,7 @@ public class WebApi
 	/// <summary>The AllData fields RegistOldUser and UpdateGuestData post; nested tables come as JSON.</summary>
 	static void SaveAllData(HttpRequest request, UserData user)
 	{
+		user.registered = true;
 		user.gold = request.IntField("gold", user.gold);
 		user.blackSoul = request.IntField("blacksoul", user.blackSoul);
 		user.redSoul = request.IntField("redsoul", user.redSoul);
@@ -380,7 +382,8 @@ public class WebApi
 	static readonly float[] _rewardValOfDifficulty = { 0.7f, 1.2f, 1.5f };
 
 	/// <summary>
-	/// Records the clear and draws the reward as the game's guest mode does: gold 75% (25-30), black soul 20%
+	/// Records the stage reached, as the title reads and uploads it (the next one; after the 45th, the next
+	/// difficulty's first), and draws the reward as the game's guest mode does: gold 75% (25-30), black soul 20%
 	/// (10-13), much gold 3% (60-70), red soul 2% (1-10), times the difficulty's multiplier and the stage number.
 	/// </summary>
 	HttpResponse ClearStage(HttpRequest request)
@@ -391,7 +394,8 @@ public class WebApi
 			return Fail(CODE_BAD_REQUEST, "bad stage_level, stage_idx or use_character");
 
 		UserData user = User(request);
-		user.clear[level] = Math.Max(user.clear[level], stage);
+		user.clear[level] = Math.Max(user.clear[level], Math.Min(45, stage + 1));
+		if (stage == 45 && level < 2) user.clear[level + 1] = Math.Max(user.clear[level + 1], 1);
 		user.lastCharacter = character;
 		if (angel >= 1) user.lastAngel = angel;
 		user.blackSoul += Math.Max(0, request.IntField("black_soul"));

@@ -133,5 +133,25 @@ namespace Game.Tests
 			Assert.StartsWith("0003, 0002, 0000", Define(DefineType.WeaponAmos));
 			Assert.Equal(500, GameInformationStorage.GetSharedInstance().GetGold() ^ Constants.davinci);
 		}
+
+		[Fact]
+		public void AFirstStartOnANewDeviceKeepsTheAccountAndTheStageReached()
+		{
+			// An old user's first start registers the account with the device's data; then Easy 1-1 is cleared.
+			DefineManager.Instance().SetDefine(DefineType.WeaponAmos, "0004, 0000, 0000, 0000, 0000, 0000, 0000, 0000, 0000, 0000, 0");
+			UseServer();
+			Boot();
+			Run("wait 9");
+			WebServerManagerInstance.Instance().AsyncProcess(() => { return new WebProtocol.ToServer.ClearStage(); }, (WebProtocol.Response res) => { });
+			Run("wait 1");
+
+			// The same account on a device without saved settings.
+			Host.Reset();
+			PlayerPrefs.DeleteAll();
+			Boot();
+			Assert.Contains("scene 9.SceneLoad", Run("wait 9"));
+			Assert.StartsWith("0004, 0000", Define(DefineType.WeaponAmos));
+			Assert.Equal("2", Define(DefineType.Dungeon_Easy));
+		}
 	}
 }

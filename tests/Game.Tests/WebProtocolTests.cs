@@ -115,7 +115,7 @@ namespace Game.Tests
 			Assert.True(info._characters[1].skin.ContainsKey(1));
 			Assert.False(info._characters[0].skin.ContainsKey(1));
 			Assert.Equal(1, info._data.angel[3]);
-			Assert.Equal(4, info._data.hardClear);
+			Assert.Equal(5, info._data.hardClear);
 			Assert.True(info._data.normalMission);
 			Assert.Equal(Character.Type.Andra, info._data.lastCharacter);
 		}
