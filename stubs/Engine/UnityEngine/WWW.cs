@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.WWW and WWWForm: real HTTP through HttpClient (POST with a form or bytes, GET
-// without). The environment variable GAME_SERVER (e.g. http://127.0.0.1:8080) replaces the scheme, host and
-// port of every URL, so the fixed addresses the game names reach the server stand-in on this machine.
+// without). The environment variable GAME_SERVER (by default http://127.0.0.1:8080) replaces the scheme, host
+// and port of every URL, so the fixed addresses the game names reach the server stand-in on this machine.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -46,11 +46,12 @@ namespace UnityEngine
 			Task.Run(() => Send(request));
 		}
 
-		/// <summary>The URL with its scheme, host and port replaced by GAME_SERVER when that is set.</summary>
+		/// <summary>The URL with its scheme, host and port replaced by GAME_SERVER, or by this machine's port 8080 when that is unset.</summary>
 		public static string Route(string url)
 		{
 			string server = Environment.GetEnvironmentVariable("GAME_SERVER");
-			if (string.IsNullOrEmpty(server) || !Uri.TryCreate(url, UriKind.Absolute, out Uri u)) return url;
+			if (string.IsNullOrEmpty(server)) server = "http://127.0.0.1:8080";
+			if (!Uri.TryCreate(url, UriKind.Absolute, out Uri u)) return url;
 			return server.TrimEnd('/') + u.PathAndQuery;
 		}
 
