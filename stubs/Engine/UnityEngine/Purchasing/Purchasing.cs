@@ -32,7 +32,6 @@ namespace UnityEngine.Purchasing
 		ProductCollection products { get; }
 		void InitiatePurchase(Product product);
 		void InitiatePurchase(string productId);
-		void ConfirmPendingPurchase(Product product);
 	}
 	public interface IStoreListener
 	{
@@ -74,7 +73,6 @@ namespace UnityEngine.Purchasing
 	{
 		readonly List<Product> _products;
 		internal ProductCollection(List<Product> products) { _products = products; }
-		public Product[] all { get { return _products.ToArray(); } }
 		public Product WithID(string id) { return _products.FirstOrDefault(p => p.definition.id == id); }
 	}
 
@@ -137,8 +135,6 @@ namespace UnityEngine.Purchasing
 			Debug.Log("[store] purchase declined " + product.definition.id);
 			_listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
 		}
-
-		public void ConfirmPendingPurchase(Product product) { }
 
 		public T GetExtension<T>() where T : IStoreExtension { return this is T t ? t : default(T); }
 
