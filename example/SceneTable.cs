@@ -116,10 +116,11 @@ namespace Start
 			pad.AddComponent<BoxCollider>().size = new Vector3(200f, 200f, 1f);
 			pad.AddComponent<VirtualPadManager>();
 			// The tutorial points at the eight parts of the play screen its pages show and at the six skill
-			// icons; the results' Next buttons wait hidden until the count is over, the goods shop's spinner until a purchase.
+			// icons, and shows every page's image in its Sprite (InfoImage); the results' Next buttons wait hidden until the count is over, the goods shop's spinner until a purchase.
 			TutorialManager tutorial = ui.transform.Find("Camera/Anchor/PanelTutorial").GetComponent<TutorialManager>();
 			for (int i = 0; i < 8; i++) tutorial.pointSpriteList.Add(tutorial.transform.Find("Point" + i).GetComponent<UISprite>());
 			for (int i = 0; i < 6; i++) tutorial.skillIconSpriteList.Add(tutorial.transform.Find("SkillIcon" + i).GetComponent<UISprite>());
+			tutorial.spriteInfo = tutorial.transform.Find("Sprite (InfoImage)").GetComponent<UISprite>();
 			ui.transform.Find("Camera/Anchor/PanelResult/ButtonNext").gameObject.SetActive(false);
 			ui.transform.Find("Camera/Anchor/PanelGameModeResult/ButtonModeNext").gameObject.SetActive(false);
 			ui.transform.Find("PanelInapp/Progress").gameObject.SetActive(false);

@@ -285,7 +285,9 @@ public class MenuSceneManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A tap on the hero switches to the other hero; the open panels show the new hero's items.
+	/// A tap on the hero switches to the other hero; the open panels show the new hero's items,
+	/// the open status panel the new hero's stats, and the enchant panel, opened for the old
+	/// hero's item, closes.
 	/// </summary>
 	private void ProcessCharacterButton(GameObject sender)
 	{
@@ -297,6 +299,9 @@ public class MenuSceneManager : MonoBehaviour
 			_itemShopPanelManager.SwitchCharacter();
 		if (_skinPanelManager.gameObject.activeSelf)
 			_skinPanelManager.SwitchCharacter();
+		if (_characterStatusPanelManager.IsActive())
+			_characterStatusPanelManager.Open();
+		_enchantPanelManager.Close();
 	}
 
 	/// <summary>

@@ -184,7 +184,9 @@ namespace Game.Tests
 			Assert.Contains("[Ui_potion]", page);
 			Assert.Contains("Drink a potion", page);
 			Run("click " + UI + "PanelTutorial/buttonClose");
-			Assert.Contains("Label (SkillName)", Run("show " + UI + "PanelTutorial"));
+			page = Run("show " + UI + "PanelTutorial");
+			Assert.Contains("Label (SkillName)", page);
+			Assert.DoesNotContain("[Ui_potion]", page);
 			Run("click " + UI + "PanelTutorial/buttonNext", "click " + UI + "PanelTutorial/buttonClose");
 			Assert.Equal("", Run("show " + UI + "PanelTutorial"));
 

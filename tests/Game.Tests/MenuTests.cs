@@ -227,6 +227,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ATapOnTheHeroClosesTheEnchantPanelAndRefillsTheStatusPanel()
+		{
+			PlayerPrefs.SetInt("BlackSoul", 10 ^ Constants.davinci);
+			GIS.ReloadData();
+			OpenMenu();
+			Run("click " + Menu + "Camera/AnchorBottom/Button (Shop)", "click " + Menu + "Camera/AnchorCenter/PanelItemShop/Button (buy)");
+			Assert.True(Shown("Camera/AnchorCenter/PanelEnchant"));
+			Run("click " + Menu + "CharacterPreview/Sprite (Character)");
+			Assert.False(Shown("Camera/AnchorCenter/PanelEnchant"));
+
+			Run("click " + Menu + "Camera/AnchorBottom/Button (Status)", "click " + Menu + "CharacterPreview/Sprite (Character)");
+			Assert.Equal(CharacterType.AMOS, GIS.GetCurrentCharacterType());
+			Assert.Equal(GIS.GetCharacterInformation(CharacterType.AMOS).nAttack.ToString("n0"), Text("Camera/AnchorCenter/PanelCharacterStatus/Label Num/Label (ATK Num)"));
+		}
+
+		[Fact]
 		public void EscapeOpensTheAdPopupAndCancelClosesIt()
 		{
 			MenuSceneManager menu = OpenMenu();
