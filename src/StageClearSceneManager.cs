@@ -138,8 +138,8 @@ public class StageClearSceneManager : MonoBehaviour
 				};
 			}, (WebProtocol.Response res) => {
 				WebProtocol.ToClient.ClearStage item = res as WebProtocol.ToClient.ClearStage;
-				// On any non-zero code the whole request is retried at once, with no limit and no
-				// delay. retryCount is never used.
+				// On any non-zero code the player is told, and the request goes again only when the
+				// notice is confirmed. retryCount is never used.
 				if (item.code == 0) {
 					if (item.rewardType == WebProtocol.ToClient.ClearStage.RewardType.gold) {
 						_currentRewardType = RewardType.GOLD;
@@ -173,9 +173,9 @@ public class StageClearSceneManager : MonoBehaviour
 					// The coroutine is started by name so it can run after the server reply.
 					StartCoroutine("RunBoxRotation");
 				} else {
-					// Because of this retry, no reward is granted and the box never spins until
-					// the server returns success.
-					ClearStage ();
+					// No reward is granted and the box does not spin until the server returns
+					// success.
+					_popupManager.SetPopupType (PopupManager.PopupType.FailedToConnect, (object obj) => ClearStage ());
 				}
 			});
 		} else {

@@ -67,6 +67,31 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void OnlineARefusedClearIsSentAgainOnlyWhenThePlayerConfirms()
+		{
+			GameServer server = UseServer();
+			int sent = 0;
+			bool refuse = true;
+			server.Answered += (request, response) =>
+			{
+				if (request.Path != "play/clear_stage.php") return;
+				System.Threading.Interlocked.Increment(ref sent);
+				if (refuse) response.Body = "{\"code\":9,\"message\":\"maintenance\"}";
+			};
+			Application.LoadLevel("0.SceneLogo");
+			Run("wait 14", "click PrologueSceneManager/Button (skip)", "wait 8");
+
+			ClearBonus(0, 3, DungeonType.Easy);
+			Assert.Equal(1, sent);
+			Assert.Contains("Could not connect", Run("show StageClearSceneManager/PanelPopup(Clone)"));
+
+			refuse = false;
+			Run("click StageClearSceneManager/PanelPopup(Clone)/Button (yes)", "wait 9");
+			Assert.Equal(2, sent);
+			Assert.Contains("Button (ok)", Run("show " + Gasha));
+		}
+
+		[Fact]
 		public void ASpinCostsTwoRedSoulsAndPaysTheMultiplier()
 		{
 			GIS.AddRedSoul(3);
