@@ -210,14 +210,17 @@ public class ClearGashaponManager : MonoBehaviour
         string GoodsType = string.Empty;
         if (selectItemType == BONUS_ITEM_TYPE_GOLD_MINI || selectItemType == BONUS_ITEM_TYPE_GOLD_BIG) {
             GoodsType = listKoreanMessage[1];
+            GameInformationStorage.GetSharedInstance().AddGold(bonusGoodsAmount * (multipleNum - 1));
         }
         else if (selectItemType == BONUS_ITEM_TYPE_BLACK_SOUL) {
             GoodsType = listKoreanMessage[2];
+            GameInformationStorage.GetSharedInstance().AddBlackSoul(bonusGoodsAmount * (multipleNum - 1));
         }
         else if (selectItemType == BONUS_ITEM_TYPE_RED_SOUL) {
             GoodsType = listKoreanMessage[3];
+            GameInformationStorage.GetSharedInstance().AddRedSoul(bonusGoodsAmount * (multipleNum - 1));
         }
-        popupGashapon.transform.FindChild("Label (Info)").GetComponent<UILabel>().text = "[f0ebdc]" + listKoreanMessage[4];
+        popupGashapon.transform.FindChild("Label (Info)").GetComponent<UILabel>().text = "[f0ebdc]" + GoodsType + " " + bonusGoodsAmount * multipleNum + "\n" + listKoreanMessage[4];
         popupGashapon.transform.FindChild("Label (Info)").gameObject.SetActive(true);
         panelNumber.transform.FindChild("Sprite (Ui_Line)").gameObject.SetActive(true);
     }
@@ -232,6 +235,7 @@ public class ClearGashaponManager : MonoBehaviour
             popupGashapon.transform.FindChild("Sprite (Ui_TextLine)").gameObject.SetActive(false);
             popupGashapon.transform.FindChild("Label").gameObject.SetActive(false);
             RedSoulInfo.GetComponentInChildren<UILabel>().text = "[f0ebdc]" + ((GameInformationStorage.GetSharedInstance().GetRedSoul() ^ Constants.davinci) - PRICE_RED_SOUL_GASHA).ToString();
+            GameInformationStorage.GetSharedInstance().UseRedSoul(PRICE_RED_SOUL_GASHA);
             StartCoroutine(RunRoulette());
         }
         else {
@@ -395,14 +399,14 @@ public class ClearGashaponManager : MonoBehaviour
     private void ProcessButtonRestart_1(GameObject sender)
     {
         AudioManager.GetSharedInstance().PlaySoundWithName("button");
-        PostGoodsInfoToServer("http://203.0.113.10/game/CommonTable1111.php", true, false, "ClearGashaponManager.cs -> ProcessButtonRestart_1");
+        PostGoodsInfoToServer("http://203.0.113.10/game/CommonTable1111.php", true, false, callPos: "ClearGashaponManager.cs -> ProcessButtonRestart_1");
         RestartGame();
     }
 
     private void ProcessButtonRestart_2(GameObject sender)
     {
         AudioManager.GetSharedInstance().PlaySoundWithName("button");
-        PostGoodsInfoToServer("http://203.0.113.10/game/CommonTable1111.php", true, true, "ClearGashaponManager.cs -> ProcessButtonRestart_2");
+        PostGoodsInfoToServer("http://203.0.113.10/game/CommonTable1111.php", true, true, callPos: "ClearGashaponManager.cs -> ProcessButtonRestart_2");
         RestartGame();
     }
 
