@@ -181,9 +181,9 @@ public class GameModeResultManager : MonoBehaviour {
 			// Adding seconds to the start time and subtracting it again turns a second count into
 			// a TimeSpan.
 			playTime = GameStageManager.GetSharedInstance().GetGameStartTime().AddSeconds(count) - GameStageManager.GetSharedInstance().GetGameStartTime();
-			// The milliseconds are cut to their first two digits, e.g. 456 becomes 45; values
-			// under 100 are not zero-padded, so 7 shows as 7.
-			millSeconds = (playTime.Milliseconds.ToString().Length > 2) ? playTime.Milliseconds.ToString().Remove(2) : playTime.Milliseconds.ToString();
+			// The milliseconds are padded to three digits and cut to two, e.g. 456 becomes 45
+			// and 7 becomes 00.
+			millSeconds = playTime.Milliseconds.ToString("000").Remove(2);
 			// A zero fraction is shown as 00 to keep the width.
 			millSeconds = ("0" == millSeconds) ? "00" : millSeconds;
 			// Pads single-digit seconds, e.g. 5 seconds shows as :05.
@@ -198,7 +198,7 @@ public class GameModeResultManager : MonoBehaviour {
 		// exact value.
 		playTime = GameStageManager.GetSharedInstance().GetGameStartTime().AddSeconds(time) - GameStageManager.GetSharedInstance().GetGameStartTime();
 		colon = (playTime.Seconds.ToString().Length == 1) ? ":0" : ":";
-		millSeconds = (playTime.Milliseconds.ToString().Length > 2) ? playTime.Milliseconds.ToString().Remove(2) : playTime.Milliseconds.ToString();
+		millSeconds = playTime.Milliseconds.ToString("000").Remove(2);
 		millSeconds = ("0" == millSeconds) ? "00" : millSeconds;
 		timeLabel.text = fontColor + playTime.Minutes + colon + playTime.Seconds + ":" + millSeconds;
 		yield return new WaitForSeconds(0.5f);

@@ -193,9 +193,9 @@ public class ResultPanelManager : MonoBehaviour
             // Adding the seconds to the start time and subtracting it again turns a count in
             // seconds into a TimeSpan.
             playTime = GameStageManager.GetSharedInstance().GetGameStartTime().AddSeconds(count) - GameStageManager.GetSharedInstance().GetGameStartTime();
-            // Only the first two digits of the millisecond value are shown, so 345 ms shows as
-            // "34".
-            millSeconds = playTime.Milliseconds.ToString().Length > 2 ? playTime.Milliseconds.ToString().Remove(2) : playTime.Milliseconds.ToString();
+            // The milliseconds are padded to three digits and cut to two, so 345 ms shows as
+            // "34" and 45 ms as "04".
+            millSeconds = playTime.Milliseconds.ToString("000").Remove(2);
             millSeconds = "0" == millSeconds ? "00" : millSeconds;
             // Pads single-digit seconds: 65.345 seconds shows as "1:05.34". Hours are not shown.
             colon = playTime.Seconds.ToString().Length == 1 ? ":0" : ":";
@@ -207,7 +207,7 @@ public class ResultPanelManager : MonoBehaviour
         AudioManager.GetSharedInstance().StopSoundWithName("Increase_Number");
         playTime = GameStageManager.GetSharedInstance().GetGameStartTime().AddSeconds(time) - GameStageManager.GetSharedInstance().GetGameStartTime();
         colon = playTime.Seconds.ToString().Length == 1 ? ":0" : ":";
-        millSeconds = playTime.Milliseconds.ToString().Length > 2 ? playTime.Milliseconds.ToString().Remove(2) : playTime.Milliseconds.ToString();
+        millSeconds = playTime.Milliseconds.ToString("000").Remove(2);
         millSeconds = "0" == millSeconds ? "00" : millSeconds;
         timeLabel.text = fontColor + playTime.Minutes + colon + playTime.Seconds + "." + millSeconds;
         yield return new WaitForSeconds(0.5f);
