@@ -14,6 +14,7 @@ public class CharacterManager : MonoBehaviour
     private Angel angelSecond;
     private int nRegenPosIndex;
     private List<GameObject> listMonsters = null;
+    private List<GameObject> listRegenPendingMonsters = new List<GameObject>();
     private Ray rayCharacter;
     private RaycastHit hitPoint;
     private int lastKilledMonsterBeforeBoss;
@@ -480,6 +481,8 @@ public class CharacterManager : MonoBehaviour
 
     IEnumerator RegenNextMonsterAtTimeAttackMode(int monstersTurn, float spawnEffectTime)
     {
+        // Kept by object: a kill during the wait below shifts the list's indices.
+        GameObject monster = listMonsters[monstersTurn];
         // Before each respawn the monster's spawn point moves to the next time-attack regen
         // position.
         listMonsters[monstersTurn].GetComponent<EnemyObject>().SetSpawnPosition(GameStageManager.GetSharedInstance().GetGameStageDataObject().GetTimeAttackMonsterPositionDictionary()[GetRegenMonsterPosisionIndex(GameStageManager.GetSharedInstance().GetGameStageDataObject().GetTimeAttackMonsterPositionDictionary().Count - 1)].position);
@@ -490,15 +493,17 @@ public class CharacterManager : MonoBehaviour
         {
             EffectManager.GetSharedInstance().ShowEffectWithTypeAndPosition(listMonsters[monstersTurn].GetComponent<EnemyObject>().GetSpawnEffect(), listMonsters[monstersTurn].GetComponent<EnemyObject>().GetSpawnPosition() , -1);
             PlaySpawnMonsterSound(listMonsters[monstersTurn].GetComponent<EnemyObject>().GetMonsterType());
+            listRegenPendingMonsters.Add(monster);
             yield return new WaitForSeconds(Mathf.Abs(spawnEffectTime));
-            listMonsters[monstersTurn].SetActive(true);
+            listRegenPendingMonsters.Remove(monster);
+            monster.SetActive(true);
         }
         else
         {
             listMonsters[monstersTurn].SetActive(true);
             yield return new WaitForSeconds(spawnEffectTime);
-            EffectManager.GetSharedInstance().ShowEffectWithTypeAndPosition(listMonsters[monstersTurn].GetComponent<EnemyObject>().GetSpawnEffect(), listMonsters[monstersTurn].GetComponent<EnemyObject>().GetSpawnPosition(), -1);
-            PlaySpawnMonsterSound(listMonsters[monstersTurn].GetComponent<EnemyObject>().GetMonsterType());
+            EffectManager.GetSharedInstance().ShowEffectWithTypeAndPosition(monster.GetComponent<EnemyObject>().GetSpawnEffect(), monster.GetComponent<EnemyObject>().GetSpawnPosition(), -1);
+            PlaySpawnMonsterSound(monster.GetComponent<EnemyObject>().GetMonsterType());
 
             //몬스터가 등장하고 fSpawnEffectTime후에 스폰이펙트가 나타난다.
         }
@@ -545,11 +550,11 @@ public class CharacterManager : MonoBehaviour
             else
             {
                 // Only the first nine list entries, or fewer if the list is shorter, are checked,
-                // so at most nine monsters are respawned per kill. Entries that are already active
-                // are left alone.
+                // so at most nine monsters are respawned per kill. Entries that are already active,
+                // or still waiting out their spawn delay, are left alone.
                 for (int i = 0; i < (listMonsters.Count < 9 ? listMonsters.Count : 9); i++)
                 {
-                    if (!listMonsters[i].activeSelf)
+                    if (!listMonsters[i].activeSelf && !listRegenPendingMonsters.Contains(listMonsters[i]))
                     {
                         RegenMonsterInTimeAttack(i);
                     }

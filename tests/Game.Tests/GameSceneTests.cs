@@ -190,6 +190,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TwoTimeAttackKillsAtOnceStillBringInTheDelayedBoss()
+		{
+			Play(Constants.GAME_TYPE.TIMEATTACK);
+			WalkRight(0.2f);
+			List<GameObject> monsters = CharacterManager.GetSharedInstance().GetListOfMonsters();
+
+			monsters.Where(m => m.activeSelf).Take(2).Select(m => m.GetComponent<EnemyObject>()).ToList().ForEach(Kill);
+			Host.Wait(2f);
+
+			Assert.Equal(7, monsters.Count);
+			Assert.All(monsters, m => Assert.True(m.activeSelf));
+		}
+
+		[Fact]
 		public void AfterTheFirstGroupATapBackStillLetsTheHeroWalkOnToTheNext()
 		{
 			Play(Constants.GAME_TYPE.STAGEGAME);
