@@ -138,7 +138,7 @@ public class CharacterManager : MonoBehaviour
                     characterObjectObject.SetCharacterStats(andra.nAttack, andra.nHP, andra.nEvasion, andra.nCritical, andra.nCriticalDamage, GIS.GetEuipmenetWeapon(CharacterType.ANDRA), GIS.GetWeaponList(CharacterType.ANDRA)[GIS.GetEuipmenetWeapon(CharacterType.ANDRA)], GIS.GetCurrentPetType(), (int)DefineManager.Instance().GetDefine(DefineType.SkinsAndraCharacter));
                     characterObjectObject.SetNickname(GIS.GetUserRalladorNickname());
                     characterObjectObject.InitSkillCoolTime(GIS.GetAndraSkillList()[0], GIS.GetAndraSkillList()[1], GIS.GetAndraSkillList()[2]);
-                    GIS.SetSecondPlayerSkills(GIS.GetAmosSkillList()[0], GIS.GetAmosSkillList()[1], GIS.GetAmosSkillList()[2]); // For Causion: multi
+                    GIS.SetSecondPlayerSkills(GIS.GetAndraSkillList()[0], GIS.GetAndraSkillList()[1], GIS.GetAndraSkillList()[2]); // For Causion: multi
                     GIS.SetPlayerSecond(characterObjectObject);
 
                     InitAngel(GIS.GetEuipmenetAngel(), characterObject.transform, characterID == 0, characterID == 0, false);

@@ -835,6 +835,11 @@ public class GameInformationStorage : MonoBehaviour {
 		_firstPlayerSkills[2] = skill3;
 	}
 
+	public int GetFirstPlayerSkillLevel(int index)
+	{
+		return _firstPlayerSkills[index];
+	}
+
 	public void SetSecondPlayerSkills(int skill1, int skill2, int skill3)
 	{
 		_secondPlayerSkills[0] = skill1;

@@ -1358,7 +1358,8 @@ public class PlayerObject : MonoBehaviour
 									if(0 == nCharacterType)
 									{
 										// "Player1" reads this device's own skill levels from GIS;
-										// any other name uses the second player's levels.
+										// any other name uses the levels stored for its hero, the
+										// first player's for Amos and the second player's for Andra.
 										if("Player1" == stringName)
 										{
 											// Skill bonus is a percentage: per-level damage times
@@ -1371,7 +1372,7 @@ public class PlayerObject : MonoBehaviour
 										}
 										else
 										{
-											int skillLevelBonus = (int)(Constants.amosSkillLevelDamage[nAttackType] * GIS.GetSecondPlayerSkillLevel(nAttackType) + Constants.skillBaseDamage[nAttackType + 3]);
+											int skillLevelBonus = (int)(Constants.amosSkillLevelDamage[nAttackType] * GIS.GetFirstPlayerSkillLevel(nAttackType) + Constants.skillBaseDamage[nAttackType + 3]);
 											characterDamage = (int)(characterDamage * (skillLevelBonus * 0.01f)) + Random.Range(0, 21) - 10;
 										}
 									}

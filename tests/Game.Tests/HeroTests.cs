@@ -170,5 +170,15 @@ namespace Game.Tests
 			Assert.Equal(CharacterType.ANDRA, Hero.GetCharacterType());
 			Assert.True(Mathf.Abs(angel.transform.position.x - Hero.transform.position.x) < 1f);
 		}
+
+		[Fact]
+		public void TheOtherHeroKeepsItsOwnSkillLevels()
+		{
+			DefineManager.Instance().SetDefine(DefineType.SkillAmos, "3, 0, 0");
+			DefineManager.Instance().SetDefine(DefineType.SkillAndra, "1, 2, 0");
+			Play();
+
+			Assert.Equal(2, GameInformationStorage.GetSharedInstance().GetSecondPlayerSkillLevel(1));
+		}
 	}
 }
