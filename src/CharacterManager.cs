@@ -184,7 +184,7 @@ public class CharacterManager : MonoBehaviour
 
     /// <summary>
     /// Only non-enemy angels are stored. The main-character angel goes to angelFirst and any other
-    /// to angelSecond. An enemy angel is created but not kept here.
+    /// to angelSecond. An enemy angel follows its target but is not kept here.
     /// </summary>
     private void InitAngel(int angelType, Transform targetTransform, bool angelActivation, bool areMainCharacter, bool areEnemyCharacter)
     {
@@ -203,6 +203,10 @@ public class CharacterManager : MonoBehaviour
                 angelSecond = angelObject.GetComponent<Angel>();
                 angelSecond.SetTargetTransform(targetTransform);
             }
+        }
+        else
+        {
+            angelObject.GetComponent<Angel>().SetTargetTransform(targetTransform);
         }
     }
 
@@ -843,8 +847,8 @@ public class CharacterManager : MonoBehaviour
         {
             if (monsters.activeSelf == false)   continue;
 
-            if ((Camera.main.WorldToScreenPoint(monsters.transform.localPosition).x - Screen.width * 0.5f) <= -Screen.width * 0.5f 
-                && (Camera.main.WorldToScreenPoint(monsters.transform.localPosition).x - Screen.width * 0.5f) >= Screen.width * 0.5f)     continue;
+            if ((Camera.main.WorldToScreenPoint(monsters.transform.localPosition).x - Screen.width * 0.5f) > -Screen.width * 0.5f 
+                && (Camera.main.WorldToScreenPoint(monsters.transform.localPosition).x - Screen.width * 0.5f) < Screen.width * 0.5f)     continue;
 
             unvisibleMonsterList.Add(monsters);
         }

@@ -204,6 +204,29 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void OnlyMonstersOffTheScreenCountAsUnseen()
+		{
+			Play(Constants.GAME_TYPE.STAGEGAME);
+			WalkRight(0.3f);
+			List<EnemyObject> group = Monsters(0);
+			group[0].transform.position = new Vector3(-3, 0, 0);
+
+			Assert.Equal(new[] { group[0].gameObject }, CharacterManager.GetSharedInstance().GetUnvisibleMonsterList());
+		}
+
+		[Fact]
+		public void InAMultiplayerGameTheOpponentsAngelFollowsIt()
+		{
+			GameInformationStorage.GetSharedInstance().SetEnemyPlayerStatus(new EnemyPlayerStatus { characterType = 1, nHp = 100, angelatk = 1, skill = new int[6], angel = 5 });
+			Play(Constants.GAME_TYPE.STAGEGAME);
+			CharacterManager.GetSharedInstance().SetEnemyPlayerTransform("{\"0\":{\"x\":6,\"y\":0,\"z\":0,\"rx\":0,\"ry\":0,\"rz\":0,\"rw\":1}}");
+			Host.Wait(3f);
+
+			Assert.True(Host.Find("EnemyAndra(Clone)").transform.position.x > 5f);
+			Assert.True(Mathf.Abs(Host.Find("Angel5(Clone)").transform.position.x - Host.Find("EnemyAndra(Clone)").transform.position.x) < 1f);
+		}
+
+		[Fact]
 		public void AfterTheFirstGroupATapBackStillLetsTheHeroWalkOnToTheNext()
 		{
 			Play(Constants.GAME_TYPE.STAGEGAME);
