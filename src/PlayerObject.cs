@@ -216,7 +216,7 @@ public class PlayerObject : MonoBehaviour
 	public void InitCharacter(CharacterType type)
 	{
 		_characterType = type;
-		nCharacterType = 0 == (int)_characterType ? 1 : 1;
+		nCharacterType = 0 == (int)_characterType ? 0 : 1;
 		
 		InitAttackObjects();
 		InitSkillObjects();
@@ -1189,7 +1189,7 @@ public class PlayerObject : MonoBehaviour
 							fSlidingAttackDistanceAlreadyMovedX += movedX;
 						}
 
-						if(fSlidingAttackDistanceZ != fSlidingAttackDistanceAlreadyMovedZ)
+						if(Mathf.Abs(fSlidingAttackDistanceZ) > Mathf.Abs(fSlidingAttackDistanceAlreadyMovedZ))
 						{
 							movedZ = fSlidingAttackDistanceZ * factor - fSlidingAttackDistanceAlreadyMovedZ;
 							fSlidingAttackDistanceAlreadyMovedZ += movedZ;

@@ -180,5 +180,34 @@ namespace Game.Tests
 
 			Assert.Equal(2, GameInformationStorage.GetSharedInstance().GetSecondPlayerSkillLevel(1));
 		}
+
+		[Fact]
+		public void InitCharacterShowsTheFirstHeroTypesLeftWeapon()
+		{
+			Play();
+			GameObject amos = (GameObject)Object.Instantiate(Resources.Load("Characters/Amos"));
+			GameObject blade = new GameObject("W01_Blade");
+			blade.transform.parent = amos.transform.Find("L_W_bone_001");
+			blade.SetActive(false);
+			PlayerObject player = amos.GetComponent<PlayerObject>();
+
+			player.InitCharacter(CharacterType.AMOS);
+			player.SetCharacterStats(10, 100, 0, 0, 0, 0, 1, 0, 0);
+
+			Assert.True(blade.activeSelf);
+		}
+
+		[Fact]
+		public void AnAttackSlideKeepsTheHeroOnItsLine()
+		{
+			Play();
+			// A stage whose ground reaches far in depth.
+			Host.Find("Ground").GetComponent<BoxCollider>().size = new Vector3(1000f, 1f, 400f);
+
+			Run("click Button (Attack)", "wait 0.5");
+
+			Assert.True(Hero.transform.position.x > 0.1f);
+			Assert.Equal(0f, Hero.transform.position.z, 1);
+		}
 	}
 }
