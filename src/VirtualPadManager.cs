@@ -146,11 +146,11 @@ public class VirtualPadManager : MonoBehaviour {
 			// The distance vector is normalised to unit length. For example, (3, 4) gives (0.6,
 			// 0.8).
 			distance = new Vector2(deltaY / scale, deltaX / scale);
+			direction = DIRECTION.DIRECTION_RIGHT;
 		}
 
 		/* Set Direction */
-		direction = DIRECTION.DIRECTION_RIGHT;
-		// Any angle of 45 or less, including the -1 axis marker, leaves direction as RIGHT.
+		// Any angle from 0 to 45 leaves direction as RIGHT; the -1 axis marker keeps the direction set above.
 		if ( 45f < angle ) {
 			if ( 135f > angle ) {
 				direction = DIRECTION.DIRECTION_UP;
@@ -426,9 +426,9 @@ public class VirtualPadManager : MonoBehaviour {
 
 			float scale = Mathf.Sqrt(deltaX * deltaX + deltaY * deltaY);
 			distance = new Vector2(deltaX / scale, deltaY / scale);
+			direction = DIRECTION.DIRECTION_RIGHT;
 		}
 
-		direction = DIRECTION.DIRECTION_RIGHT;
 		if ( 45f < angle ) {
 			if ( 135f > angle ) {
 				direction = DIRECTION.DIRECTION_UP;
