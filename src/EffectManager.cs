@@ -319,7 +319,7 @@ public class EffectManager : MonoBehaviour {
 			
 			gameEffectSoundData.effectType = int.Parse(node.Attributes["EffectType"].Value);
 			gameEffectSoundData.soundType = int.Parse(node.Attributes["SoundType"].Value);
-			gameEffectSoundData.beginTime = float.Parse(node.Attributes["BeginTime"].Value);
+			gameEffectSoundData.beginTime = float.Parse(node.Attributes["BeginTime"].Value, System.Globalization.CultureInfo.InvariantCulture);
 						
 			gameEffectSoundInfoList.Add(gameEffectSoundData);
 		}

@@ -108,9 +108,9 @@ public class SoundEffectManager : MonoBehaviour {
 					TimeInformation timeInfo = new TimeInformation();
 					
 					// BeginTime and AnimationSound are required on each sound node. A missing or
-					// unparsable value throws and stops the load. float.Parse follows the device's
-					// current culture.
-					timeInfo.fBeginTime = float.Parse(sound.Attributes["BeginTime"].Value);
+					// unparsable value throws and stops the load. BeginTime is read with dot decimals
+					// whatever the device's culture.
+					timeInfo.fBeginTime = float.Parse(sound.Attributes["BeginTime"].Value, System.Globalization.CultureInfo.InvariantCulture);
 					timeInfo.nAnimationSound = int.Parse(sound.Attributes["AnimationSound"].Value);
 					animationInfo.listSoundEffectTime.Add(timeInfo);
 				}

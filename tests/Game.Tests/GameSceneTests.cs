@@ -227,6 +227,26 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void EffectAndAnimationSoundTimesReadDotDecimalsUnderACommaCulture()
+		{
+			System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+			System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+			try
+			{
+				Play(Constants.GAME_TYPE.STAGEGAME);
+				Assert.Equal(0.6f, SoundEffectManager.GetSharedInstance().GetSoundEffectInformationDictionary()["Amos"].listAnimation[0].listSoundEffectTime[1].fBeginTime);
+
+				EffectManager.GetSharedInstance().ShowEffectWithTypeAndPosition(5, Vector3.zero);
+				Host.Wait(0.2f);
+				Assert.NotNull(Host.Find("Effect5(Clone)").GetComponent<AudioSource>().clip);
+			}
+			finally
+			{
+				System.Globalization.CultureInfo.CurrentCulture = culture;
+			}
+		}
+
+		[Fact]
 		public void AfterTheFirstGroupATapBackStillLetsTheHeroWalkOnToTheNext()
 		{
 			Play(Constants.GAME_TYPE.STAGEGAME);
