@@ -133,6 +133,7 @@ public class PausePanelManager : MonoBehaviour
             Time.timeScale = GameStageManager.GetSharedInstance().GetLastTimeScale()																				;
             GameStageManager.GetSharedInstance().SetPauseState(false)																								;
             GameStageManager.GetSharedInstance().PauseGame(false)																									;
+            _isActive = false                                                                                                                                   ;
             this.gameObject.SetActive(false)                                                                                                                    ;
         }
 	}

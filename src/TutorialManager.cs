@@ -200,6 +200,10 @@ public class TutorialManager : MonoBehaviour
 				pointSpriteList[5].spriteName = "Ui_PlayerHp02";
 			}
 
+			// Highlights the skill's icon and the HP bar by restoring their saved depths.
+			skillIconSpriteList[tutorialTargetSkillIndexList[currentTutorialIndex]].depth = skillIconSpriteDepthList[tutorialTargetSkillIndexList[currentTutorialIndex]];
+			pointSpriteList[5].depth = pointSpriteDepthList[5];
+
 			labelInfo.text = "[f0ebdc]" + ScriptManager.Instance.GetLabel(180 + tutorialTargetSkillIndexList[currentTutorialIndex]);
 		}
 		else

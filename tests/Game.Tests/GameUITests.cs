@@ -54,6 +54,7 @@ namespace Game.Tests
 			Run("click " + UI + "PanelPause/Button (resume)", "wait 1");
 			Assert.Equal(1f, Time.timeScale);
 			Assert.Equal("", Run("show " + UI + "PanelPause"));
+			Assert.False(Host.Find(UI + "PanelPause").GetComponent<PausePanelManager>().IsActive());
 
 			Assert.Contains("\"MENU\"", Run("key Escape", "show " + UI + "PanelAdPopup"));
 			Assert.Equal(0f, Time.timeScale);
@@ -187,6 +188,8 @@ namespace Game.Tests
 			page = Run("show " + UI + "PanelTutorial");
 			Assert.Contains("Label (SkillName)", page);
 			Assert.DoesNotContain("[Ui_potion]", page);
+			Assert.True(Host.Find(UI + "PanelTutorial/SkillIcon0").GetComponent<UISprite>().depth >= 0);
+			Assert.True(Host.Find(UI + "PanelTutorial/Point5").GetComponent<UISprite>().depth >= 0);
 			Run("click " + UI + "PanelTutorial/buttonNext", "click " + UI + "PanelTutorial/buttonClose");
 			Assert.Equal("", Run("show " + UI + "PanelTutorial"));
 
