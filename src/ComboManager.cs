@@ -27,10 +27,9 @@ public class ComboManager : MonoBehaviour {
 	
 	public void IncreaseComboCount(int Count, int DamageBonus, string SpriteNamae)
     {
-		// Both timers restart only when the popup becomes visible. Later hits restart just the
-		// coroutine below.
+		// Every hit restarts the frame timer here and the coroutine below.
+		_lifeTimer = 10.0f;
 		if(gameObject.activeInHierarchy == false){
-			_lifeTimer = 10.0f;
 			_isActive = true;
 			this.gameObject.SetActive(true);
 		}
@@ -94,8 +93,7 @@ public class ComboManager : MonoBehaviour {
 
 	void Update()
 	{
-		// The frame timer here hides the popup 10 s after it opens, even while hits keep coming.
-		// This is independent of the coroutine, which is reset on each hit.
+		// The frame timer here hides the popup 10 s after the last hit, as the coroutine does.
 		if (_isActive) {
 			_lifeTimer -= Time.deltaTime;
 

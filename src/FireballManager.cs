@@ -63,9 +63,8 @@ public class FireballManager : MonoBehaviour
 
 		// calculate the per frame movement
 		Vector3 direction = fTarget - fPosition;
-		// Normalizing fails when shooter and target share x and z: magnitude is zero, so the
-		// direction becomes NaN and the fireball never moves sensibly.
-		direction /= direction.magnitude;
+		// When shooter and target share x and z the direction is zero, so the fireball stays put.
+		direction = direction.normalized;
 		// Per-frame step is unit direction times speed over 30; e.g. speed 3 moves 0.1 units each
 		// frame, so pace depends on frame rate.
 		tFireball.speed = direction / 30 * speed;
