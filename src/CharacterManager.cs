@@ -14,6 +14,7 @@ public class CharacterManager : MonoBehaviour
     private Angel angelSecond;
     private int nRegenPosIndex;
     private List<GameObject> listMonsters = null;
+    private List<GameObject> listRegenPendingMonsters = new List<GameObject>();
     private Ray rayCharacter;
     private RaycastHit hitPoint;
     private int lastKilledMonsterBeforeBoss;
@@ -137,7 +138,7 @@ public class CharacterManager : MonoBehaviour
                     characterObjectObject.SetCharacterStats(andra.nAttack, andra.nHP, andra.nEvasion, andra.nCritical, andra.nCriticalDamage, GIS.GetEuipmenetWeapon(CharacterType.ANDRA), GIS.GetWeaponList(CharacterType.ANDRA)[GIS.GetEuipmenetWeapon(CharacterType.ANDRA)], GIS.GetCurrentPetType(), (int)DefineManager.Instance().GetDefine(DefineType.SkinsAndraCharacter));
                     characterObjectObject.SetNickname(GIS.GetUserRalladorNickname());
                     characterObjectObject.InitSkillCoolTime(GIS.GetAndraSkillList()[0], GIS.GetAndraSkillList()[1], GIS.GetAndraSkillList()[2]);
-                    GIS.SetSecondPlayerSkills(GIS.GetAmosSkillList()[0], GIS.GetAmosSkillList()[1], GIS.GetAmosSkillList()[2]); // For Causion: multi
+                    GIS.SetSecondPlayerSkills(GIS.GetAndraSkillList()[0], GIS.GetAndraSkillList()[1], GIS.GetAndraSkillList()[2]); // For Causion: multi
                     GIS.SetPlayerSecond(characterObjectObject);
 
                     InitAngel(GIS.GetEuipmenetAngel(), characterObject.transform, characterID == 0, characterID == 0, false);
@@ -183,7 +184,7 @@ public class CharacterManager : MonoBehaviour
 
     /// <summary>
     /// Only non-enemy angels are stored. The main-character angel goes to angelFirst and any other
-    /// to angelSecond. An enemy angel is created but not kept here.
+    /// to angelSecond. An enemy angel follows its target but is not kept here.
     /// </summary>
     private void InitAngel(int angelType, Transform targetTransform, bool angelActivation, bool areMainCharacter, bool areEnemyCharacter)
     {
@@ -202,6 +203,10 @@ public class CharacterManager : MonoBehaviour
                 angelSecond = angelObject.GetComponent<Angel>();
                 angelSecond.SetTargetTransform(targetTransform);
             }
+        }
+        else
+        {
+            angelObject.GetComponent<Angel>().SetTargetTransform(targetTransform);
         }
     }
 
@@ -480,6 +485,8 @@ public class CharacterManager : MonoBehaviour
 
     IEnumerator RegenNextMonsterAtTimeAttackMode(int monstersTurn, float spawnEffectTime)
     {
+        // Kept by object: a kill during the wait below shifts the list's indices.
+        GameObject monster = listMonsters[monstersTurn];
         // Before each respawn the monster's spawn point moves to the next time-attack regen
         // position.
         listMonsters[monstersTurn].GetComponent<EnemyObject>().SetSpawnPosition(GameStageManager.GetSharedInstance().GetGameStageDataObject().GetTimeAttackMonsterPositionDictionary()[GetRegenMonsterPosisionIndex(GameStageManager.GetSharedInstance().GetGameStageDataObject().GetTimeAttackMonsterPositionDictionary().Count - 1)].position);
@@ -490,15 +497,17 @@ public class CharacterManager : MonoBehaviour
         {
             EffectManager.GetSharedInstance().ShowEffectWithTypeAndPosition(listMonsters[monstersTurn].GetComponent<EnemyObject>().GetSpawnEffect(), listMonsters[monstersTurn].GetComponent<EnemyObject>().GetSpawnPosition() , -1);
             PlaySpawnMonsterSound(listMonsters[monstersTurn].GetComponent<EnemyObject>().GetMonsterType());
+            listRegenPendingMonsters.Add(monster);
             yield return new WaitForSeconds(Mathf.Abs(spawnEffectTime));
-            listMonsters[monstersTurn].SetActive(true);
+            listRegenPendingMonsters.Remove(monster);
+            monster.SetActive(true);
         }
         else
         {
             listMonsters[monstersTurn].SetActive(true);
             yield return new WaitForSeconds(spawnEffectTime);
-            EffectManager.GetSharedInstance().ShowEffectWithTypeAndPosition(listMonsters[monstersTurn].GetComponent<EnemyObject>().GetSpawnEffect(), listMonsters[monstersTurn].GetComponent<EnemyObject>().GetSpawnPosition(), -1);
-            PlaySpawnMonsterSound(listMonsters[monstersTurn].GetComponent<EnemyObject>().GetMonsterType());
+            EffectManager.GetSharedInstance().ShowEffectWithTypeAndPosition(monster.GetComponent<EnemyObject>().GetSpawnEffect(), monster.GetComponent<EnemyObject>().GetSpawnPosition(), -1);
+            PlaySpawnMonsterSound(monster.GetComponent<EnemyObject>().GetMonsterType());
 
             //몬스터가 등장하고 fSpawnEffectTime후에 스폰이펙트가 나타난다.
         }
@@ -545,11 +554,11 @@ public class CharacterManager : MonoBehaviour
             else
             {
                 // Only the first nine list entries, or fewer if the list is shorter, are checked,
-                // so at most nine monsters are respawned per kill. Entries that are already active
-                // are left alone.
+                // so at most nine monsters are respawned per kill. Entries that are already active,
+                // or still waiting out their spawn delay, are left alone.
                 for (int i = 0; i < (listMonsters.Count < 9 ? listMonsters.Count : 9); i++)
                 {
-                    if (!listMonsters[i].activeSelf)
+                    if (!listMonsters[i].activeSelf && !listRegenPendingMonsters.Contains(listMonsters[i]))
                     {
                         RegenMonsterInTimeAttack(i);
                     }
@@ -838,8 +847,8 @@ public class CharacterManager : MonoBehaviour
         {
             if (monsters.activeSelf == false)   continue;
 
-            if ((Camera.main.WorldToScreenPoint(monsters.transform.localPosition).x - Screen.width * 0.5f) <= -Screen.width * 0.5f 
-                && (Camera.main.WorldToScreenPoint(monsters.transform.localPosition).x - Screen.width * 0.5f) >= Screen.width * 0.5f)     continue;
+            if ((Camera.main.WorldToScreenPoint(monsters.transform.localPosition).x - Screen.width * 0.5f) > -Screen.width * 0.5f 
+                && (Camera.main.WorldToScreenPoint(monsters.transform.localPosition).x - Screen.width * 0.5f) < Screen.width * 0.5f)     continue;
 
             unvisibleMonsterList.Add(monsters);
         }
