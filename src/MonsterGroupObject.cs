@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 public class SkinnedMeshRendererWithRimColor
 {
@@ -155,7 +156,7 @@ public class GameStageDataObject
 					// Position attributes are split on single spaces, so doubled spaces yield
 					// empty parts and float.Parse throws.
 					string [] positions = xmlElement1.Attributes["position"].Value.Split(" ".ToCharArray());
-					Vector3   position	= new Vector3(float.Parse(positions[0]), float.Parse(positions[1]), float.Parse(positions[2]));
+					Vector3   position	= new Vector3(float.Parse(positions[0], CultureInfo.InvariantCulture), float.Parse(positions[1], CultureInfo.InvariantCulture), float.Parse(positions[2], CultureInfo.InvariantCulture));
 					monsterObject.position = position;
 
 					string stringName		= xmlElement1.Attributes["name"].Value;
@@ -166,7 +167,7 @@ public class GameStageDataObject
 					{
 						if( null != xmlElement1.Attributes["level"] )
 						{
-							float fLevel		= float.Parse(xmlElement1.Attributes["level"].Value);
+							float fLevel		= float.Parse(xmlElement1.Attributes["level"].Value, CultureInfo.InvariantCulture);
 							monsterObject.fLevel	= fLevel;
 						}
 					}
@@ -201,7 +202,7 @@ public class GameStageDataObject
 						// for DeathEffectTime.
 						if(null != xmlElement1.Attributes["SpawnEffectTime"])
 						{
-							float fEffectTime = float.Parse(xmlElement1.Attributes["SpawnEffectTime"].Value);
+							float fEffectTime = float.Parse(xmlElement1.Attributes["SpawnEffectTime"].Value, CultureInfo.InvariantCulture);
 							monsterObject.fSpawnEffectTime = fEffectTime;
 						}
 					}
@@ -212,7 +213,7 @@ public class GameStageDataObject
 						
 						if(null != xmlElement1.Attributes["DeathEffectTime"])
 						{
-							float fEffectTime = float.Parse(xmlElement1.Attributes["DeathEffectTime"].Value);
+							float fEffectTime = float.Parse(xmlElement1.Attributes["DeathEffectTime"].Value, CultureInfo.InvariantCulture);
 							monsterObject.fDeathEffectTime = fEffectTime;
 						}
 					}
@@ -238,7 +239,7 @@ public class GameStageDataObject
 						//! Attributes안에 시간 정보가 명시되어 있으면 강제 소환 시간으로 지정
 						if(null != xmlElement1.Attributes["time"])
 						{
-							float fTime = float.Parse(xmlElement1.Attributes["time"].Value);
+							float fTime = float.Parse(xmlElement1.Attributes["time"].Value, CultureInfo.InvariantCulture);
 							monsterObject.fTime = fTime;
 						}
 					}
@@ -303,8 +304,8 @@ public class GameStageDataObject
 					string [] beginPositions = xmlElement1.Attributes["begin"].Value.Split(" ".ToCharArray());
 					string [] endpostions    = xmlElement1.Attributes["end"].Value.Split(" ".ToCharArray());
 					
-					float fPositionBegin      = float.Parse(beginPositions[0]);
-					float fPositionEnd      = float.Parse(endpostions[0]);
+					float fPositionBegin      = float.Parse(beginPositions[0], CultureInfo.InvariantCulture);
+					float fPositionEnd      = float.Parse(endpostions[0], CultureInfo.InvariantCulture);
 					
 					// Begin and end are swapped when reversed, so positionBegin is never greater
 					// than positionEnd.
@@ -329,7 +330,7 @@ public class GameStageDataObject
 					
 					CharacterEventPosition characterEventPosition = new CharacterEventPosition();
 					string [] position = xmlElement1.Attributes["position"].Value.Split(" ".ToCharArray());
-					Vector3   positionEvent   = new Vector3(float.Parse(position[0]), float.Parse(position[1]), float.Parse(position[2]));
+					Vector3   positionEvent   = new Vector3(float.Parse(position[0], CultureInfo.InvariantCulture), float.Parse(position[1], CultureInfo.InvariantCulture), float.Parse(position[2], CultureInfo.InvariantCulture));
 					int nGroup = int.Parse(xmlElement1.Attributes["group"].Value);
 					
 					characterEventPosition.position = positionEvent;
@@ -344,7 +345,7 @@ public class GameStageDataObject
 					
 					CharacterRegenPositionAtTimeAttack characterRegenPositionAtTimeAttack = new CharacterRegenPositionAtTimeAttack();
 					string [] position = xmlElement1.Attributes["position"].Value.Split(" ".ToCharArray());
-					Vector3   positionCharacterRegenPositionAtTimeAttack   = new Vector3(float.Parse(position[0]), float.Parse(position[1]), float.Parse(position[2]));
+					Vector3   positionCharacterRegenPositionAtTimeAttack   = new Vector3(float.Parse(position[0], CultureInfo.InvariantCulture), float.Parse(position[1], CultureInfo.InvariantCulture), float.Parse(position[2], CultureInfo.InvariantCulture));
 					int nPositionNum = int.Parse(xmlElement1.Attributes["positionNum"].Value);
 					
 					characterRegenPositionAtTimeAttack.position = positionCharacterRegenPositionAtTimeAttack;
@@ -356,7 +357,7 @@ public class GameStageDataObject
 				else if(xmlElement1.Name.Equals("CharacterSpawnPosition"))
 				{
 					string [] positions 	 = xmlElement1.Attributes["position"].Value.Split(" ".ToCharArray());
-					positionSpawnPlayer = new Vector3(float.Parse(positions[0]), float.Parse(positions[1]), float.Parse(positions[2]));
+					positionSpawnPlayer = new Vector3(float.Parse(positions[0], CultureInfo.InvariantCulture), float.Parse(positions[1], CultureInfo.InvariantCulture), float.Parse(positions[2], CultureInfo.InvariantCulture));
 				}
 				//! Fog Color
 				else if(xmlElement1.Name.Equals("FogColor"))
@@ -364,13 +365,13 @@ public class GameStageDataObject
 					// Color needs four space-separated values (r g b a) in the 0 to 1 range, as in
 					// the default.
 					string [] positions		 = xmlElement1.Attributes["color"].Value.Split(" ".ToCharArray());
-					colorFog				 = new Color(float.Parse(positions[0]), float.Parse(positions[1]), float.Parse(positions[2]), float.Parse(positions[3]));
+					colorFog				 = new Color(float.Parse(positions[0], CultureInfo.InvariantCulture), float.Parse(positions[1], CultureInfo.InvariantCulture), float.Parse(positions[2], CultureInfo.InvariantCulture), float.Parse(positions[3], CultureInfo.InvariantCulture));
 				}
 				//! World light
 				else if( xmlElement1.Name.Equals( "AmbientLight" ) )
 				{
 					string [] positions		 = xmlElement1.Attributes["color"].Value.Split(" ".ToCharArray());
-					ambientLight			 = new Color(float.Parse(positions[0]), float.Parse(positions[1]), float.Parse(positions[2]), float.Parse(positions[3]));
+					ambientLight			 = new Color(float.Parse(positions[0], CultureInfo.InvariantCulture), float.Parse(positions[1], CultureInfo.InvariantCulture), float.Parse(positions[2], CultureInfo.InvariantCulture), float.Parse(positions[3], CultureInfo.InvariantCulture));
 				}
 				//! BGMName
 				else if( xmlElement1.Name.Equals( "BGM" ) )

@@ -227,13 +227,14 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void EffectAndAnimationSoundTimesReadDotDecimalsUnderACommaCulture()
+		public void StageEffectAndAnimationSoundNumbersReadDotDecimalsUnderACommaCulture()
 		{
 			System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
 			System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
 			try
 			{
 				Play(Constants.GAME_TYPE.STAGEGAME);
+				Assert.Equal(0.3f, Monsters(0)[1].GetSpawnPosition().z);
 				Assert.Equal(0.6f, SoundEffectManager.GetSharedInstance().GetSoundEffectInformationDictionary()["Amos"].listAnimation[0].listSoundEffectTime[1].fBeginTime);
 
 				EffectManager.GetSharedInstance().ShowEffectWithTypeAndPosition(5, Vector3.zero);
