@@ -127,6 +127,11 @@ public class AdManager : MonoBehaviour
         {
             _interstitial.Show();
         }
+        else
+        {
+            // A load that failed is made again, so a later show has an ad.
+            LoadInterstitialAd();
+        }
     }
 
     void HandleOnAdClosed(object sender, System.EventArgs e)
@@ -156,6 +161,7 @@ public class AdManager : MonoBehaviour
         if (!_isRewardBasedEventHandlersSet)
         {
             _rewardBasedVideo.OnAdLoaded += HandleOnAdLoaded;
+            _rewardBasedVideo.OnAdFailedToLoad += HandleOnAdFailedToLoad;
             _rewardBasedVideo.OnAdRewarded += HandleRewardBasedVideoRewarded;
             _rewardBasedVideo.OnAdClosed += HandleOnAdClosed2;
 
@@ -175,6 +181,19 @@ public class AdManager : MonoBehaviour
             _isShowRewardBasedVideo = false;
         }
                 
+    }
+
+    void HandleOnAdFailedToLoad(object sender, System.EventArgs e)
+    {
+        // A show request waiting for this load ends unwatched, and the next request loads again.
+        if (_isShowRewardBasedVideo)
+        {
+            _isShowRewardBasedVideo = false;
+            if (_boolCallback != null)
+            {
+                _boolCallback(false);
+            }
+        }
     }
 
     void HandleRewardBasedVideoRewarded(object sender, System.EventArgs e)

@@ -11,6 +11,8 @@ namespace GoogleMobileAds.Api
 		private bool _isLoaded;
 
 		public event EventHandler<EventArgs> OnAdLoaded;
+		// Never raised: a load here does not fail.
+		public event EventHandler<EventArgs> OnAdFailedToLoad;
 		public event EventHandler<Reward> OnAdRewarded;
 		public event EventHandler<EventArgs> OnAdClosed;
 
