@@ -170,12 +170,12 @@ public class DayRewardPanelManager : MonoBehaviour
 
     public void DayCheckAndStart()
     {
-        // Builds a day key of year, month and day appended without separators. It is compared as
-        // an int, so the saved value must parse as one.
+        // Builds a day key of year, two-digit month and two-digit day appended without separators.
+        // It is compared as an int, so the saved value must parse as one.
         sb.Remove(0, sb.Length);
         sb.Append(System.DateTime.Today.Year);
-        sb.Append(System.DateTime.Today.Month);
-        sb.Append(System.DateTime.Today.Day);
+        sb.Append(System.DateTime.Today.Month.ToString("00"));
+        sb.Append(System.DateTime.Today.Day.ToString("00"));
         string day = sb.ToString();
 
         string savedDay = DefineManager.Instance().GetDefine(DefineType.DayRewardDay) as string;
