@@ -199,6 +199,7 @@ public class DungeonSelectPanelManager : MonoBehaviour
         }
 
         int clearLevel = int.Parse(cl) - 1;
+        clearLevel = Mathf.Max(0, clearLevel);
 
         _clearDugeonStage = clearLevel / STAGE_SLOT;
         _clearDugeonIndex = clearLevel % STAGE_SLOT;

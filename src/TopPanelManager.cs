@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 
 /// <summary>
 /// Top currency bar. Labels hold the displayed amounts, and RefreshGoodsLabel animates them toward
@@ -48,17 +49,18 @@ public class TopPanelManager : MonoBehaviour {
 
 	public void RefreshGoodsLabel()
 	{
+		// An earlier count still running is stopped, so only this one writes the labels.
+		StopAllCoroutines ();
 		StartCoroutine ("CounterCoroutine");
 	}
 
 	IEnumerator CounterCoroutine()
 	{
-		// The starting amounts are parsed back from the label text. This relies on the "n0" format
-		// using only commas as group separators, so another culture's separator would make
-		// int.Parse throw.
-		int gold = int.Parse (_goldLabel.text.Replace (",", string.Empty));
-		int blacksoul = int.Parse (_blackSoulLabel.text.Replace (",", string.Empty));
-		int redsoul = int.Parse (_RedSoulLabel.text.Replace (",", string.Empty));
+		// The starting amounts are parsed back from the label text, with the group separators of
+		// the culture whose "n0" format wrote them.
+		int gold = int.Parse (_goldLabel.text, NumberStyles.AllowThousands);
+		int blacksoul = int.Parse (_blackSoulLabel.text, NumberStyles.AllowThousands);
+		int redsoul = int.Parse (_RedSoulLabel.text, NumberStyles.AllowThousands);
 
 		int updateGold = (GameInformationStorage.GetSharedInstance().GetGold() ^ Constants.davinci);
 		int updateBlacksoul = (GameInformationStorage.GetSharedInstance().GetBlackSoul() ^ Constants.davinci);

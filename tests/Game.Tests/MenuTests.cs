@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -191,6 +192,44 @@ namespace Game.Tests
 			Run("click " + Menu + "PanelOption/Button (prologe)", "wait 0.5");
 			Assert.Equal("2.ScenePrologue", Host.LoadedLevel);
 			Constants.SystemLanguage = Language.English;
+		}
+
+		[Fact]
+		public void ALanguageChangeOnTheMapOfADifficultyNotYetPlayedKeepsItsFirstActOpen()
+		{
+			// Normal unlocked, its saved level still 0.
+			DefineManager.Instance().SetDefine(DefineType.DungeonOpen, 1);
+			OpenMenu();
+			const string Map = "Camera/AnchorCenter/PanelDungeon/PanelDungeonSelect/";
+			Run("click " + Menu + "Camera/AnchorBottom/Button (GameMode)", "click " + Menu + "Camera/AnchorCenter/PanelGameMode/GameModes/Button (Dungeon)", "wait 1",
+				"click " + Menu + "Camera/AnchorCenter/PanelDungeon/PanelDungeonType/Button (normal)");
+			Run("click " + Menu + "Camera/AnchorRight/Button (Option)", "click " + Menu + "PanelOption/LanguageObjects/Button (kor)");
+			Constants.SystemLanguage = Language.English;
+			Assert.Equal(ScriptManager.Instance.GetLabel(127), Text(Map + "Label (CurrentDungeon)"));
+
+			Run("click " + Menu + Map + "ButtonNextDungeon", "click " + Menu + Map + "ButtonBackDungeon");
+			Assert.Equal("Btn_StageRed", Host.Find(Menu + Map + "StageMap/StageButton0").GetComponent<UIButton>().normalSprite);
+		}
+
+		[Fact]
+		public void TheTopBarCountsUpUnderACultureWithDotsForThousands()
+		{
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				GIS.AddGold(1234);
+				MenuSceneManager menu = OpenMenu();
+				Assert.Equal("1.234", Text("Camera/AnchorTop/PanelTop/Gold/Label (Gold)"));
+				GIS.AddGold(1000);
+				menu.RefreshLabel();
+				Host.Wait(4f);
+				Assert.Equal("2.234", Text("Camera/AnchorTop/PanelTop/Gold/Label (Gold)"));
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
 		}
 
 		[Fact]

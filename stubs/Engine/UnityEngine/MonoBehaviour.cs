@@ -27,6 +27,7 @@ namespace UnityEngine
 		public void StopCoroutine(string methodName) { Host.StopCoroutines(this, c => c.MethodName == methodName); }
 		public void StopCoroutine(IEnumerator routine) { Host.StopCoroutines(this, c => c.Routine == routine); }
 		public void StopCoroutine(Coroutine routine) { Host.StopCoroutines(this, c => c == routine); }
+		public void StopAllCoroutines() { Host.StopCoroutines(this, c => true); }
 
 		public void Invoke(string methodName, float time) { Host.AddInvoke(this, methodName, time, -1f); }
 		public void CancelInvoke() { Host.CancelInvoke(this, null); }
