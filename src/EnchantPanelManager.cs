@@ -296,6 +296,11 @@ public class EnchantPanelManager : MonoBehaviour
         // inside the response callback.
         StartCoroutine(CloseEnchantPanel(_temps));
         
+        // The order as sent: the reply may come after the panel was opened again for another item.
+        EnchantType type = _type;
+        CharacterType character = GameInformationStorage.GetSharedInstance().GetCurrentCharacterType();
+        int targetIndex = _targetIndex, numOfEnchant = _numOfEnchant, enchantPrice = _enchantPrice;
+        
         // Outside guest mode, currency is spent and saved only after the server returns code 0. In
         // guest mode it is saved locally right away.
         if (DefineManager.Instance().GetDefine(DefineType.GuestMode).ToString().Equals("false"))
@@ -318,7 +323,7 @@ public class EnchantPanelManager : MonoBehaviour
                     // Any nonzero code leaves local data unchanged and only shows the
                     // connection-failed popup.
                     if (response.code == 0) {
-                        this.SaveEnchant();
+                        this.SaveEnchant(type, character, targetIndex, numOfEnchant, enchantPrice);
                     } else {
                         this._menuSceneManager._popupManager.SetPopupType(PopupManager.PopupType.FailedToConnect);
                     }
@@ -338,7 +343,7 @@ public class EnchantPanelManager : MonoBehaviour
                         WebProtocol.ToClient.BuyAngel response = res as WebProtocol.ToClient.BuyAngel;   
                         
                         if (response.code == 0) {
-                            this.SaveEnchant();
+                            this.SaveEnchant(type, character, targetIndex, numOfEnchant, enchantPrice);
                         } else {
                             this._menuSceneManager._popupManager.SetPopupType(PopupManager.PopupType.FailedToConnect);
                         }
@@ -346,40 +351,40 @@ public class EnchantPanelManager : MonoBehaviour
                 }
                 else
                 {
-                    this.SaveEnchant();
+                    this.SaveEnchant(type, character, targetIndex, numOfEnchant, enchantPrice);
                 }
             }
         }
         else
         {
-            this.SaveEnchant();
+            this.SaveEnchant(type, character, targetIndex, numOfEnchant, enchantPrice);
         }
     }
     /// <summary>
     /// Spends the currency and rewrites the whole list for the upgraded item, then refreshes the
     /// menu.
     /// </summary>
-    void SaveEnchant()
+    void SaveEnchant(EnchantType type, CharacterType character, int targetIndex, int numOfEnchant, int enchantPrice)
     {
-        int total = _numOfEnchant * _enchantPrice;
+        int total = numOfEnchant * enchantPrice;
         
         GameInformationStorage.GetSharedInstance().UseBlackSoul(total);
         string tempString = string.Empty;
-        switch (this._type)
+        switch (type)
         {
             case EnchantType.Weapon:
-                if (GameInformationStorage.GetSharedInstance().GetCurrentCharacterType() == CharacterType.AMOS)
+                if (character == CharacterType.AMOS)
                 {
                     // Each weapon level is written as four zero-padded digits plus ", ", and the
                     // equipped weapon comes last. Example: levels 3 and 1005, target 0, 2 levels
                     // bought gives "0005, 1005, " followed by the equipped index.
                     for (int i = 0; i < GameInformationStorage.GetSharedInstance().GetWeaponList(CharacterType.AMOS).Count; i++)
                     {
-                        if (i == this._targetIndex)
+                        if (i == targetIndex)
                         {
                             // The 1000 offset is kept in the stored value, so an evolved weapon
                             // stays above 1000.
-                            tempString += string.Format("{0:0000}", _numOfEnchant + GameInformationStorage.GetSharedInstance().GetWeaponList(CharacterType.AMOS)[i]);
+                            tempString += string.Format("{0:0000}", numOfEnchant + GameInformationStorage.GetSharedInstance().GetWeaponList(CharacterType.AMOS)[i]);
                         }
                         else
                         {
@@ -388,16 +393,16 @@ public class EnchantPanelManager : MonoBehaviour
                         tempString += ", ";
                     }
 
-                    tempString += GameInformationStorage.GetSharedInstance().GetCurrentCharacterEquipmenetWeapon();
+                    tempString += GameInformationStorage.GetSharedInstance().GetEuipmenetWeapon(CharacterType.AMOS);
                     DefineManager.Instance().SetDefine(DefineType.WeaponAmos, tempString);
                 }
                 else
                 {
                     for (int i = 0; i < GameInformationStorage.GetSharedInstance().GetWeaponList(CharacterType.ANDRA).Count; i++)
                     {
-                        if (i == this._targetIndex)
+                        if (i == targetIndex)
                         {
-                            tempString += string.Format("{0:0000}", _numOfEnchant + GameInformationStorage.GetSharedInstance().GetWeaponList(CharacterType.ANDRA)[i]);
+                            tempString += string.Format("{0:0000}", numOfEnchant + GameInformationStorage.GetSharedInstance().GetWeaponList(CharacterType.ANDRA)[i]);
                         }
                         else
                         {
@@ -406,20 +411,20 @@ public class EnchantPanelManager : MonoBehaviour
                         tempString += ", ";
                     }
 
-                    tempString += GameInformationStorage.GetSharedInstance().GetCurrentCharacterEquipmenetWeapon();
+                    tempString += GameInformationStorage.GetSharedInstance().GetEuipmenetWeapon(CharacterType.ANDRA);
                     DefineManager.Instance().SetDefine(DefineType.WeaponAndra, tempString);
                 }
 
-                MissionManager.Instance().EnchantWeapon(_numOfEnchant);
+                MissionManager.Instance().EnchantWeapon(numOfEnchant);
                 break;
             case EnchantType.Angel:
                 // Companion levels are written without padding, in the same "value, " form, with
                 // the equipped companion last.
                 for (int i = 0; i < GameInformationStorage.GetSharedInstance().GetAngelList().Count; i++)
                 {
-                    if (i == this._targetIndex)
+                    if (i == targetIndex)
                     {
-                        tempString += (_numOfEnchant + GameInformationStorage.GetSharedInstance().GetAngelList()[i]).ToString();
+                        tempString += (numOfEnchant + GameInformationStorage.GetSharedInstance().GetAngelList()[i]).ToString();
                     }
                     else
                     {
@@ -430,7 +435,7 @@ public class EnchantPanelManager : MonoBehaviour
 
                 tempString += GameInformationStorage.GetSharedInstance().GetEuipmenetAngel();
                 DefineManager.Instance().SetDefine(DefineType.Angel, tempString);
-                MissionManager.Instance().EnchantAngel(_numOfEnchant);
+                MissionManager.Instance().EnchantAngel(numOfEnchant);
                 break;
         }
         

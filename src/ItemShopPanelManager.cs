@@ -851,8 +851,11 @@ public class ItemShopPanelManager : MonoBehaviour {
 		if (DefineManager.Instance ().GetDefine (DefineType.GuestMode).ToString () == "false") {
 			WebServerManagerInstance wsInstance = WebServerManagerInstance.Instance ();
 			
-			// These delegates read _currentIndex when they run, because lambdas reach the field
-			// through this rather than copying its value.
+			// Disabled while the request is pending, so a second tap cannot evolve (and charge) again.
+			_itemBuyButton.isEnabled = false;
+			// The request is built at once; the reply evolves the slot it was sent for, even after
+			// next or back.
+			int index = _currentIndex;
 			WebServerManagerInstance.RequstDelegate requestDelegate = () => {
 				
 				WebProtocol.ToServer.BuyWeapon buyInfo = new WebProtocol.ToServer.BuyWeapon ();
@@ -868,12 +871,13 @@ public class ItemShopPanelManager : MonoBehaviour {
 			WebServerManagerInstance.ResponseDelegate responseDelegate = (WebProtocol.Response res) => {
 				
 				WebProtocol.ToClient.BuyWeapon buyInfoRes = res as WebProtocol.ToClient.BuyWeapon;
+				_itemBuyButton.isEnabled = true;
 				// The local list and currencies change only on code 0. Any other code leaves them
 				// as they are and shows the connection failure popup.
 				if (buyInfoRes.code == 0) {
 					string szWeaponList = string.Empty;
 					for (int i = 0; i < GIS.GetCurrentCharacterWeaponList().Count; i ++) {
-						if (i == _currentIndex) {
+						if (i == index) {
 							szWeaponList += "1001";
 						} else {
 							szWeaponList += string.Format ("{0:0000}", GIS.GetCurrentCharacterWeaponList () [i]);
@@ -891,10 +895,10 @@ public class ItemShopPanelManager : MonoBehaviour {
 					
 					// Evolving costs red soul for slots 5 and 9 and gold otherwise, matching the
 					// check in ProcessBuyItemButton.
-					if (_currentIndex == 5 || _currentIndex == 9) {
-						GIS.UseRedSoul(_weaponEvolvePrice[_currentIndex]);
+					if (index == 5 || index == 9) {
+						GIS.UseRedSoul(_weaponEvolvePrice[index]);
 					} else {
-						GIS.UseGold (_weaponEvolvePrice [_currentIndex]);
+						GIS.UseGold (_weaponEvolvePrice [index]);
 					}
 					
 					GIS.ReloadData ();
@@ -903,7 +907,7 @@ public class ItemShopPanelManager : MonoBehaviour {
 					
 					// Opened after ReloadData and RefreshLabel, so the new level and balances are
 					// already loaded.
-					_menuSceneManager._evolvePanelManager.Open (_currentIndex);
+					_menuSceneManager._evolvePanelManager.Open (index);
 				} else {
 					_menuSceneManager._popupManager.SetPopupType (PopupManager.PopupType.FailedToConnect);
 				}
@@ -956,6 +960,8 @@ public class ItemShopPanelManager : MonoBehaviour {
 		// Disabled while the request is pending so the button cannot start another purchase. It is
 		// re-enabled on any response, success or not.
 		_itemBuyButton.isEnabled = false;
+		// The slot bought is the one shown now; the reply may come after next or back.
+		int index = _currentIndex;
 
 		if (DefineManager.Instance ().GetDefine (DefineType.GuestMode).ToString () == "false") {
 			WebServerManagerInstance wsInstance = WebServerManagerInstance.Instance ();
@@ -974,7 +980,7 @@ public class ItemShopPanelManager : MonoBehaviour {
 				WebProtocol.ToClient.BuyWeapon buyInfoRes = res as WebProtocol.ToClient.BuyWeapon;
 				_itemBuyButton.isEnabled = true;
 				if (buyInfoRes.code == 0) {
-					SaveWeaponShopping ();
+					SaveWeaponShopping (index);
 				} else {
 					_menuSceneManager._popupManager.SetPopupType (PopupManager.PopupType.FailedToConnect);
 				}
@@ -985,26 +991,26 @@ public class ItemShopPanelManager : MonoBehaviour {
 		} else {
 			_itemBuyButton.isEnabled = true;
 
-			SaveWeaponShopping ();
+			SaveWeaponShopping (index);
 		}
 	}
 	
-	private void SaveWeaponShopping () {
+	private void SaveWeaponShopping (int index) {
 		// Buying slot 3 also sets the StarterPack define.
-		if (_currentIndex == 3) {
+		if (index == 3) {
 			DefineManager.Instance().SetDefine(DefineType.StarterPack, 1);
 		}
 		// Currency is deducted here, after server success or in guest mode. The earlier IsHave
 		// checks only decide which popup appears.
-		if (_currentIndex == 5 || _currentIndex == 9) {
-			GIS.UseRedSoul(_weaponPrice[_currentIndex]);
+		if (index == 5 || index == 9) {
+			GIS.UseRedSoul(_weaponPrice[index]);
 		} else {
-			GIS.UseGold (_weaponPrice [_currentIndex]);
+			GIS.UseGold (_weaponPrice [index]);
 		}
 		
 		string szWeaponList = string.Empty;
 		for (int i = 0; i < GIS.GetCurrentCharacterWeaponList().Count; i ++) {
-			if (i == _currentIndex) {
+			if (i == index) {
 				// A new weapon starts at level 1, written as "0001".
 				szWeaponList += "0001";
 			} else {
@@ -1030,6 +1036,8 @@ public class ItemShopPanelManager : MonoBehaviour {
 	
 	private void BuyAngel (object obj) {
 		_itemBuyButton.isEnabled = false;
+		// The slot bought is the one shown now; the reply may come after next or back.
+		int index = _currentIndex;
 
 		if (DefineManager.Instance ().GetDefine (DefineType.GuestMode).ToString () == "false") {
 			WebServerManagerInstance wsInstance = WebServerManagerInstance.Instance ();
@@ -1049,7 +1057,7 @@ public class ItemShopPanelManager : MonoBehaviour {
 				_itemBuyButton.isEnabled = true;
 
 				if (buyInfoRes.code == 0) {
-					SaveAngelShopping ();
+					SaveAngelShopping (index);
 				} else {
 					_menuSceneManager._popupManager.SetPopupType (PopupManager.PopupType.FailedToConnect);
 				}
@@ -1060,27 +1068,27 @@ public class ItemShopPanelManager : MonoBehaviour {
 		} else {
 			_itemBuyButton.isEnabled = true;
 			
-			SaveAngelShopping ();
+			SaveAngelShopping (index);
 		}
 	}
 
-	private void SaveAngelShopping () {
+	private void SaveAngelShopping (int index) {
 		
-		if (_currentIndex == 3) {
+		if (index == 3) {
 			DefineManager.Instance().SetDefine(DefineType.StarterPack, 1);
 		}
 		
-		if (_currentIndex == 5 || _currentIndex == 9) {
-			GIS.UseRedSoul(_angelPrice[_currentIndex]);
+		if (index == 5 || index == 9) {
+			GIS.UseRedSoul(_angelPrice[index]);
 		} else {
-			GIS.UseGold (_angelPrice [_currentIndex]);
+			GIS.UseGold (_angelPrice [index]);
 		}
 		
 		string szAngelList = string.Empty;
 
 		
 		for (int i = 0; i < GIS.GetAngelList().Count; i ++) {
-			if (i == _currentIndex) {
+			if (i == index) {
 				// A new angel starts at level 1.
 				szAngelList += "1";
 			} else {
@@ -1102,6 +1110,8 @@ public class ItemShopPanelManager : MonoBehaviour {
 
 	private void BuySkill (object obj) {
 		_itemBuyButton.isEnabled = false;
+		// The slot bought is the one shown now; the reply may come after next or back.
+		int index = _currentIndex;
 
 		if (DefineManager.Instance ().GetDefine (DefineType.GuestMode).ToString () == "false") {
 			WebServerManagerInstance wsInstance = WebServerManagerInstance.Instance ();
@@ -1121,7 +1131,7 @@ public class ItemShopPanelManager : MonoBehaviour {
 				_itemBuyButton.isEnabled = true;
 				
 				if (buyInfoRes.code == 0) {
-					SaveSkillShopping (obj);
+					SaveSkillShopping (obj, index);
 				} else {
 					_menuSceneManager._popupManager.SetPopupType (PopupManager.PopupType.FailedToConnect);
 				}
@@ -1132,24 +1142,24 @@ public class ItemShopPanelManager : MonoBehaviour {
 		} else {
 			_itemBuyButton.isEnabled = true;
 
-			SaveSkillShopping (obj);
+			SaveSkillShopping (obj, index);
 		}
 	}
 
 	/// <summary>
 	/// Charges and saves a skill level, after the server's code 0 or in guest mode.
 	/// </summary>
-	private void SaveSkillShopping (object obj) {
+	private void SaveSkillShopping (object obj, int index) {
 		// The price is read before the level is raised, so the charge matches the price that was
 		// shown.
-		GIS.UseBlackSoul(GetPriceSkill (_currentIndex));
+		GIS.UseBlackSoul(GetPriceSkill (index));
 		
 		string szSkillList = string.Empty;
 		
 		if (GIS.GetCurrentCharacterType () == CharacterType.Amos) {
 			for (int i = 0; i < GIS.GetAmosSkillList().Count; i ++) {
 				
-				if (i == _currentIndex) {
+				if (i == index) {
 					szSkillList += (GIS.GetAmosSkillList () [i] + 1).ToString ();
 				} else {
 					szSkillList += GIS.GetAmosSkillList () [i].ToString ();
@@ -1165,7 +1175,7 @@ public class ItemShopPanelManager : MonoBehaviour {
 		} else {
 			for (int i = 0; i < GIS.GetAndraSkillList().Count; i ++) {
 				
-				if (i == _currentIndex) {
+				if (i == index) {
 					szSkillList += (GIS.GetAndraSkillList () [i] + 1).ToString ();
 				} else {
 					szSkillList += GIS.GetAndraSkillList () [i].ToString ();
@@ -1187,6 +1197,8 @@ public class ItemShopPanelManager : MonoBehaviour {
 	
 	private void BuyMisc (object obj) {
 		_itemBuyButton.isEnabled = false;
+		// The slot bought is the one shown now; the reply may come after next or back.
+		int index = _currentIndex;
 
 		if (DefineManager.Instance ().GetDefine (DefineType.GuestMode).ToString () == "false") {
 			WebServerManagerInstance wsInstance = WebServerManagerInstance.Instance ();
@@ -1206,7 +1218,7 @@ public class ItemShopPanelManager : MonoBehaviour {
 				_itemBuyButton.isEnabled = true;
 				
 				if (buyInfoRes.code == 0) {
-					SaveMiscShopping ();
+					SaveMiscShopping (index);
 				} else {
 					_menuSceneManager._popupManager.SetPopupType (PopupManager.PopupType.FailedToConnect);
 				}
@@ -1217,24 +1229,24 @@ public class ItemShopPanelManager : MonoBehaviour {
 		} else {
 			_itemBuyButton.isEnabled = true;
 
-			SaveMiscShopping ();
+			SaveMiscShopping (index);
 		}
 	}
 	
-	private void SaveMiscShopping () {
-		if (_currentIndex == 1 || _currentIndex == 3 || _currentIndex == 5 ||
-			_currentIndex == 7 || _currentIndex == 9) {
-			GIS.UseRedSoul(_miscPrice[_currentIndex]);
+	private void SaveMiscShopping (int index) {
+		if (index == 1 || index == 3 || index == 5 ||
+			index == 7 || index == 9) {
+			GIS.UseRedSoul(_miscPrice[index]);
 		} else {
 			float k = 0f;
 			
-			if (_currentIndex == 2) {
+			if (index == 2) {
 				k = 3f;
 			} else {
 				k = 2.2f;
 			}
 			
-			int p = (int)(_miscPrice [_currentIndex] * Mathf.Pow (GIS.GetMiscList () [_currentIndex], k) + _miscPrice [_currentIndex]);
+			int p = (int)(_miscPrice [index] * Mathf.Pow (GIS.GetMiscList () [index], k) + _miscPrice [index]);
 			
 			GIS.UseGold(p);
 		}
@@ -1242,7 +1254,7 @@ public class ItemShopPanelManager : MonoBehaviour {
 		string szMiscList = string.Empty;
 		for (int i = 0; i < GIS.GetMiscList().Count; i ++) {
 			
-			if (i == _currentIndex) {
+			if (i == index) {
 				szMiscList += (GIS.GetMiscList () [i] + 1).ToString ();
 			} else {
 				szMiscList += GIS.GetMiscList () [i].ToString ();
@@ -1260,7 +1272,7 @@ public class ItemShopPanelManager : MonoBehaviour {
 		GIS.ReloadData ();
 		
 		// Only slot 0 counts toward the potion mission.
-		if (_currentIndex == 0) {
+		if (index == 0) {
 			MissionManager.Instance().BuyPotion();
 		}
 		
