@@ -295,8 +295,8 @@ public class MissionPanelManager : MonoBehaviour
 		_hardMissionSprite.MakePixelPerfect();
 		
 		// The panel is activated only after every label and sprite is filled, so it never appears
-		// with the previous contents.
-		this.gameObject.SetActive(true);
+		// with the previous contents; a reply that comes after the panel was closed leaves it closed.
+		this.gameObject.SetActive(_isActive);
 
 		// The menu's mission notice is refreshed after every rebuild, so it updates when a reward
 		// is claimed.

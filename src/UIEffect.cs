@@ -212,7 +212,7 @@ public class UIEffect : MonoBehaviour
 		bool tempSkilNotBuyable = false;
 
 		switch (_gis.GetCurrentCharacterType ()) {
-		case CharacterType.AMOS:
+		case CharacterType.ANDRA:
 			for (int i = 0; i < 3; i++) {
 				// A skill level of 10 counts as maxed. This branch checks list slots 0 to 2, and
 				// the other branch checks slots 3 to 5.
@@ -228,7 +228,7 @@ public class UIEffect : MonoBehaviour
 			}
 			break;
 
-		case CharacterType.ANDRA:
+		case CharacterType.AMOS:
 			for (int i = 3; i < 6; i++) {
 				if ((_gis.GetBlackSoul () ^ Constants.davinci) > listSkillPrice [i] && _skillDict [i] != 10) {
 					buyableAmosSkill = i;
@@ -352,6 +352,7 @@ public class UIEffect : MonoBehaviour
 			eff_StageTab.SetActive (false);
 			eff_BackArrow.SetActive (false);
 			eff_BackDungeon.SetActive (false);
+			eff_CurrentDungeon.SetActive (false);
 			eff_NextArrow.SetActive (false);
 			eff_NextDungeon.SetActive (false);
 		}
@@ -401,6 +402,7 @@ public class UIEffect : MonoBehaviour
 			eff_StageTab.SetActive (false);
 			eff_BackArrow.SetActive (false);
 			eff_BackDungeon.SetActive (false);
+			eff_CurrentDungeon.SetActive (false);
 			eff_NextArrow.SetActive (false);
 			eff_NextDungeon.SetActive (false);
 		}
