@@ -853,9 +853,10 @@ public class ItemShopPanelManager : MonoBehaviour {
 			
 			// Disabled while the request is pending, so a second tap cannot evolve (and charge) again.
 			_itemBuyButton.isEnabled = false;
-			// The request is built at once; the reply evolves the slot it was sent for, even after
-			// next or back.
+			// The request is built at once; the reply evolves the slot and hero it was sent for, even
+			// after next, back or a tap on the other hero.
 			int index = _currentIndex;
+			CharacterType character = GIS.GetCurrentCharacterType ();
 			WebServerManagerInstance.RequstDelegate requestDelegate = () => {
 				
 				WebProtocol.ToServer.BuyWeapon buyInfo = new WebProtocol.ToServer.BuyWeapon ();
@@ -876,18 +877,18 @@ public class ItemShopPanelManager : MonoBehaviour {
 				// as they are and shows the connection failure popup.
 				if (buyInfoRes.code == 0) {
 					string szWeaponList = string.Empty;
-					for (int i = 0; i < GIS.GetCurrentCharacterWeaponList().Count; i ++) {
+					for (int i = 0; i < GIS.GetWeaponList(character).Count; i ++) {
 						if (i == index) {
 							szWeaponList += "1001";
 						} else {
-							szWeaponList += string.Format ("{0:0000}", GIS.GetCurrentCharacterWeaponList () [i]);
+							szWeaponList += string.Format ("{0:0000}", GIS.GetWeaponList (character) [i]);
 						}
 						szWeaponList += ", ";
 					}
 					
-					szWeaponList += GIS.GetCurrentCharacterEquipmenetWeapon ().ToString ();
+					szWeaponList += GIS.GetEuipmenetWeapon (character).ToString ();
 					
-					if (GIS.GetCurrentCharacterType () == CharacterType.Amos) {
+					if (character == CharacterType.Amos) {
 						DefineManager.Instance().SetDefine (DefineType.WeaponAmos, szWeaponList);
 					} else {
 						DefineManager.Instance().SetDefine (DefineType.WeaponAndra, szWeaponList);
@@ -960,8 +961,10 @@ public class ItemShopPanelManager : MonoBehaviour {
 		// Disabled while the request is pending so the button cannot start another purchase. It is
 		// re-enabled on any response, success or not.
 		_itemBuyButton.isEnabled = false;
-		// The slot bought is the one shown now; the reply may come after next or back.
+		// The slot and hero bought for are the ones shown now; the reply may come after next, back
+		// or a tap on the other hero.
 		int index = _currentIndex;
+		CharacterType character = GIS.GetCurrentCharacterType ();
 
 		if (DefineManager.Instance ().GetDefine (DefineType.GuestMode).ToString () == "false") {
 			WebServerManagerInstance wsInstance = WebServerManagerInstance.Instance ();
@@ -980,7 +983,7 @@ public class ItemShopPanelManager : MonoBehaviour {
 				WebProtocol.ToClient.BuyWeapon buyInfoRes = res as WebProtocol.ToClient.BuyWeapon;
 				_itemBuyButton.isEnabled = true;
 				if (buyInfoRes.code == 0) {
-					SaveWeaponShopping (index);
+					SaveWeaponShopping (index, character);
 				} else {
 					_menuSceneManager._popupManager.SetPopupType (PopupManager.PopupType.FailedToConnect);
 				}
@@ -991,11 +994,11 @@ public class ItemShopPanelManager : MonoBehaviour {
 		} else {
 			_itemBuyButton.isEnabled = true;
 
-			SaveWeaponShopping (index);
+			SaveWeaponShopping (index, character);
 		}
 	}
 	
-	private void SaveWeaponShopping (int index) {
+	private void SaveWeaponShopping (int index, CharacterType character) {
 		// Buying slot 3 also sets the StarterPack define.
 		if (index == 3) {
 			DefineManager.Instance().SetDefine(DefineType.StarterPack, 1);
@@ -1009,19 +1012,19 @@ public class ItemShopPanelManager : MonoBehaviour {
 		}
 		
 		string szWeaponList = string.Empty;
-		for (int i = 0; i < GIS.GetCurrentCharacterWeaponList().Count; i ++) {
+		for (int i = 0; i < GIS.GetWeaponList(character).Count; i ++) {
 			if (i == index) {
 				// A new weapon starts at level 1, written as "0001".
 				szWeaponList += "0001";
 			} else {
-				szWeaponList += string.Format ("{0:0000}", GIS.GetCurrentCharacterWeaponList () [i]);
+				szWeaponList += string.Format ("{0:0000}", GIS.GetWeaponList (character) [i]);
 			}
 			szWeaponList += ", ";
 		}
 		
-		szWeaponList += GIS.GetCurrentCharacterEquipmenetWeapon ().ToString ();
+		szWeaponList += GIS.GetEuipmenetWeapon (character).ToString ();
 		
-		if (GIS.GetCurrentCharacterType () == CharacterType.Amos) {
+		if (character == CharacterType.Amos) {
 			DefineManager.Instance().SetDefine (DefineType.WeaponAmos, szWeaponList);
 		} else {
 			DefineManager.Instance().SetDefine (DefineType.WeaponAndra, szWeaponList);
@@ -1110,8 +1113,11 @@ public class ItemShopPanelManager : MonoBehaviour {
 
 	private void BuySkill (object obj) {
 		_itemBuyButton.isEnabled = false;
-		// The slot bought is the one shown now; the reply may come after next or back.
+		// The slot, hero and price bought for are the ones shown now; the reply may come after
+		// next, back or a tap on the other hero.
 		int index = _currentIndex;
+		CharacterType character = GIS.GetCurrentCharacterType ();
+		int price = GetPriceSkill (index);
 
 		if (DefineManager.Instance ().GetDefine (DefineType.GuestMode).ToString () == "false") {
 			WebServerManagerInstance wsInstance = WebServerManagerInstance.Instance ();
@@ -1131,7 +1137,7 @@ public class ItemShopPanelManager : MonoBehaviour {
 				_itemBuyButton.isEnabled = true;
 				
 				if (buyInfoRes.code == 0) {
-					SaveSkillShopping (obj, index);
+					SaveSkillShopping (obj, index, character, price);
 				} else {
 					_menuSceneManager._popupManager.SetPopupType (PopupManager.PopupType.FailedToConnect);
 				}
@@ -1142,21 +1148,21 @@ public class ItemShopPanelManager : MonoBehaviour {
 		} else {
 			_itemBuyButton.isEnabled = true;
 
-			SaveSkillShopping (obj, index);
+			SaveSkillShopping (obj, index, character, price);
 		}
 	}
 
 	/// <summary>
 	/// Charges and saves a skill level, after the server's code 0 or in guest mode.
 	/// </summary>
-	private void SaveSkillShopping (object obj, int index) {
-		// The price is read before the level is raised, so the charge matches the price that was
+	private void SaveSkillShopping (object obj, int index, CharacterType character, int price) {
+		// The price was read before the level is raised, so the charge matches the price that was
 		// shown.
-		GIS.UseBlackSoul(GetPriceSkill (index));
+		GIS.UseBlackSoul(price);
 		
 		string szSkillList = string.Empty;
 		
-		if (GIS.GetCurrentCharacterType () == CharacterType.Amos) {
+		if (character == CharacterType.Amos) {
 			for (int i = 0; i < GIS.GetAmosSkillList().Count; i ++) {
 				
 				if (i == index) {
