@@ -42,20 +42,20 @@ namespace Packet
 		
 		public byte[] GetBytes()
 		{
-			byte[] tmp = new byte[GetSize()];
+			byte[] bytes = new byte[GetSize()];
 			
-			byte[] _tmp = BitConverter.GetBytes(SizeOfVector);
-			Array.Copy(_tmp, 0, tmp, 0, _tmp.Length);
-			Array.Copy(buffVector, 0, tmp, _tmp.Length, buffVector.Length);
+			byte[] sizeOfVectorBytes = BitConverter.GetBytes(SizeOfVector);
+			Array.Copy(sizeOfVectorBytes, 0, bytes, 0, sizeOfVectorBytes.Length);
+			Array.Copy(buffVector, 0, bytes, sizeOfVectorBytes.Length, buffVector.Length);
 			
-			byte[] _tmp2 = BitConverter.GetBytes(UNSize);
-			Array.Copy(_tmp2, 0, tmp, _tmp.Length + buffVector.Length, _tmp2.Length);
-			Array.Copy(UserName, 0, tmp, _tmp.Length + buffVector.Length + _tmp2.Length, UserName.Length);
+			byte[] unSizeBytes = BitConverter.GetBytes(UNSize);
+			Array.Copy(unSizeBytes, 0, bytes, sizeOfVectorBytes.Length + buffVector.Length, unSizeBytes.Length);
+			Array.Copy(UserName, 0, bytes, sizeOfVectorBytes.Length + buffVector.Length + unSizeBytes.Length, UserName.Length);
 			
-			byte[] _tmp3 = BitConverter.GetBytes(fTime);
-			Array.Copy(_tmp3, 0, tmp, _tmp.Length + buffVector.Length +_tmp2.Length + UserName.Length, _tmp3.Length);
+			byte[] timeBytes = BitConverter.GetBytes(fTime);
+			Array.Copy(timeBytes, 0, bytes, sizeOfVectorBytes.Length + buffVector.Length +unSizeBytes.Length + UserName.Length, timeBytes.Length);
 			
-			return tmp;
+			return bytes;
 		}
 		
 		public int GetSize()

@@ -39,17 +39,17 @@ namespace Packet
 		
 		public byte[] GetBytes()
 		{
-			byte[] tmp = new byte[GetSize()];
+			byte[] bytes = new byte[GetSize()];
 
-			byte[] _tmp = BitConverter.GetBytes (SizeOfStatus);
-			Array.Copy (_tmp, 0, tmp, 0, _tmp.Length);
-			Array.Copy (buffStatus, 0, tmp, _tmp.Length, buffStatus.Length);
+			byte[] sizeOfStatusBytes = BitConverter.GetBytes (SizeOfStatus);
+			Array.Copy (sizeOfStatusBytes, 0, bytes, 0, sizeOfStatusBytes.Length);
+			Array.Copy (buffStatus, 0, bytes, sizeOfStatusBytes.Length, buffStatus.Length);
 
-			byte[] _tmp2 = BitConverter.GetBytes(UNSize);
-			Array.Copy(_tmp2, 0, tmp, _tmp.Length + buffStatus.Length, _tmp2.Length);
-			Array.Copy(UserName, 0, tmp, _tmp.Length + buffStatus.Length + _tmp2.Length, UserName.Length);
+			byte[] unSizeBytes = BitConverter.GetBytes(UNSize);
+			Array.Copy(unSizeBytes, 0, bytes, sizeOfStatusBytes.Length + buffStatus.Length, unSizeBytes.Length);
+			Array.Copy(UserName, 0, bytes, sizeOfStatusBytes.Length + buffStatus.Length + unSizeBytes.Length, UserName.Length);
 			
-			return tmp;
+			return bytes;
 		}
 		
 		public int GetSize()

@@ -30,17 +30,17 @@ namespace Packet
 		
 		public byte[] GetBytes()
 		{
-			byte[] tmp = new byte[GetSize()];
+			byte[] bytes = new byte[GetSize()];
 			
-			byte[] _tmp = BitConverter.GetBytes(UserHp);
-			Array.Copy(_tmp, 0, tmp, 0, _tmp.Length);
+			byte[] hpBytes = BitConverter.GetBytes(UserHp);
+			Array.Copy(hpBytes, 0, bytes, 0, hpBytes.Length);
 			
-			byte[] _tmp2 = BitConverter.GetBytes(UNSize);
-			Array.Copy(_tmp2, 0, tmp, _tmp.Length, _tmp2.Length);
+			byte[] unSizeBytes = BitConverter.GetBytes(UNSize);
+			Array.Copy(unSizeBytes, 0, bytes, hpBytes.Length, unSizeBytes.Length);
 			
-			Array.Copy(UserName, 0, tmp, _tmp.Length + _tmp2.Length, UserName.Length);
+			Array.Copy(UserName, 0, bytes, hpBytes.Length + unSizeBytes.Length, UserName.Length);
 			
-			return tmp;
+			return bytes;
 		}
 		
 		public int GetSize()

@@ -21,12 +21,12 @@ namespace Packet
 
 		public byte[] GetBytes ()
 		{
-			byte[] tmp = new byte[GetSize ()];
-			byte[] _tmp = BitConverter.GetBytes (MSGID);
+			byte[] bytes = new byte[GetSize ()];
+			byte[] msgIdBytes = BitConverter.GetBytes (MSGID);
 
-			Array.Copy (_tmp, 0, tmp, 0, _tmp.Length);
+			Array.Copy (msgIdBytes, 0, bytes, 0, msgIdBytes.Length);
 
-			return tmp;
+			return bytes;
 		}
 
 		public int GetSize ()

@@ -17,8 +17,8 @@ namespace Packet{
 		
 		public byte[] GetBytes() {
 			byte[] bytes = new byte[GetSize()];
-			byte[] hpbytes = BitConverter.GetBytes(Flag);
-			Array.Copy(hpbytes, 0, bytes, 0, hpbytes.Length);
+			byte[] flagBytes = BitConverter.GetBytes(Flag);
+			Array.Copy(flagBytes, 0, bytes, 0, flagBytes.Length);
 			return bytes;
 		}
 		

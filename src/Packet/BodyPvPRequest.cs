@@ -27,15 +27,15 @@ namespace Packet
 		
 		public byte[] GetBytes()
 		{
-			byte[] tmp = new byte[GetSize()];
+			byte[] bytes = new byte[GetSize()];
 			
-			byte[] _tmp = System.BitConverter.GetBytes(reqFlag);
+			byte[] reqFlagBytes = System.BitConverter.GetBytes(reqFlag);
 			
 			
-			System.Array.Copy(_tmp, 0, tmp, 0, _tmp.Length);
-			System.Array.Copy(UserData, 0, tmp, _tmp.Length, UserData.Length);
+			System.Array.Copy(reqFlagBytes, 0, bytes, 0, reqFlagBytes.Length);
+			System.Array.Copy(UserData, 0, bytes, reqFlagBytes.Length, UserData.Length);
 			
-			return tmp;
+			return bytes;
 		}
 		
 		public int GetSize()

@@ -26,15 +26,15 @@ namespace Packet
 		
 		public byte[] GetBytes()
 		{
-			byte[] tmp = new byte[GetSize()];
+			byte[] bytes = new byte[GetSize()];
 			
-			byte[] _tmp = System.BitConverter.GetBytes(MatchFlag);
+			byte[] matchFlagBytes = System.BitConverter.GetBytes(MatchFlag);
 			
 			
-			System.Array.Copy(_tmp, 0, tmp, 0, _tmp.Length);
-			System.Array.Copy(UserData, 0, tmp, _tmp.Length, UserData.Length);
+			System.Array.Copy(matchFlagBytes, 0, bytes, 0, matchFlagBytes.Length);
+			System.Array.Copy(UserData, 0, bytes, matchFlagBytes.Length, UserData.Length);
 			
-			return tmp;
+			return bytes;
 		}
 		
 		public int GetSize()

@@ -24,11 +24,11 @@ namespace Packet
 		
 		public byte[] GetBytes()
 		{
-			byte[] tmp = new byte[GetSize()];
+			byte[] bytes = new byte[GetSize()];
 			
-			Array.Copy(CBuffer, 0, tmp, 0, CBuffer.Length);
+			Array.Copy(CBuffer, 0, bytes, 0, CBuffer.Length);
 			
-			return tmp;
+			return bytes;
 		}
 		
 		public int GetSize()

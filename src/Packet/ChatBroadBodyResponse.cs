@@ -39,18 +39,18 @@ namespace Packet
 		
 		public byte[] GetBytes()
 		{
-			byte[] tmp = new byte[GetSize()];
+			byte[] bytes = new byte[GetSize()];
 			
-			byte[] _tmp = BitConverter.GetBytes(UNSize);
-			Array.Copy(_tmp, 0, tmp, 0, _tmp.Length);
-			Array.Copy(UserName, 0, tmp, _tmp.Length, UserName.Length);
+			byte[] unSizeBytes = BitConverter.GetBytes(UNSize);
+			Array.Copy(unSizeBytes, 0, bytes, 0, unSizeBytes.Length);
+			Array.Copy(UserName, 0, bytes, unSizeBytes.Length, UserName.Length);
 			
-			byte[] _tmp2 = BitConverter.GetBytes(CBSize);
-			Array.Copy(_tmp2, 0, tmp, _tmp.Length + UserName.Length, _tmp2.Length);
+			byte[] cbSizeBytes = BitConverter.GetBytes(CBSize);
+			Array.Copy(cbSizeBytes, 0, bytes, unSizeBytes.Length + UserName.Length, cbSizeBytes.Length);
 			
-			Array.Copy(CBuffer, 0, tmp, _tmp.Length + UserName.Length + _tmp2.Length, CBuffer.Length);
+			Array.Copy(CBuffer, 0, bytes, unSizeBytes.Length + UserName.Length + cbSizeBytes.Length, CBuffer.Length);
 			
-			return tmp;
+			return bytes;
 		}
 		
 		public int GetSize()

@@ -26,19 +26,19 @@ namespace Packet
 
 		public byte[] GetBytes()
 		{
-			byte[] tmp = new byte[GetSize()];
+			byte[] bytes = new byte[GetSize()];
 	
-			byte[] _tmp = BitConverter.GetBytes(MSGID);
-			Array.Copy(_tmp, 0, tmp, 0, _tmp.Length);
+			byte[] fieldBytes = BitConverter.GetBytes(MSGID);
+			Array.Copy(fieldBytes, 0, bytes, 0, fieldBytes.Length);
 
-			_tmp = BitConverter.GetBytes(MSGTYPE);
-			Array.Copy(_tmp, 0, tmp, 4, _tmp.Length);
+			fieldBytes = BitConverter.GetBytes(MSGTYPE);
+			Array.Copy(fieldBytes, 0, bytes, 4, fieldBytes.Length);
 
 			// BODYLEN is written as set; it is not computed from any body.
-			_tmp = BitConverter.GetBytes(BODYLEN);
-			Array.Copy(_tmp, 0, tmp, 8, _tmp.Length);
+			fieldBytes = BitConverter.GetBytes(BODYLEN);
+			Array.Copy(fieldBytes, 0, bytes, 8, fieldBytes.Length);
 			
-			return tmp;
+			return bytes;
 		}
 
 		public int GetSize()

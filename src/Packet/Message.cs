@@ -38,14 +38,14 @@ namespace Packet
 	
 		public byte[] GetBytes()
 		{
-			byte[] tmp = new byte[GetSize()];
+			byte[] bytes = new byte[GetSize()];
 
 			// The body goes right after the 12 header bytes; Header.BODYLEN must already equal
 			// Body.GetSize() for the reader to split frames.
-			Header.GetBytes().CopyTo(tmp, 0);
-			Body.GetBytes().CopyTo(tmp, Header.GetSize());
+			Header.GetBytes().CopyTo(bytes, 0);
+			Body.GetBytes().CopyTo(bytes, Header.GetSize());
 
-			return tmp;
+			return bytes;
 		}
 
 		public int GetSize()

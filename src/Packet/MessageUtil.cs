@@ -29,27 +29,27 @@ namespace Packet
 			int offset = 0;
 			// The header is always 12 bytes, read in a loop because Read may return fewer bytes.
 			int remain = sizeof(uint) * 3; 
-			byte[] tmpArray = new byte[remain];
+			byte[] bytes = new byte[remain];
 			Header header;
 			while (remain > 0)
 			{
 				// header buffer 
 				System.Console.WriteLine("대기2\n");
-				byte[] _tmp = new byte[remain];
-				int readSize = reader.Read(_tmp, 0, remain);
+				byte[] readBuffer = new byte[remain];
+				int readSize = reader.Read(readBuffer, 0, remain);
 				// scan Pipe 
 				if (readSize == 0)
 					return null;
 
-				// CopyTo copies the whole _tmp, which has exactly remain bytes, so it fits in the
+				// CopyTo copies the whole readBuffer, which has exactly remain bytes, so it fits in the
 				// room left.
-				_tmp.CopyTo(tmpArray, offset);
+				readBuffer.CopyTo(bytes, offset);
 
 				offset += readSize;
 				remain -= readSize;
 			}
 
-			header = new Header(tmpArray);
+			header = new Header(bytes);
 
 			// message Body read;
 			if (header.BODYLEN > int.MaxValue)
@@ -76,7 +76,7 @@ namespace Packet
 				remain -= readSize;
 			}
 
-			tmpArray = bodyStream.ToArray();
+			bytes = bodyStream.ToArray();
 
 			ISerializable bodyMessage = null;
 			// Bodies are built from complete bytes only, and a parser may throw on malformed
@@ -84,51 +84,51 @@ namespace Packet
 			switch (header.MSGTYPE)
 			{
 			case CONSTANTS.REQ_CONNECT:
-				bodyMessage = new BodyLoginRequest(tmpArray);
+				bodyMessage = new BodyLoginRequest(bytes);
 				break;
 			case CONSTANTS.REQ_PVP_MATCHING:
-				bodyMessage = new BodyPvPRequest(tmpArray);
+				bodyMessage = new BodyPvPRequest(bytes);
 				break;
 			case CONSTANTS.CHAT_SEND_DATA:
-				bodyMessage = new ChatBodyRequest(tmpArray);
+				bodyMessage = new ChatBodyRequest(bytes);
 				break;
 			case CONSTANTS.REQ_LOGOUT:
-				bodyMessage = new BodyLogoutRequest(tmpArray);
+				bodyMessage = new BodyLogoutRequest(bytes);
 				break;
 			case CONSTANTS.REQ_CHAR_MOVE:
-				bodyMessage = new BodyCharMoveRequest(tmpArray);
+				bodyMessage = new BodyCharMoveRequest(bytes);
 				break;
 
 			case CONSTANTS.REQ_CHAR_STATUS:
-				bodyMessage = new BodyCharStatusResquest(tmpArray);
+				bodyMessage = new BodyCharStatusResquest(bytes);
 				break;
 			case CONSTANTS.REQ_INGAME_DATA:
-				bodyMessage = new BodyInGameDataResquest(tmpArray);
+				bodyMessage = new BodyInGameDataResquest(bytes);
 				break;
 
 
 			case CONSTANTS.RESP_CONNECT:
-				bodyMessage = new BodyLoginResponse(tmpArray);
+				bodyMessage = new BodyLoginResponse(bytes);
 				break;
 			case CONSTANTS.RESP_PVP_MATCHING:
-				bodyMessage = new BodyPvPResponse(tmpArray);
+				bodyMessage = new BodyPvPResponse(bytes);
 				break;
 			case CONSTANTS.CHAT_BROAD_DATA:
-				bodyMessage = new ChatBroadBodyResponse(tmpArray);
+				bodyMessage = new ChatBroadBodyResponse(bytes);
 				break;
 			case CONSTANTS.RESP_CHAR_MOVE:
-				bodyMessage = new BodyCharMoveResponse(tmpArray);
+				bodyMessage = new BodyCharMoveResponse(bytes);
 				break;
 			case CONSTANTS.RESP_MATCH_SUCCESS_FAIL:
-				bodyMessage = new BodyMatchSuFaResponse(tmpArray);
+				bodyMessage = new BodyMatchSuFaResponse(bytes);
 				break;
 
 			case CONSTANTS.RESP_CHAR_STATUS:
-				bodyMessage = new BodyCharStatusResponse(tmpArray);
+				bodyMessage = new BodyCharStatusResponse(bytes);
 				break;
 
 			case CONSTANTS.RESP_INGAME_DATA:
-				bodyMessage = new BodyInGameDataResponse(tmpArray);
+				bodyMessage = new BodyInGameDataResponse(bytes);
 				break;
 
 
