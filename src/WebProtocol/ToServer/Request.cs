@@ -28,7 +28,7 @@ namespace WebProtocol.ToServer
             retValue.Add("game_version", _gameVersion);
             retValue.Add("nickname", _nickname);
 
-            if ((int)_platformType == 0)
+            if (_platformType == PlatformType.Unknown)
             {
                 NL.Log("platform type is unknown");
                 return null;
@@ -128,7 +128,7 @@ namespace WebProtocol.ToServer
             retValue.Add("game_version", _gameVersion);
             retValue.Add("nickname", _nickname);
 
-            if ((int)_platformType == 0)
+            if (_platformType == PlatformType.Unknown)
             {
                 NL.Log("platform type is unknown");
                 return null;
@@ -244,7 +244,7 @@ namespace WebProtocol.ToServer
             retValue.Add("game_version", _gameVersion);
             retValue.Add("nickname", _nickname);
 
-            if ((int)_platformType == 0)
+            if (_platformType == PlatformType.Unknown)
             {
                 NL.Log("platform type is unknown");
                 return null;
