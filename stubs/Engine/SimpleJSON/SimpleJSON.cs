@@ -12,8 +12,8 @@ namespace SimpleJSON
 {
 	public class JSONNode : IEnumerable<JSONNode>
 	{
-		public virtual JSONNode this[string key] { get { return new JSONLazy(); } set { } }
-		public virtual JSONNode this[int index] { get { return new JSONLazy(); } set { } }
+		public virtual JSONNode this[string key] { get { return new JSONLazyCreator(); } set { } }
+		public virtual JSONNode this[int index] { get { return new JSONLazyCreator(); } set { } }
 		public virtual int Count { get { return 0; } }
 		public virtual string Value { get { return string.Empty; } set { } }
 
@@ -38,7 +38,7 @@ namespace SimpleJSON
 
 		public static bool operator ==(JSONNode a, object b)
 		{
-			if (b == null && (ReferenceEquals(a, null) || a is JSONLazy)) return true;
+			if (b == null && (ReferenceEquals(a, null) || a is JSONLazyCreator)) return true;
 			return ReferenceEquals(a, b);
 		}
 		public static bool operator !=(JSONNode a, object b) { return !(a == b); }
@@ -54,12 +54,12 @@ namespace SimpleJSON
 
 		public override JSONNode this[string key]
 		{
-			get { return _items.TryGetValue(key, out JSONNode n) ? n : new JSONLazy(); }
+			get { return _items.TryGetValue(key, out JSONNode n) ? n : new JSONLazyCreator(); }
 			set { if (!_items.ContainsKey(key)) _keys.Add(key); _items[key] = value; }
 		}
 		public override JSONNode this[int index]
 		{
-			get { return index >= 0 && index < _keys.Count ? _items[_keys[index]] : new JSONLazy(); }
+			get { return index >= 0 && index < _keys.Count ? _items[_keys[index]] : new JSONLazyCreator(); }
 			set { if (index >= 0 && index < _keys.Count) _items[_keys[index]] = value; }
 		}
 		public override int Count { get { return _items.Count; } }
@@ -73,7 +73,7 @@ namespace SimpleJSON
 
 		public override JSONNode this[int index]
 		{
-			get { return index >= 0 && index < _list.Count ? _list[index] : new JSONLazy(); }
+			get { return index >= 0 && index < _list.Count ? _list[index] : new JSONLazyCreator(); }
 			set { if (index >= 0 && index < _list.Count) _list[index] = value; else _list.Add(value); }
 		}
 		public override int Count { get { return _list.Count; } }
@@ -90,7 +90,7 @@ namespace SimpleJSON
 	}
 
 	/// <summary>What a missing key or index gives: empty, and equal to null.</summary>
-	public class JSONLazy : JSONNode { }
+	public class JSONLazyCreator : JSONNode { }
 
 	public static class JSON
 	{
