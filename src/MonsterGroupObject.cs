@@ -140,12 +140,12 @@ public class GameStageDataObject
 		// element; with the event file and subStage 1 that is Stage1.
 		stringFileName   = "Stage" + subStage;
 		//! Xml의 해당 스테이지를 읽어옴
-		System.Xml.XmlNodeList xlmeleList = xmlDocument.GetElementsByTagName (stringFileName);
-		foreach (System.Xml.XmlNode xmlElement in xlmeleList)
+		System.Xml.XmlNodeList xmlStageNodes = xmlDocument.GetElementsByTagName (stringFileName);
+		foreach (System.Xml.XmlNode xmlElement in xmlStageNodes)
 		{
 			//! 해당 스테이지 정보를 읽음
-			System.Xml.XmlNodeList xlmeleList1 = xmlElement.ChildNodes;		
-			foreach (System.Xml.XmlNode xmlElement1 in xlmeleList1)
+			System.Xml.XmlNodeList xmlChildNodes = xmlElement.ChildNodes;		
+			foreach (System.Xml.XmlNode xmlElement1 in xmlChildNodes)
 			{
 				//! MonsterObject 정보를 채움
 				if(xmlElement1.Name.Equals("MonsterObject"))
