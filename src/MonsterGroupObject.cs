@@ -145,29 +145,29 @@ public class GameStageDataObject
 		{
 			//! 해당 스테이지 정보를 읽음
 			System.Xml.XmlNodeList xmlChildNodes = xmlElement.ChildNodes;		
-			foreach (System.Xml.XmlNode xmlElement1 in xmlChildNodes)
+			foreach (System.Xml.XmlNode xmlChild in xmlChildNodes)
 			{
 				//! MonsterObject 정보를 채움
-				if(xmlElement1.Name.Equals("MonsterObject"))
+				if(xmlChild.Name.Equals("MonsterObject"))
 				{
 					MonsterObject monsterObject = new MonsterObject();
-					int nGroupNumber = int.Parse(xmlElement1.Attributes["group"].Value);
+					int nGroupNumber = int.Parse(xmlChild.Attributes["group"].Value);
 					monsterObject.nGroupNumber = nGroupNumber;
 					// Position attributes are split on single spaces, so doubled spaces yield
 					// empty parts and float.Parse throws.
-					string [] positions = xmlElement1.Attributes["position"].Value.Split(" ".ToCharArray());
+					string [] positions = xmlChild.Attributes["position"].Value.Split(" ".ToCharArray());
 					Vector3   position	= new Vector3(float.Parse(positions[0], CultureInfo.InvariantCulture), float.Parse(positions[1], CultureInfo.InvariantCulture), float.Parse(positions[2], CultureInfo.InvariantCulture));
 					monsterObject.position = position;
 
-					string stringName		= xmlElement1.Attributes["name"].Value;
+					string stringName		= xmlChild.Attributes["name"].Value;
 					monsterObject.stringName = stringName;
 
 					// 스테이지 레벨.
 					if( Constants.GAME_TYPE.TIMEATTACK == GameInformationStorage.GetSharedInstance().GetGameType() )
 					{
-						if( null != xmlElement1.Attributes["level"] )
+						if( null != xmlChild.Attributes["level"] )
 						{
-							float fLevel		= float.Parse(xmlElement1.Attributes["level"].Value, CultureInfo.InvariantCulture);
+							float fLevel		= float.Parse(xmlChild.Attributes["level"].Value, CultureInfo.InvariantCulture);
 							monsterObject.fLevel	= fLevel;
 						}
 					}
@@ -188,44 +188,44 @@ public class GameStageDataObject
 					}
 					// A missing boss attribute leaves nBoss at 0; a missing type leaves nType at
 					// 0.
-					if(null != xmlElement1.Attributes.GetNamedItem("boss"))
+					if(null != xmlChild.Attributes.GetNamedItem("boss"))
 					{
-						int nBoss = int.Parse(xmlElement1.Attributes["boss"].Value);
+						int nBoss = int.Parse(xmlChild.Attributes["boss"].Value);
 						monsterObject.nBoss = nBoss;
 					}
-					if(null != xmlElement1.Attributes["SpawnEffect"])
+					if(null != xmlChild.Attributes["SpawnEffect"])
 					{
-						int nEffect = int.Parse(xmlElement1.Attributes["SpawnEffect"].Value);
+						int nEffect = int.Parse(xmlChild.Attributes["SpawnEffect"].Value);
 						monsterObject.nSpawnEffect = nEffect;
 						
 						// SpawnEffectTime is read only when SpawnEffect is present; the same holds
 						// for DeathEffectTime.
-						if(null != xmlElement1.Attributes["SpawnEffectTime"])
+						if(null != xmlChild.Attributes["SpawnEffectTime"])
 						{
-							float fEffectTime = float.Parse(xmlElement1.Attributes["SpawnEffectTime"].Value, CultureInfo.InvariantCulture);
+							float fEffectTime = float.Parse(xmlChild.Attributes["SpawnEffectTime"].Value, CultureInfo.InvariantCulture);
 							monsterObject.fSpawnEffectTime = fEffectTime;
 						}
 					}
-					if(null != xmlElement1.Attributes["DeathEffect"])
+					if(null != xmlChild.Attributes["DeathEffect"])
 					{
-						int nEffect = int.Parse(xmlElement1.Attributes["DeathEffect"].Value);
+						int nEffect = int.Parse(xmlChild.Attributes["DeathEffect"].Value);
 						monsterObject.nDeathEffect = nEffect;
 						
-						if(null != xmlElement1.Attributes["DeathEffectTime"])
+						if(null != xmlChild.Attributes["DeathEffectTime"])
 						{
-							float fEffectTime = float.Parse(xmlElement1.Attributes["DeathEffectTime"].Value, CultureInfo.InvariantCulture);
+							float fEffectTime = float.Parse(xmlChild.Attributes["DeathEffectTime"].Value, CultureInfo.InvariantCulture);
 							monsterObject.fDeathEffectTime = fEffectTime;
 						}
 					}
-					if(null != xmlElement1.Attributes["CaptureMonster"])
+					if(null != xmlChild.Attributes["CaptureMonster"])
 					{
-						int nCapture = int.Parse(xmlElement1.Attributes["CaptureMonster"].Value);
+						int nCapture = int.Parse(xmlChild.Attributes["CaptureMonster"].Value);
 						// Only the value 1 marks a capture monster; any other integer gives false.
 						monsterObject.bCaptureMonster = ( nCapture == 1 ) ? true : false;
 					}					
-					if(null != xmlElement1.Attributes["percent"])
+					if(null != xmlChild.Attributes["percent"])
 					{
-						int nPercent = int.Parse(xmlElement1.Attributes["percent"].Value);
+						int nPercent = int.Parse(xmlChild.Attributes["percent"].Value);
 						monsterObject.nPercent = nPercent;
 					}
 					// Stage -2 forces every monster's spawn time to 0 and ignores any time
@@ -237,37 +237,37 @@ public class GameStageDataObject
 					else
 					{
 						//! Attributes안에 시간 정보가 명시되어 있으면 강제 소환 시간으로 지정
-						if(null != xmlElement1.Attributes["time"])
+						if(null != xmlChild.Attributes["time"])
 						{
-							float fTime = float.Parse(xmlElement1.Attributes["time"].Value, CultureInfo.InvariantCulture);
+							float fTime = float.Parse(xmlChild.Attributes["time"].Value, CultureInfo.InvariantCulture);
 							monsterObject.fTime = fTime;
 						}
 					}
 					
-					if(null != xmlElement1.Attributes["type"])
+					if(null != xmlChild.Attributes["type"])
 					{
-						int nType = int.Parse(xmlElement1.Attributes["type"].Value);
+						int nType = int.Parse(xmlChild.Attributes["type"].Value);
 						monsterObject.nType = nType;
 					}
-					if(null != xmlElement1.Attributes["concept"])
+					if(null != xmlChild.Attributes["concept"])
 					{
-						int nConcept = int.Parse(xmlElement1.Attributes["concept"].Value);
+						int nConcept = int.Parse(xmlChild.Attributes["concept"].Value);
 						monsterObject.nConcept = nConcept;
 					}
 					
-					if(null != xmlElement1.Attributes["stand"])
+					if(null != xmlChild.Attributes["stand"])
 					{
-						int nStand = int.Parse(xmlElement1.Attributes["stand"].Value);
+						int nStand = int.Parse(xmlChild.Attributes["stand"].Value);
 						monsterObject.nStand = nStand;
 					}
-					if(null != xmlElement1.Attributes["eventid"])
+					if(null != xmlChild.Attributes["eventid"])
 					{
-						int nEventId = int.Parse(xmlElement1.Attributes["eventid"].Value);
+						int nEventId = int.Parse(xmlChild.Attributes["eventid"].Value);
 						monsterObject.nEventId = nEventId;
 					}
-					if(null != xmlElement1.Attributes["styletype"])
+					if(null != xmlChild.Attributes["styletype"])
 					{
-						monsterObject.stringStyleType = xmlElement1.Attributes["styletype"].Value;
+						monsterObject.stringStyleType = xmlChild.Attributes["styletype"].Value;
 					}
 					MonsterGroupObject monsterGroupObject = null;
 					if(true == dictionaryMonsterGroupObjects.ContainsKey(nGroupNumber))
@@ -298,11 +298,11 @@ public class GameStageDataObject
 					}
 				}
 				//! StageSectorEvent 정보를 채움
-				else if(xmlElement1.Name.Equals("StageSectorEvent"))
+				else if(xmlChild.Name.Equals("StageSectorEvent"))
 				{
-					int nClearGroup = int.Parse(xmlElement1.Attributes["cleargroup"].Value);					
-					string [] beginPositions = xmlElement1.Attributes["begin"].Value.Split(" ".ToCharArray());
-					string [] endpostions    = xmlElement1.Attributes["end"].Value.Split(" ".ToCharArray());
+					int nClearGroup = int.Parse(xmlChild.Attributes["cleargroup"].Value);					
+					string [] beginPositions = xmlChild.Attributes["begin"].Value.Split(" ".ToCharArray());
+					string [] endpostions    = xmlChild.Attributes["end"].Value.Split(" ".ToCharArray());
 					
 					float fPositionBegin      = float.Parse(beginPositions[0], CultureInfo.InvariantCulture);
 					float fPositionEnd      = float.Parse(endpostions[0], CultureInfo.InvariantCulture);
@@ -325,13 +325,13 @@ public class GameStageDataObject
 					dictionaryStageSectorEvents.Add(dictionaryStageSectorEvents.Count, stageSectorEvent);
 				}
 				//! CharacterEventPosition 정보를 채움
-				else if(xmlElement1.Name.Equals("CharacterEventPosition"))
+				else if(xmlChild.Name.Equals("CharacterEventPosition"))
 				{
 					
 					CharacterEventPosition characterEventPosition = new CharacterEventPosition();
-					string [] position = xmlElement1.Attributes["position"].Value.Split(" ".ToCharArray());
+					string [] position = xmlChild.Attributes["position"].Value.Split(" ".ToCharArray());
 					Vector3   positionEvent   = new Vector3(float.Parse(position[0], CultureInfo.InvariantCulture), float.Parse(position[1], CultureInfo.InvariantCulture), float.Parse(position[2], CultureInfo.InvariantCulture));
-					int nGroup = int.Parse(xmlElement1.Attributes["group"].Value);
+					int nGroup = int.Parse(xmlChild.Attributes["group"].Value);
 					
 					characterEventPosition.position = positionEvent;
 					
@@ -340,13 +340,13 @@ public class GameStageDataObject
 					dictionaryCharacterEventPositions.Add(nGroup, characterEventPosition);                        
 				}
 				//! CharacterRegenPositionAtTimeAttack 정보를 채움
-				else if(xmlElement1.Name.Equals("CharacterRegenPositionAtTimeAttack"))
+				else if(xmlChild.Name.Equals("CharacterRegenPositionAtTimeAttack"))
 				{
 					
 					CharacterRegenPositionAtTimeAttack characterRegenPositionAtTimeAttack = new CharacterRegenPositionAtTimeAttack();
-					string [] position = xmlElement1.Attributes["position"].Value.Split(" ".ToCharArray());
+					string [] position = xmlChild.Attributes["position"].Value.Split(" ".ToCharArray());
 					Vector3   positionCharacterRegenPositionAtTimeAttack   = new Vector3(float.Parse(position[0], CultureInfo.InvariantCulture), float.Parse(position[1], CultureInfo.InvariantCulture), float.Parse(position[2], CultureInfo.InvariantCulture));
-					int nPositionNum = int.Parse(xmlElement1.Attributes["positionNum"].Value);
+					int nPositionNum = int.Parse(xmlChild.Attributes["positionNum"].Value);
 					
 					characterRegenPositionAtTimeAttack.position = positionCharacterRegenPositionAtTimeAttack;
 					
@@ -354,29 +354,29 @@ public class GameStageDataObject
 					dictionaryCharacterRegenPositionsAtTimeAttack.Add(nPositionNum, characterRegenPositionAtTimeAttack);                        
 				}
 				//! Player에서 시작하는 위치를 채움
-				else if(xmlElement1.Name.Equals("CharacterSpawnPosition"))
+				else if(xmlChild.Name.Equals("CharacterSpawnPosition"))
 				{
-					string [] positions 	 = xmlElement1.Attributes["position"].Value.Split(" ".ToCharArray());
+					string [] positions 	 = xmlChild.Attributes["position"].Value.Split(" ".ToCharArray());
 					positionSpawnPlayer = new Vector3(float.Parse(positions[0], CultureInfo.InvariantCulture), float.Parse(positions[1], CultureInfo.InvariantCulture), float.Parse(positions[2], CultureInfo.InvariantCulture));
 				}
 				//! Fog Color
-				else if(xmlElement1.Name.Equals("FogColor"))
+				else if(xmlChild.Name.Equals("FogColor"))
 				{
 					// Color needs four space-separated values (r g b a) in the 0 to 1 range, as in
 					// the default.
-					string [] positions		 = xmlElement1.Attributes["color"].Value.Split(" ".ToCharArray());
+					string [] positions		 = xmlChild.Attributes["color"].Value.Split(" ".ToCharArray());
 					colorFog				 = new Color(float.Parse(positions[0], CultureInfo.InvariantCulture), float.Parse(positions[1], CultureInfo.InvariantCulture), float.Parse(positions[2], CultureInfo.InvariantCulture), float.Parse(positions[3], CultureInfo.InvariantCulture));
 				}
 				//! World light
-				else if( xmlElement1.Name.Equals( "AmbientLight" ) )
+				else if( xmlChild.Name.Equals( "AmbientLight" ) )
 				{
-					string [] positions		 = xmlElement1.Attributes["color"].Value.Split(" ".ToCharArray());
+					string [] positions		 = xmlChild.Attributes["color"].Value.Split(" ".ToCharArray());
 					ambientLight			 = new Color(float.Parse(positions[0], CultureInfo.InvariantCulture), float.Parse(positions[1], CultureInfo.InvariantCulture), float.Parse(positions[2], CultureInfo.InvariantCulture), float.Parse(positions[3], CultureInfo.InvariantCulture));
 				}
 				//! BGMName
-				else if( xmlElement1.Name.Equals( "BGM" ) )
+				else if( xmlChild.Name.Equals( "BGM" ) )
 				{
-					stringBGMName			 = xmlElement1.Attributes["name"].Value;
+					stringBGMName			 = xmlChild.Attributes["name"].Value;
 				}
 				
 			}
