@@ -107,25 +107,25 @@ public class CharacterManager : MonoBehaviour
             characterObject.transform.position = GameStageManager.GetSharedInstance().GetGameStageDataObject().positionSpawnPlayer;
         }
         characterObject.SetActive(false);
-        PlayerObject characterObjectObject = characterObject.GetComponent<PlayerObject>();
-        characterObjectObject.InitCharacterWithTypeAndID(characterType, characterID);
-        characterObjectObject.SetPositionTarget(characterObject.transform.position);
+        PlayerObject playerObject = characterObject.GetComponent<PlayerObject>();
+        playerObject.InitCharacterWithTypeAndID(characterType, characterID);
+        playerObject.SetPositionTarget(characterObject.transform.position);
         // ID 0 is "Player1" and ID 1 is "Player2"; any other ID becomes "Friend". These names
         // drive angel swapping and the cooldown arrays.
-        characterObjectObject.SetCharacterName((characterID == 0) ? "Player1" : (characterID == 1) ? "Player2" : "Friend");
-        characterObjectObject.SetActive(true);
-        characterObjectObject.SetIsEnemyPlayer(false);
+        playerObject.SetCharacterName((characterID == 0) ? "Player1" : (characterID == 1) ? "Player2" : "Friend");
+        playerObject.SetActive(true);
+        playerObject.SetIsEnemyPlayer(false);
 
         switch (characterType)
         {
             case (int)DefineManager.CharacterType.AMOS:
                 {
                     CharacterInformation amos = GIS.GetCharacterInformation(CharacterType.AMOS);
-                    characterObjectObject.SetCharacterStats(amos.nAttack, amos.nHP, amos.nEvasion, amos.nCritical, amos.nCriticalDamage, GIS.GetEuipmenetWeapon(CharacterType.AMOS), GIS.GetWeaponList(CharacterType.AMOS)[GIS.GetEuipmenetWeapon(CharacterType.AMOS)], GIS.GetEuipmenetAngel(), (int)DefineManager.Instance().GetDefine(DefineType.SkinsAmosCharacter));
-                    characterObjectObject.SetNickname(GIS.GetUserRalladorNickname());
-                    characterObjectObject.InitSkillCoolTime(GIS.GetAmosSkillList()[0], GIS.GetAmosSkillList()[1], GIS.GetAmosSkillList()[2]);
+                    playerObject.SetCharacterStats(amos.nAttack, amos.nHP, amos.nEvasion, amos.nCritical, amos.nCriticalDamage, GIS.GetEuipmenetWeapon(CharacterType.AMOS), GIS.GetWeaponList(CharacterType.AMOS)[GIS.GetEuipmenetWeapon(CharacterType.AMOS)], GIS.GetEuipmenetAngel(), (int)DefineManager.Instance().GetDefine(DefineType.SkinsAmosCharacter));
+                    playerObject.SetNickname(GIS.GetUserRalladorNickname());
+                    playerObject.InitSkillCoolTime(GIS.GetAmosSkillList()[0], GIS.GetAmosSkillList()[1], GIS.GetAmosSkillList()[2]);
                     GIS.SetFristPlayerSkills(GIS.GetAmosSkillList()[0], GIS.GetAmosSkillList()[1], GIS.GetAmosSkillList()[2]); // For Causion: multi
-                    GIS.SetPlayerFirst(characterObjectObject);
+                    GIS.SetPlayerFirst(playerObject);
 
                     // Only the first hero's angel starts active. The second hero's angel stays
                     // hidden until a swap.
@@ -135,11 +135,11 @@ public class CharacterManager : MonoBehaviour
             case (int)DefineManager.CharacterType.ANDRA:
                 {
                     CharacterInformation andra = GIS.GetCharacterInformation(CharacterType.ANDRA);
-                    characterObjectObject.SetCharacterStats(andra.nAttack, andra.nHP, andra.nEvasion, andra.nCritical, andra.nCriticalDamage, GIS.GetEuipmenetWeapon(CharacterType.ANDRA), GIS.GetWeaponList(CharacterType.ANDRA)[GIS.GetEuipmenetWeapon(CharacterType.ANDRA)], GIS.GetCurrentPetType(), (int)DefineManager.Instance().GetDefine(DefineType.SkinsAndraCharacter));
-                    characterObjectObject.SetNickname(GIS.GetUserRalladorNickname());
-                    characterObjectObject.InitSkillCoolTime(GIS.GetAndraSkillList()[0], GIS.GetAndraSkillList()[1], GIS.GetAndraSkillList()[2]);
+                    playerObject.SetCharacterStats(andra.nAttack, andra.nHP, andra.nEvasion, andra.nCritical, andra.nCriticalDamage, GIS.GetEuipmenetWeapon(CharacterType.ANDRA), GIS.GetWeaponList(CharacterType.ANDRA)[GIS.GetEuipmenetWeapon(CharacterType.ANDRA)], GIS.GetCurrentPetType(), (int)DefineManager.Instance().GetDefine(DefineType.SkinsAndraCharacter));
+                    playerObject.SetNickname(GIS.GetUserRalladorNickname());
+                    playerObject.InitSkillCoolTime(GIS.GetAndraSkillList()[0], GIS.GetAndraSkillList()[1], GIS.GetAndraSkillList()[2]);
                     GIS.SetSecondPlayerSkills(GIS.GetAndraSkillList()[0], GIS.GetAndraSkillList()[1], GIS.GetAndraSkillList()[2]); // For Causion: multi
-                    GIS.SetPlayerSecond(characterObjectObject);
+                    GIS.SetPlayerSecond(playerObject);
 
                     InitAngel(GIS.GetEuipmenetAngel(), characterObject.transform, characterID == 0, characterID == 0, false);
                 }
@@ -922,26 +922,26 @@ public class CharacterManager : MonoBehaviour
         characterObject.transform.position = Vector3.zero;
         characterObject.name = "Enemy" + characterObject.name;
 
-        PlayerObject characterObjectObject = characterObject.GetComponent<PlayerObject>();
-        characterObjectObject.InitCharacterWithTypeAndID(currentPlayerStatus.characterType, 0);
-        characterObjectObject.SetPositionTarget(characterObject.transform.position);
+        PlayerObject playerObject = characterObject.GetComponent<PlayerObject>();
+        playerObject.InitCharacterWithTypeAndID(currentPlayerStatus.characterType, 0);
+        playerObject.SetPositionTarget(characterObject.transform.position);
         // Named "Player1" like the local main hero, so name-based lookups treat it as a first
         // player.
-        characterObjectObject.SetCharacterName("Player1");
-        characterObjectObject.SetActive(true);
-        characterObjectObject.SetIsEnemyPlayer(true);
-        characterObjectObject.SetSpeed(characterObjectObject.GetSpeed() * 2);
-        characterObjectObject.SetCharacterStats(currentPlayerStatus.nAttack, (int)(currentPlayerStatus.nHp * currentPlayerStatus.angelatk * Constants.nPvphpValue), currentPlayerStatus.nEvation, currentPlayerStatus.nCritical, currentPlayerStatus.nCriticalDamage, currentPlayerStatus.nWeapon, 1, currentPlayerStatus.angel, currentPlayerStatus.nWeaponSkin);
+        playerObject.SetCharacterName("Player1");
+        playerObject.SetActive(true);
+        playerObject.SetIsEnemyPlayer(true);
+        playerObject.SetSpeed(playerObject.GetSpeed() * 2);
+        playerObject.SetCharacterStats(currentPlayerStatus.nAttack, (int)(currentPlayerStatus.nHp * currentPlayerStatus.angelatk * Constants.nPvphpValue), currentPlayerStatus.nEvation, currentPlayerStatus.nCritical, currentPlayerStatus.nCriticalDamage, currentPlayerStatus.nWeapon, 1, currentPlayerStatus.angel, currentPlayerStatus.nWeaponSkin);
 
         InitAngel(currentPlayerStatus.angel, characterObject.transform, true, true, true);
         if (currentPlayerStatus.characterType == (int)DefineManager.CharacterType.ANDRA)
         {
-            characterObjectObject.InitSkillCoolTime(currentPlayerStatus.skill[0], currentPlayerStatus.skill[1], currentPlayerStatus.skill[2]);
+            playerObject.InitSkillCoolTime(currentPlayerStatus.skill[0], currentPlayerStatus.skill[1], currentPlayerStatus.skill[2]);
         }
         else
         {
             // For Causion: multi
-            characterObjectObject.InitSkillCoolTime(currentPlayerStatus.skill[3], currentPlayerStatus.skill[4], currentPlayerStatus.skill[5]);
+            playerObject.InitSkillCoolTime(currentPlayerStatus.skill[3], currentPlayerStatus.skill[4], currentPlayerStatus.skill[5]);
         }
 
         characterObject.AddComponent<AnimSoundEventListener>();
