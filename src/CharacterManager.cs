@@ -358,14 +358,14 @@ public class CharacterManager : MonoBehaviour
 
     public int GetRemainMonster(int groupNumber)
     {
-        int nAllDeadFlag = 0;
+        int nRemainMonsters = 0;
         foreach (GameObject gameObject in listMonsters)
         {
             EnemyObject enemyObject = gameObject.GetComponent<EnemyObject>();
             if (enemyObject.GetGroupNumber() == groupNumber)
-                nAllDeadFlag++;
+                nRemainMonsters++;
         }
-		return nAllDeadFlag;
+		return nRemainMonsters;
     }
 
     public void MoveCharacter(Vector2 vec)
