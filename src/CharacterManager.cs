@@ -627,7 +627,7 @@ public class CharacterManager : MonoBehaviour
     {
         GameObject bossMonsterObject = null;
         // Records whether the hero was idle before the scene so movement can be restored
-        // afterwards. The flag is read through GetIsMovingBeforeBossScene and cleared with
+        // afterwards. The flag is read through GetIsNotMovingBeforeBossScene and cleared with
         // ResetMovingBeforeBossSceneFlag.
         bBeNotMovingBeforeBossScene = (GetPlayerObject().IsIdle() ? true : false);
 
@@ -720,7 +720,7 @@ public class CharacterManager : MonoBehaviour
         GetPlayerGameObject().GetComponent<AudioSource>().clip = null;
     }
 
-    public bool GetIsMovingBeforeBossScene()
+    public bool GetIsNotMovingBeforeBossScene()
     {
         return bBeNotMovingBeforeBossScene;
     }

@@ -1469,11 +1469,11 @@ public class PlayerObject : MonoBehaviour
 			}
 			else
 			{
-				// After the boss scene transition the character snaps to the target once, unless
-				// it was already moving before the scene; then both flags are reset.
+				// After the boss scene transition the character snaps to the target once, if it
+				// was not idle before the scene; then both flags are reset.
 				if(true == GameUIManager.GetSharedInstance().GetFlagPassingBossScene())
 				{
-					if(false == CharacterManager.GetSharedInstance().GetIsMovingBeforeBossScene())
+					if(false == CharacterManager.GetSharedInstance().GetIsNotMovingBeforeBossScene())
 					{
 						gameObject.transform.position = positionTarget;
 					}
