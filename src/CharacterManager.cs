@@ -714,7 +714,7 @@ public class CharacterManager : MonoBehaviour
         // Placed at the camera's local x and rotated 270 degrees about y.
         bossMonsterObject.transform.localPosition = new Vector3(GameObject.Find("Camera").gameObject.transform.localPosition.x, 0.0f, 0.0f);
         bossMonsterObject.transform.localRotation = Quaternion.Euler(new Vector3(0, 270, 0));
-        bossMonsterObject.GetComponent<Animation>().GetComponent<Animation>().Play(stringObjectName + "_scene");
+        bossMonsterObject.GetComponent<Animation>().Play(stringObjectName + "_scene");
 
         GameUIManager.GetSharedInstance().RunBossCamera(bossMonsterObject, stringObjectName, stringMonsterName, nMonsterType);
         GetPlayerGameObject().GetComponent<AudioSource>().clip = null;
