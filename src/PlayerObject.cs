@@ -878,11 +878,11 @@ public class PlayerObject : MonoBehaviour
 	/// Example: nAttackType 1, step 2 and a normal attack give "normal_02_3"; both numbers are
 	/// 1-based.
 	/// </summary>
-	private string GetAttackName(int type)
+	private string GetAttackName(int step)
 	{
 		int attackType = nAttackType + 1;
-		type++;
-		string name = (bIsAttackNotSkill ? "normal_0" : "skill_0") + attackType + "_" + type;
+		step++;
+		string name = (bIsAttackNotSkill ? "normal_0" : "skill_0") + attackType + "_" + step;
 		
 		return name;
 	}
