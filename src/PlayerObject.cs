@@ -1147,10 +1147,10 @@ public class PlayerObject : MonoBehaviour
 				        {
 							Vector3 diff = closestMonster.transform.position - gameObject.transform.position;
 							
-							float diffSqureX = Mathf.Abs(diff.x);
-							if(diffSqureX > fSkill1MonsterDistance)
+							float distanceX = Mathf.Abs(diff.x);
+							if(distanceX > fSkill1MonsterDistance)
 							{
-								fSlidingAttackDistanceX = diffSqureX - fSkill1MonsterDistance;
+								fSlidingAttackDistanceX = distanceX - fSkill1MonsterDistance;
 							}
 							else
 							{
