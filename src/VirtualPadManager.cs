@@ -456,7 +456,7 @@ public class VirtualPadManager : MonoBehaviour {
 	private Vector3 GetTouchPosition ( ) {
 		// With several fingers down, the touch closest to the pad's screen position wins. This
 		// keeps a second finger elsewhere from steering the pad.
-		Vector3 midPhysx = UICamera.currentCamera.WorldToScreenPoint(_moveVirtualPad.transform.position);
+		Vector3 padScreenPosition = UICamera.currentCamera.WorldToScreenPoint(_moveVirtualPad.transform.position);
 		
 		// With no touches, the zero vector is returned.
 		Vector3 targetPosition = Vector3.zero;
@@ -470,8 +470,8 @@ public class VirtualPadManager : MonoBehaviour {
 			}
 			else {
 				if ( i != 0 ) {
-					float prevTouchDist = Vector3.Distance(midPhysx, targetPositionPrev);
-					float currTouchDist = Vector3.Distance(midPhysx, (Vector3)touch.position);
+					float prevTouchDist = Vector3.Distance(padScreenPosition, targetPositionPrev);
+					float currTouchDist = Vector3.Distance(padScreenPosition, (Vector3)touch.position);
 					
 					if ( currTouchDist < prevTouchDist ) {
 						targetPositionPrev = (Vector3)touch.position;
