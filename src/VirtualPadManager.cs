@@ -363,12 +363,12 @@ public class VirtualPadManager : MonoBehaviour {
 		float halfHeight = _moveVirtualPad.transform.localScale.y / 2;
 
 		BoxCollider boxCol = _moveVirtualPad.GetComponent<BoxCollider>();
-		Vector3 temp = _moveVirtualPad.transform.TransformPoint(boxCol.center);
-		temp = UICamera.currentCamera.WorldToScreenPoint(temp);
+		Vector3 padCenter = _moveVirtualPad.transform.TransformPoint(boxCol.center);
+		padCenter = UICamera.currentCamera.WorldToScreenPoint(padCenter);
 		
 		Rect moveRect = new Rect (
-			temp.x - halfWidth,
-			temp.y - halfHeight,
+			padCenter.x - halfWidth,
+			padCenter.y - halfHeight,
 			_moveVirtualPad.transform.localScale.x,
 			_moveVirtualPad.transform.localScale.y
 		);
