@@ -166,9 +166,7 @@ public class VirtualPadManager : MonoBehaviour {
 			}
 		}
 
-		DirectionAndAngle returnValue = new DirectionAndAngle { angle = angle, direction = direction, distance = distance };
-
-		return returnValue;
+		return new DirectionAndAngle { angle = angle, direction = direction, distance = distance };
 		/* Set Direction End */
 	}
 
@@ -444,9 +442,7 @@ public class VirtualPadManager : MonoBehaviour {
 			}
 		}
 
-		DirectionAndAngle returnValue = new DirectionAndAngle { angle = angle, direction = direction, distance = distance };
-		
-		return returnValue;
+		return new DirectionAndAngle { angle = angle, direction = direction, distance = distance };
 	}
 
 	/*
