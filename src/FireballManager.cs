@@ -53,7 +53,7 @@ public class FireballManager : MonoBehaviour
 		Vector3 fTarget = new Vector3 (targetPosition.x, 0.8f, targetPosition.z);
 
 		// Type indexes listFireballs directly, so it must lie within the list's range.
-		GameObject tFireballObj = GameObject.Instantiate (listFireballs [type])as GameObject;
+		GameObject tFireballObj = GameObject.Instantiate (listFireballs [type]);
 
 		// set initial position
 		tFireballObj.transform.position = fPosition;
