@@ -134,9 +134,9 @@ public class PlayerObject : MonoBehaviour
 		// Cooldown equals the base time minus the per-level reduction times the skill level. For
 		// example, a base of 10 with a 0.5 reduction at level 4 gives 8. Type 0 uses the amos
 		// tables; every other type uses the andra tables.
-		fSkillCoolTimeCounterMax[0] = (int)_characterType == 0 ? Constants.amosCoolTime[0] - Constants.amosIncreaseCoolTime[0] * skill1 : Constants.andraCoolTime[0] - Constants.andraIncreaseCoolTime[0] * skill1;
-		fSkillCoolTimeCounterMax[1] = (int)_characterType == 0 ? Constants.amosCoolTime[1] - Constants.amosIncreaseCoolTime[1] * skill2 : Constants.andraCoolTime[1] - Constants.andraIncreaseCoolTime[1] * skill2;
-		fSkillCoolTimeCounterMax[2] = (int)_characterType == 0 ? Constants.amosCoolTime[2] - Constants.amosIncreaseCoolTime[2] * skill3 : Constants.andraCoolTime[2] - Constants.andraIncreaseCoolTime[2] * skill3;
+		fSkillCoolTimeCounterMax[0] = _characterType == CharacterType.AMOS ? Constants.amosCoolTime[0] - Constants.amosIncreaseCoolTime[0] * skill1 : Constants.andraCoolTime[0] - Constants.andraIncreaseCoolTime[0] * skill1;
+		fSkillCoolTimeCounterMax[1] = _characterType == CharacterType.AMOS ? Constants.amosCoolTime[1] - Constants.amosIncreaseCoolTime[1] * skill2 : Constants.andraCoolTime[1] - Constants.andraIncreaseCoolTime[1] * skill2;
+		fSkillCoolTimeCounterMax[2] = _characterType == CharacterType.AMOS ? Constants.amosCoolTime[2] - Constants.amosIncreaseCoolTime[2] * skill3 : Constants.andraCoolTime[2] - Constants.andraIncreaseCoolTime[2] * skill3;
 	}
 
 	private void InitAttackObjects()
@@ -216,7 +216,7 @@ public class PlayerObject : MonoBehaviour
 	public void InitCharacter(CharacterType type)
 	{
 		_characterType = type;
-		nCharacterType = 0 == (int)_characterType ? 0 : 1;
+		nCharacterType = CharacterType.AMOS == _characterType ? 0 : 1;
 		
 		InitAttackObjects();
 		InitSkillObjects();
