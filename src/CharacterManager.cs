@@ -233,14 +233,14 @@ public class CharacterManager : MonoBehaviour
             MonsterObject monsterObject = gameStageDataObject.dictionaryMonsterObjects[i];
 
             string path = "Monsters/" + monsterObject.stringName;
-            GameObject monsters = (GameObject)Instantiate(Resources.Load(path));
+            GameObject monster = (GameObject)Instantiate(Resources.Load(path));
 
-            monsters.transform.parent = monsterParent.transform;
-            monsters.SetActive(false);
+            monster.transform.parent = monsterParent.transform;
+            monster.SetActive(false);
 
-            EnemyObject enemyObject = monsters.GetComponent<EnemyObject>();
+            EnemyObject enemyObject = monster.GetComponent<EnemyObject>();
             enemyObject.SetActive(false);
-            monsters.AddComponent<AnimSoundEventListener>();
+            monster.AddComponent<AnimSoundEventListener>();
             enemyObject.InitCharacterWithID(i);
             enemyObject.transform.position = tempSpawnPosition;
             enemyObject.SetSpawnPosition(monsterObject.position);
@@ -254,7 +254,7 @@ public class CharacterManager : MonoBehaviour
             enemyObject.nDeathEffect = monsterObject.nDeathEffect;
             enemyObject.fDeathEffectTime = monsterObject.fDeathEffectTime;
 
-            listMonsters.Add(monsters);
+            listMonsters.Add(monster);
         }
     }
 
@@ -843,14 +843,14 @@ public class CharacterManager : MonoBehaviour
     public List<GameObject> GetUnvisibleMonsterList()
     {
         List<GameObject> unvisibleMonsterList = new List<GameObject>();
-        foreach (GameObject monsters in listMonsters)
+        foreach (GameObject monster in listMonsters)
         {
-            if (monsters.activeSelf == false)   continue;
+            if (monster.activeSelf == false)   continue;
 
-            if ((Camera.main.WorldToScreenPoint(monsters.transform.localPosition).x - Screen.width * 0.5f) > -Screen.width * 0.5f 
-                && (Camera.main.WorldToScreenPoint(monsters.transform.localPosition).x - Screen.width * 0.5f) < Screen.width * 0.5f)     continue;
+            if ((Camera.main.WorldToScreenPoint(monster.transform.localPosition).x - Screen.width * 0.5f) > -Screen.width * 0.5f 
+                && (Camera.main.WorldToScreenPoint(monster.transform.localPosition).x - Screen.width * 0.5f) < Screen.width * 0.5f)     continue;
 
-            unvisibleMonsterList.Add(monsters);
+            unvisibleMonsterList.Add(monster);
         }
         return unvisibleMonsterList;
     }
