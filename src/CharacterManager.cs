@@ -107,25 +107,25 @@ public class CharacterManager : MonoBehaviour
             characterObject.transform.position = GameStageManager.GetSharedInstance().GetGameStageDataObject().positionSpawnPlayer;
         }
         characterObject.SetActive(false);
-        PlayerObject characterObjectObject = characterObject.GetComponent<PlayerObject>();
-        characterObjectObject.InitCharacterWithTypeAndID(characterType, characterID);
-        characterObjectObject.SetPositionTarget(characterObject.transform.position);
+        PlayerObject playerObject = characterObject.GetComponent<PlayerObject>();
+        playerObject.InitCharacterWithTypeAndID(characterType, characterID);
+        playerObject.SetPositionTarget(characterObject.transform.position);
         // ID 0 is "Player1" and ID 1 is "Player2"; any other ID becomes "Friend". These names
         // drive angel swapping and the cooldown arrays.
-        characterObjectObject.SetCharacterName((characterID == 0) ? "Player1" : (characterID == 1) ? "Player2" : "Friend");
-        characterObjectObject.SetActive(true);
-        characterObjectObject.SetIsEnemyPlayer(false);
+        playerObject.SetCharacterName((characterID == 0) ? "Player1" : (characterID == 1) ? "Player2" : "Friend");
+        playerObject.SetActive(true);
+        playerObject.SetIsEnemyPlayer(false);
 
         switch (characterType)
         {
             case (int)DefineManager.CharacterType.AMOS:
                 {
                     CharacterInformation amos = GIS.GetCharacterInformation(CharacterType.AMOS);
-                    characterObjectObject.SetCharacterStats(amos.nAttack, amos.nHP, amos.nEvasion, amos.nCritical, amos.nCriticalDamage, GIS.GetEuipmenetWeapon(CharacterType.AMOS), GIS.GetWeaponList(CharacterType.AMOS)[GIS.GetEuipmenetWeapon(CharacterType.AMOS)], GIS.GetEuipmenetAngel(), (int)DefineManager.Instance().GetDefine(DefineType.SkinsAmosCharacter));
-                    characterObjectObject.SetNickname(GIS.GetUserRalladorNickname());
-                    characterObjectObject.InitSkillCoolTime(GIS.GetAmosSkillList()[0], GIS.GetAmosSkillList()[1], GIS.GetAmosSkillList()[2]);
+                    playerObject.SetCharacterStats(amos.nAttack, amos.nHP, amos.nEvasion, amos.nCritical, amos.nCriticalDamage, GIS.GetEuipmenetWeapon(CharacterType.AMOS), GIS.GetWeaponList(CharacterType.AMOS)[GIS.GetEuipmenetWeapon(CharacterType.AMOS)], GIS.GetEuipmenetAngel(), (int)DefineManager.Instance().GetDefine(DefineType.SkinsAmosCharacter));
+                    playerObject.SetNickname(GIS.GetUserRalladorNickname());
+                    playerObject.InitSkillCoolTime(GIS.GetAmosSkillList()[0], GIS.GetAmosSkillList()[1], GIS.GetAmosSkillList()[2]);
                     GIS.SetFristPlayerSkills(GIS.GetAmosSkillList()[0], GIS.GetAmosSkillList()[1], GIS.GetAmosSkillList()[2]); // For Causion: multi
-                    GIS.SetPlayerFirst(characterObjectObject);
+                    GIS.SetPlayerFirst(playerObject);
 
                     // Only the first hero's angel starts active. The second hero's angel stays
                     // hidden until a swap.
@@ -135,11 +135,11 @@ public class CharacterManager : MonoBehaviour
             case (int)DefineManager.CharacterType.ANDRA:
                 {
                     CharacterInformation andra = GIS.GetCharacterInformation(CharacterType.ANDRA);
-                    characterObjectObject.SetCharacterStats(andra.nAttack, andra.nHP, andra.nEvasion, andra.nCritical, andra.nCriticalDamage, GIS.GetEuipmenetWeapon(CharacterType.ANDRA), GIS.GetWeaponList(CharacterType.ANDRA)[GIS.GetEuipmenetWeapon(CharacterType.ANDRA)], GIS.GetCurrentPetType(), (int)DefineManager.Instance().GetDefine(DefineType.SkinsAndraCharacter));
-                    characterObjectObject.SetNickname(GIS.GetUserRalladorNickname());
-                    characterObjectObject.InitSkillCoolTime(GIS.GetAndraSkillList()[0], GIS.GetAndraSkillList()[1], GIS.GetAndraSkillList()[2]);
+                    playerObject.SetCharacterStats(andra.nAttack, andra.nHP, andra.nEvasion, andra.nCritical, andra.nCriticalDamage, GIS.GetEuipmenetWeapon(CharacterType.ANDRA), GIS.GetWeaponList(CharacterType.ANDRA)[GIS.GetEuipmenetWeapon(CharacterType.ANDRA)], GIS.GetCurrentPetType(), (int)DefineManager.Instance().GetDefine(DefineType.SkinsAndraCharacter));
+                    playerObject.SetNickname(GIS.GetUserRalladorNickname());
+                    playerObject.InitSkillCoolTime(GIS.GetAndraSkillList()[0], GIS.GetAndraSkillList()[1], GIS.GetAndraSkillList()[2]);
                     GIS.SetSecondPlayerSkills(GIS.GetAndraSkillList()[0], GIS.GetAndraSkillList()[1], GIS.GetAndraSkillList()[2]); // For Causion: multi
-                    GIS.SetPlayerSecond(characterObjectObject);
+                    GIS.SetPlayerSecond(playerObject);
 
                     InitAngel(GIS.GetEuipmenetAngel(), characterObject.transform, characterID == 0, characterID == 0, false);
                 }
@@ -233,14 +233,14 @@ public class CharacterManager : MonoBehaviour
             MonsterObject monsterObject = gameStageDataObject.dictionaryMonsterObjects[i];
 
             string path = "Monsters/" + monsterObject.stringName;
-            GameObject monsters = (GameObject)Instantiate(Resources.Load(path));
+            GameObject monster = (GameObject)Instantiate(Resources.Load(path));
 
-            monsters.transform.parent = monsterParent.transform;
-            monsters.SetActive(false);
+            monster.transform.parent = monsterParent.transform;
+            monster.SetActive(false);
 
-            EnemyObject enemyObject = monsters.GetComponent<EnemyObject>();
+            EnemyObject enemyObject = monster.GetComponent<EnemyObject>();
             enemyObject.SetActive(false);
-            monsters.AddComponent<AnimSoundEventListener>();
+            monster.AddComponent<AnimSoundEventListener>();
             enemyObject.InitCharacterWithID(i);
             enemyObject.transform.position = tempSpawnPosition;
             enemyObject.SetSpawnPosition(monsterObject.position);
@@ -254,7 +254,7 @@ public class CharacterManager : MonoBehaviour
             enemyObject.nDeathEffect = monsterObject.nDeathEffect;
             enemyObject.fDeathEffectTime = monsterObject.fDeathEffectTime;
 
-            listMonsters.Add(monsters);
+            listMonsters.Add(monster);
         }
     }
 
@@ -358,14 +358,14 @@ public class CharacterManager : MonoBehaviour
 
     public int GetRemainMonster(int groupNumber)
     {
-        int nAllDeadFlag = 0;
+        int nRemainMonsters = 0;
         foreach (GameObject gameObject in listMonsters)
         {
             EnemyObject enemyObject = gameObject.GetComponent<EnemyObject>();
             if (enemyObject.GetGroupNumber() == groupNumber)
-                nAllDeadFlag++;
+                nRemainMonsters++;
         }
-		return nAllDeadFlag;
+		return nRemainMonsters;
     }
 
     public void MoveCharacter(Vector2 vec)
@@ -627,7 +627,7 @@ public class CharacterManager : MonoBehaviour
     {
         GameObject bossMonsterObject = null;
         // Records whether the hero was idle before the scene so movement can be restored
-        // afterwards. The flag is read through GetIsMovingBeforeBossScene and cleared with
+        // afterwards. The flag is read through GetIsNotMovingBeforeBossScene and cleared with
         // ResetMovingBeforeBossSceneFlag.
         bBeNotMovingBeforeBossScene = (GetPlayerObject().IsIdle() ? true : false);
 
@@ -714,13 +714,13 @@ public class CharacterManager : MonoBehaviour
         // Placed at the camera's local x and rotated 270 degrees about y.
         bossMonsterObject.transform.localPosition = new Vector3(GameObject.Find("Camera").gameObject.transform.localPosition.x, 0.0f, 0.0f);
         bossMonsterObject.transform.localRotation = Quaternion.Euler(new Vector3(0, 270, 0));
-        bossMonsterObject.GetComponent<Animation>().GetComponent<Animation>().Play(stringObjectName + "_scene");
+        bossMonsterObject.GetComponent<Animation>().Play(stringObjectName + "_scene");
 
         GameUIManager.GetSharedInstance().RunBossCamera(bossMonsterObject, stringObjectName, stringMonsterName, nMonsterType);
         GetPlayerGameObject().GetComponent<AudioSource>().clip = null;
     }
 
-    public bool GetIsMovingBeforeBossScene()
+    public bool GetIsNotMovingBeforeBossScene()
     {
         return bBeNotMovingBeforeBossScene;
     }
@@ -843,14 +843,14 @@ public class CharacterManager : MonoBehaviour
     public List<GameObject> GetUnvisibleMonsterList()
     {
         List<GameObject> unvisibleMonsterList = new List<GameObject>();
-        foreach (GameObject monsters in listMonsters)
+        foreach (GameObject monster in listMonsters)
         {
-            if (monsters.activeSelf == false)   continue;
+            if (monster.activeSelf == false)   continue;
 
-            if ((Camera.main.WorldToScreenPoint(monsters.transform.localPosition).x - Screen.width * 0.5f) > -Screen.width * 0.5f 
-                && (Camera.main.WorldToScreenPoint(monsters.transform.localPosition).x - Screen.width * 0.5f) < Screen.width * 0.5f)     continue;
+            if ((Camera.main.WorldToScreenPoint(monster.transform.localPosition).x - Screen.width * 0.5f) > -Screen.width * 0.5f 
+                && (Camera.main.WorldToScreenPoint(monster.transform.localPosition).x - Screen.width * 0.5f) < Screen.width * 0.5f)     continue;
 
-            unvisibleMonsterList.Add(monsters);
+            unvisibleMonsterList.Add(monster);
         }
         return unvisibleMonsterList;
     }
@@ -922,26 +922,26 @@ public class CharacterManager : MonoBehaviour
         characterObject.transform.position = Vector3.zero;
         characterObject.name = "Enemy" + characterObject.name;
 
-        PlayerObject characterObjectObject = characterObject.GetComponent<PlayerObject>();
-        characterObjectObject.InitCharacterWithTypeAndID(currentPlayerStatus.characterType, 0);
-        characterObjectObject.SetPositionTarget(characterObject.transform.position);
+        PlayerObject playerObject = characterObject.GetComponent<PlayerObject>();
+        playerObject.InitCharacterWithTypeAndID(currentPlayerStatus.characterType, 0);
+        playerObject.SetPositionTarget(characterObject.transform.position);
         // Named "Player1" like the local main hero, so name-based lookups treat it as a first
         // player.
-        characterObjectObject.SetCharacterName("Player1");
-        characterObjectObject.SetActive(true);
-        characterObjectObject.SetIsEnemyPlayer(true);
-        characterObjectObject.SetSpeed(characterObjectObject.GetSpeed() * 2);
-        characterObjectObject.SetCharacterStats(currentPlayerStatus.nAttack, (int)(currentPlayerStatus.nHp * currentPlayerStatus.angelatk * Constants.nPvphpValue), currentPlayerStatus.nEvation, currentPlayerStatus.nCritical, currentPlayerStatus.nCriticalDamage, currentPlayerStatus.nWeapon, 1, currentPlayerStatus.angel, currentPlayerStatus.nWeaponSkin);
+        playerObject.SetCharacterName("Player1");
+        playerObject.SetActive(true);
+        playerObject.SetIsEnemyPlayer(true);
+        playerObject.SetSpeed(playerObject.GetSpeed() * 2);
+        playerObject.SetCharacterStats(currentPlayerStatus.nAttack, (int)(currentPlayerStatus.nHp * currentPlayerStatus.angelatk * Constants.nPvphpValue), currentPlayerStatus.nEvation, currentPlayerStatus.nCritical, currentPlayerStatus.nCriticalDamage, currentPlayerStatus.nWeapon, 1, currentPlayerStatus.angel, currentPlayerStatus.nWeaponSkin);
 
         InitAngel(currentPlayerStatus.angel, characterObject.transform, true, true, true);
         if (currentPlayerStatus.characterType == (int)DefineManager.CharacterType.ANDRA)
         {
-            characterObjectObject.InitSkillCoolTime(currentPlayerStatus.skill[0], currentPlayerStatus.skill[1], currentPlayerStatus.skill[2]);
+            playerObject.InitSkillCoolTime(currentPlayerStatus.skill[0], currentPlayerStatus.skill[1], currentPlayerStatus.skill[2]);
         }
         else
         {
             // For Causion: multi
-            characterObjectObject.InitSkillCoolTime(currentPlayerStatus.skill[3], currentPlayerStatus.skill[4], currentPlayerStatus.skill[5]);
+            playerObject.InitSkillCoolTime(currentPlayerStatus.skill[3], currentPlayerStatus.skill[4], currentPlayerStatus.skill[5]);
         }
 
         characterObject.AddComponent<AnimSoundEventListener>();

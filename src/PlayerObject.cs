@@ -134,9 +134,9 @@ public class PlayerObject : MonoBehaviour
 		// Cooldown equals the base time minus the per-level reduction times the skill level. For
 		// example, a base of 10 with a 0.5 reduction at level 4 gives 8. Type 0 uses the amos
 		// tables; every other type uses the andra tables.
-		fSkillCoolTimeCounterMax[0] = (int)_characterType == 0 ? Constants.amosCoolTime[0] - Constants.amosIncreaseCoolTime[0] * skill1 : Constants.andraCoolTime[0] - Constants.andraIncreaseCoolTime[0] * skill1;
-		fSkillCoolTimeCounterMax[1] = (int)_characterType == 0 ? Constants.amosCoolTime[1] - Constants.amosIncreaseCoolTime[1] * skill2 : Constants.andraCoolTime[1] - Constants.andraIncreaseCoolTime[1] * skill2;
-		fSkillCoolTimeCounterMax[2] = (int)_characterType == 0 ? Constants.amosCoolTime[2] - Constants.amosIncreaseCoolTime[2] * skill3 : Constants.andraCoolTime[2] - Constants.andraIncreaseCoolTime[2] * skill3;
+		fSkillCoolTimeCounterMax[0] = _characterType == CharacterType.AMOS ? Constants.amosCoolTime[0] - Constants.amosIncreaseCoolTime[0] * skill1 : Constants.andraCoolTime[0] - Constants.andraIncreaseCoolTime[0] * skill1;
+		fSkillCoolTimeCounterMax[1] = _characterType == CharacterType.AMOS ? Constants.amosCoolTime[1] - Constants.amosIncreaseCoolTime[1] * skill2 : Constants.andraCoolTime[1] - Constants.andraIncreaseCoolTime[1] * skill2;
+		fSkillCoolTimeCounterMax[2] = _characterType == CharacterType.AMOS ? Constants.amosCoolTime[2] - Constants.amosIncreaseCoolTime[2] * skill3 : Constants.andraCoolTime[2] - Constants.andraIncreaseCoolTime[2] * skill3;
 	}
 
 	private void InitAttackObjects()
@@ -216,7 +216,7 @@ public class PlayerObject : MonoBehaviour
 	public void InitCharacter(CharacterType type)
 	{
 		_characterType = type;
-		nCharacterType = 0 == (int)_characterType ? 0 : 1;
+		nCharacterType = CharacterType.AMOS == _characterType ? 0 : 1;
 		
 		InitAttackObjects();
 		InitSkillObjects();
@@ -878,11 +878,11 @@ public class PlayerObject : MonoBehaviour
 	/// Example: nAttackType 1, step 2 and a normal attack give "normal_02_3"; both numbers are
 	/// 1-based.
 	/// </summary>
-	private string GetAttackName(int type)
+	private string GetAttackName(int step)
 	{
 		int attackType = nAttackType + 1;
-		type++;
-		string name = (bIsAttackNotSkill ? "normal_0" : "skill_0") + attackType + "_" + type;
+		step++;
+		string name = (bIsAttackNotSkill ? "normal_0" : "skill_0") + attackType + "_" + step;
 		
 		return name;
 	}
@@ -1147,10 +1147,10 @@ public class PlayerObject : MonoBehaviour
 				        {
 							Vector3 diff = closestMonster.transform.position - gameObject.transform.position;
 							
-							float diffSqureX = Mathf.Abs(diff.x);
-							if(diffSqureX > fSkill1MonsterDistance)
+							float distanceX = Mathf.Abs(diff.x);
+							if(distanceX > fSkill1MonsterDistance)
 							{
-								fSlidingAttackDistanceX = diffSqureX - fSkill1MonsterDistance;
+								fSlidingAttackDistanceX = distanceX - fSkill1MonsterDistance;
 							}
 							else
 							{
@@ -1469,11 +1469,11 @@ public class PlayerObject : MonoBehaviour
 			}
 			else
 			{
-				// After the boss scene transition the character snaps to the target once, unless
-				// it was already moving before the scene; then both flags are reset.
+				// After the boss scene transition the character snaps to the target once, if it
+				// was not idle before the scene; then both flags are reset.
 				if(true == GameUIManager.GetSharedInstance().GetFlagPassingBossScene())
 				{
-					if(false == CharacterManager.GetSharedInstance().GetIsMovingBeforeBossScene())
+					if(false == CharacterManager.GetSharedInstance().GetIsNotMovingBeforeBossScene())
 					{
 						gameObject.transform.position = positionTarget;
 					}

@@ -76,8 +76,8 @@ public class VirtualPadManager : MonoBehaviour {
 		float angle;
 		// The sensor's Y is negated and used as the horizontal axis, and its X is used as the
 		// vertical axis. This mapping must match the distance vector built below.
-		float deltaY = (float)-MotionPlayLib.GetY();
-		float deltaX = (float)MotionPlayLib.GetX();
+		float deltaY = -MotionPlayLib.GetY();
+		float deltaX = MotionPlayLib.GetX();
 		// Readings within 0.4 of zero on an axis count as no tilt on that axis. The same threshold
 		// decides isMove in ProcessMotionPlay.
 		float EPSILON = 0.4f;
@@ -166,9 +166,7 @@ public class VirtualPadManager : MonoBehaviour {
 			}
 		}
 
-		DirectionAndAngle returnValue = new DirectionAndAngle { angle = angle, direction = direction, distance = distance };
-
-		return returnValue;
+		return new DirectionAndAngle { angle = angle, direction = direction, distance = distance };
 		/* Set Direction End */
 	}
 
@@ -179,8 +177,8 @@ public class VirtualPadManager : MonoBehaviour {
 	private void ProcessMotionPlay( ) {
 		bool isMove = false;
 		if ( MotionPlayLib.IsSensorDataValid() ) { // check是否可用
-			float deltaX = (float)MotionPlayLib.GetX();
-			float deltaY = (float)MotionPlayLib.GetY();
+			float deltaX = MotionPlayLib.GetX();
+			float deltaY = MotionPlayLib.GetY();
 
 			float EPSILON = 0.4f;
 
@@ -363,12 +361,12 @@ public class VirtualPadManager : MonoBehaviour {
 		float halfHeight = _moveVirtualPad.transform.localScale.y / 2;
 
 		BoxCollider boxCol = _moveVirtualPad.GetComponent<BoxCollider>();
-		Vector3 temp = _moveVirtualPad.transform.TransformPoint(boxCol.center);
-		temp = UICamera.currentCamera.WorldToScreenPoint(temp);
+		Vector3 padCenter = _moveVirtualPad.transform.TransformPoint(boxCol.center);
+		padCenter = UICamera.currentCamera.WorldToScreenPoint(padCenter);
 		
 		Rect moveRect = new Rect (
-			temp.x - halfWidth,
-			temp.y - halfHeight,
+			padCenter.x - halfWidth,
+			padCenter.y - halfHeight,
 			_moveVirtualPad.transform.localScale.x,
 			_moveVirtualPad.transform.localScale.y
 		);
@@ -444,9 +442,7 @@ public class VirtualPadManager : MonoBehaviour {
 			}
 		}
 
-		DirectionAndAngle returnValue = new DirectionAndAngle { angle = angle, direction = direction, distance = distance };
-		
-		return returnValue;
+		return new DirectionAndAngle { angle = angle, direction = direction, distance = distance };
 	}
 
 	/*
@@ -456,7 +452,7 @@ public class VirtualPadManager : MonoBehaviour {
 	private Vector3 GetTouchPosition ( ) {
 		// With several fingers down, the touch closest to the pad's screen position wins. This
 		// keeps a second finger elsewhere from steering the pad.
-		Vector3 midPhysx = UICamera.currentCamera.WorldToScreenPoint(_moveVirtualPad.transform.position);
+		Vector3 padScreenPosition = UICamera.currentCamera.WorldToScreenPoint(_moveVirtualPad.transform.position);
 		
 		// With no touches, the zero vector is returned.
 		Vector3 targetPosition = Vector3.zero;
@@ -470,8 +466,8 @@ public class VirtualPadManager : MonoBehaviour {
 			}
 			else {
 				if ( i != 0 ) {
-					float prevTouchDist = Vector3.Distance(midPhysx, targetPositionPrev);
-					float currTouchDist = Vector3.Distance(midPhysx, (Vector3)touch.position);
+					float prevTouchDist = Vector3.Distance(padScreenPosition, targetPositionPrev);
+					float currTouchDist = Vector3.Distance(padScreenPosition, (Vector3)touch.position);
 					
 					if ( currTouchDist < prevTouchDist ) {
 						targetPositionPrev = (Vector3)touch.position;
