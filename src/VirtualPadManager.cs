@@ -76,8 +76,8 @@ public class VirtualPadManager : MonoBehaviour {
 		float angle;
 		// The sensor's Y is negated and used as the horizontal axis, and its X is used as the
 		// vertical axis. This mapping must match the distance vector built below.
-		float deltaY = -MotionPlayLib.GetY();
-		float deltaX = MotionPlayLib.GetX();
+		float deltaY = (float)-MotionPlayLib.GetY();
+		float deltaX = (float)MotionPlayLib.GetX();
 		// Readings within 0.4 of zero on an axis count as no tilt on that axis. The same threshold
 		// decides isMove in ProcessMotionPlay.
 		float EPSILON = 0.4f;
@@ -177,8 +177,8 @@ public class VirtualPadManager : MonoBehaviour {
 	private void ProcessMotionPlay( ) {
 		bool isMove = false;
 		if ( MotionPlayLib.IsSensorDataValid() ) { // check是否可用
-			float deltaX = MotionPlayLib.GetX();
-			float deltaY = MotionPlayLib.GetY();
+			float deltaX = (float)MotionPlayLib.GetX();
+			float deltaY = (float)MotionPlayLib.GetY();
 
 			float EPSILON = 0.4f;
 
