@@ -131,15 +131,15 @@ public class VirtualPadManager : MonoBehaviour {
 		}
 		else {
 			if ( deltaY < 0 ) {
-				// 57.29578 is 180/π and converts radians to degrees. Atan only returns -90 to 90,
+				// Mathf.Rad2Deg (180/π) converts radians to degrees. Atan only returns -90 to 90,
 				// so the +180 and +360 offsets move the result into the 0 to 360 range.
-				angle = 180 + 57.29578f * Mathf.Atan(deltaX / deltaY );
+				angle = 180 + Mathf.Rad2Deg * Mathf.Atan(deltaX / deltaY );
 			}
 			else if ( deltaX > 0 ) {
-				angle = 57.29578f * Mathf.Atan(deltaX / deltaY );
+				angle = Mathf.Rad2Deg * Mathf.Atan(deltaX / deltaY );
 			}
 			else {
-				angle = 360 + 57.29578f * Mathf.Atan(deltaX / deltaY );
+				angle = 360 + Mathf.Rad2Deg * Mathf.Atan(deltaX / deltaY );
 			}
 
 			float scale = Mathf.Sqrt(deltaY * deltaY + deltaX * deltaX);
@@ -413,13 +413,13 @@ public class VirtualPadManager : MonoBehaviour {
 		}
 		else {
 			if ( deltaX < 0 ) {
-				angle = 180 + 57.29578f * Mathf.Atan(deltaY / deltaX );
+				angle = 180 + Mathf.Rad2Deg * Mathf.Atan(deltaY / deltaX );
 			}
 			else if ( deltaY > 0 ) {
-				angle = 57.29578f * Mathf.Atan(deltaY / deltaX );
+				angle = Mathf.Rad2Deg * Mathf.Atan(deltaY / deltaX );
 			}
 			else {
-				angle = 360 + 57.29578f * Mathf.Atan(deltaY / deltaX );
+				angle = 360 + Mathf.Rad2Deg * Mathf.Atan(deltaY / deltaX );
 			}
 
 			float scale = Mathf.Sqrt(deltaX * deltaX + deltaY * deltaY);
