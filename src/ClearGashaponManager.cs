@@ -350,7 +350,7 @@ public class ClearGashaponManager : MonoBehaviour
     private void ProcessButtonBuy(GameObject sender)
     {
         AudioManager.GetSharedInstance().PlaySoundWithName("button");
-        buyItemIndex = int.Parse(((GameObject)sender).name.Replace("ButtonBuy", string.Empty));
+        buyItemIndex = int.Parse(sender.name.Replace("ButtonBuy", string.Empty));
 
         int valueRedSoulForConfirmPopup = GameInformationStorage.GetSharedInstance().GetRedSoulInAppGoodsInfo(buyItemIndex).nEventReward;
 
@@ -539,7 +539,7 @@ public class ClearGashaponManager : MonoBehaviour
         int dungeonStage = GameInformationStorage.GetSharedInstance().GetSelectedDungeonStage();
         int dungeonTableIndex = GameInformationStorage.GetSharedInstance().GetSelectedDungeonIndex();
 
-        if ((int)GameInformationStorage.GetSharedInstance().GetGameType() == (int)Constants.GAME_TYPE.WORLDMAP) {
+        if (GameInformationStorage.GetSharedInstance().GetGameType() == Constants.GAME_TYPE.WORLDMAP) {
             dungeonLevel = dungeonStage * 9 + dungeonTableIndex + 1;
         }
         else if (GameInformationStorage.GetSharedInstance().GetGameType() == Constants.GAME_TYPE.WAVEGAME) {

@@ -84,7 +84,7 @@ public class GameModeResultManager : MonoBehaviour {
 			// Leaderboard reporting is only attempted when signed in; the callback only logs the
 			// result.
 			if (Social.localUser.authenticated) {
-				Social.ReportScore((long)GameInformationStorage.GetSharedInstance().GetWaveScore(), "WAVE_LEADERBOARD_ID", HandleAutherticated);
+				Social.ReportScore(GameInformationStorage.GetSharedInstance().GetWaveScore(), "WAVE_LEADERBOARD_ID", HandleAutherticated);
 			}
 			
 			yield return new WaitForSeconds(0.5f);
@@ -119,7 +119,7 @@ public class GameModeResultManager : MonoBehaviour {
 			}
 			if (Social.localUser.authenticated) {
 				// Reports whatever value is stored at this point.
-				Social.ReportScore((long)GameInformationStorage.GetSharedInstance().GetTimeAttackKillScore(), "TIME_ATTACK_LEADERBOARD_ID", HandleAutherticated);
+				Social.ReportScore(GameInformationStorage.GetSharedInstance().GetTimeAttackKillScore(), "TIME_ATTACK_LEADERBOARD_ID", HandleAutherticated);
 			}
 			
 			yield return new WaitForSeconds(0.5f);

@@ -95,8 +95,8 @@ public class GameStageManager : MonoBehaviour {
 				if (0 < stageData.dictionaryStageSectorEvents.Count) {
 
 					StageSectorEvent stageEvent = stageData.dictionaryStageSectorEvents [0];
-					fPositionLimitCurrentMin = (float)stageEvent.positionBegin;
-					fPositionLimitMax = (float)stageEvent.positionEnd;
+					fPositionLimitCurrentMin = stageEvent.positionBegin;
+					fPositionLimitMax = stageEvent.positionEnd;
 					stageEvent.bAlreadyUsed = true;
 				}
 				
@@ -482,8 +482,8 @@ public class GameStageManager : MonoBehaviour {
 
 				// Outside wave games, opening an event moves the allowed scroll range to that
 				// event's bounds; UpdateMinimumPosition later applies the new minimum.
-				fPositionLimitMax = (float)stageEvent.positionEnd;
-				fPositionLimitMin = (float)stageEvent.positionBegin;
+				fPositionLimitMax = stageEvent.positionEnd;
+				fPositionLimitMin = stageEvent.positionBegin;
 			}
 		}
 	}
