@@ -254,7 +254,7 @@ public class ContinuePanelManager : MonoBehaviour
 		// scene.
 		yield return new WaitForSeconds (2.5f);
 		if (GameInformationStorage.GetSharedInstance ().GetGameType () == Constants.GAME_TYPE.WAVEGAME) {
-			_gameManager.GetGMRM().Open( true );
+			_gameManager.GetGameModeResultManager().Open( true );
 		} else {
 			SceneManager.Instance._nextScene = SceneManager.SceneType.SCENE_MENU;
 			SceneManager.Instance.LoadScene (SceneManager.SceneType.SCENE_LOAD);

@@ -5,7 +5,7 @@ using System;
 
 public class GameModeResultManager : MonoBehaviour {
 	
-	private GameUIManager GUIM;
+	private GameUIManager gameUIManager;
 	private UIButton _stageNextButton;
 	
 	private int baseScore = 0;
@@ -17,7 +17,7 @@ public class GameModeResultManager : MonoBehaviour {
 
 	void Awake() {
 		// Relies on GameUIManager sitting exactly three levels above this object.
-		GUIM = transform.parent.parent.parent.GetComponent<GameUIManager>();
+		gameUIManager = transform.parent.parent.parent.GetComponent<GameUIManager>();
 		_stageNextButton = transform.FindChild("ButtonModeNext").GetComponent<UIButton>();
 		UIEventListener.Get(_stageNextButton.gameObject).onClick += ButtonStageNextPressed;
 		
@@ -58,7 +58,7 @@ public class GameModeResultManager : MonoBehaviour {
 	}
 	
 	IEnumerator ShowModeScoreLabels(bool isClear) {
-		GameObject bastScoreObj = transform.FindChild("Label (BaseScore)").gameObject;
+		GameObject baseScoreObj = transform.FindChild("Label (BaseScore)").gameObject;
 		GameObject monsterScoreObj = transform.FindChild("Label (MonsterScore)").gameObject;
 		GameObject stageScoreObj = transform.FindChild("Label (StageScore)").gameObject;
 		GameObject timeScoreObj = transform.FindChild("Label (TimeScore)").gameObject;
@@ -89,8 +89,8 @@ public class GameModeResultManager : MonoBehaviour {
 			
 			yield return new WaitForSeconds(0.5f);
 			
-			bastScoreObj.gameObject.SetActive(true);
-			yield return StartCoroutine(CountScore(baseScore, bastScoreObj.GetComponent<UILabel>(), string.Empty));
+			baseScoreObj.gameObject.SetActive(true);
+			yield return StartCoroutine(CountScore(baseScore, baseScoreObj.GetComponent<UILabel>(), string.Empty));
 			monsterScoreObj.gameObject.SetActive(true);
 			yield return StartCoroutine(CountScore(monsterScore, monsterScoreObj.GetComponent<UILabel>(), string.Empty));
 			stageScoreObj.gameObject.SetActive(true);
@@ -124,8 +124,8 @@ public class GameModeResultManager : MonoBehaviour {
 			
 			yield return new WaitForSeconds(0.5f);
 			
-			bastScoreObj.gameObject.SetActive(true);
-			yield return StartCoroutine(CountScore(baseScore, bastScoreObj.GetComponent<UILabel>(), string.Empty));
+			baseScoreObj.gameObject.SetActive(true);
+			yield return StartCoroutine(CountScore(baseScore, baseScoreObj.GetComponent<UILabel>(), string.Empty));
 			monsterScoreObj.gameObject.SetActive(true);
 			yield return StartCoroutine(CountScore(monsterScore, monsterScoreObj.GetComponent<UILabel>(), string.Empty));
 			stageScoreObj.gameObject.SetActive(true);

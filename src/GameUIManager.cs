@@ -150,7 +150,7 @@ public class GameUIManager : MonoBehaviour
 		}
 	}
 
-	public GameModeResultManager GetGMRM()
+	public GameModeResultManager GetGameModeResultManager()
 	{
 		return _gameModeResultManager;
 	}
