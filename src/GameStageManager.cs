@@ -519,7 +519,7 @@ public class GameStageManager : MonoBehaviour {
 
 	public string GetRemainGameTimeStr() {
 
-		string strTemp;
+		string strMillisecond;
 
 
 		if( true == GameUIManager.GetSharedInstance().GetIsGameOver() )
@@ -537,7 +537,7 @@ public class GameStageManager : MonoBehaviour {
 
 		// Milliseconds are cut to their first two digits, so 456 shows as "45" but 45 also shows
 		// as "45" and 5 as "5".
-		strTemp = (remainTimeObject.Milliseconds.ToString().Length > 2 ? remainTimeObject.Milliseconds.ToString().Remove(2) : remainTimeObject.Milliseconds.ToString());
+		strMillisecond = (remainTimeObject.Milliseconds.ToString().Length > 2 ? remainTimeObject.Milliseconds.ToString().Remove(2) : remainTimeObject.Milliseconds.ToString());
 
 		string strSecond = (int.Parse(remainTimeObject.Seconds.ToString()) < 10 ? ":0" : ":");
 	
@@ -563,9 +563,9 @@ public class GameStageManager : MonoBehaviour {
 
 		// Zero milliseconds show as "00"; the result looks like "[f0ebdc]1:05:45" with a colour
 		// tag prefix.
-		strTemp = (strTemp == "0" ? "00" : strTemp);
+		strMillisecond = (strMillisecond == "0" ? "00" : strMillisecond);
 
-		string strTime = ( "[f0ebdc]" + remainTimeObject.Minutes + strSecond + remainTimeObject.Seconds + ":" + strTemp );
+		string strTime = ( "[f0ebdc]" + remainTimeObject.Minutes + strSecond + remainTimeObject.Seconds + ":" + strMillisecond );
 		return strTime;
 	}	
 
