@@ -16,7 +16,7 @@ public class ComboManager : MonoBehaviour {
 
 	private float _lifeTimer = 10.0f;
 
-	private string _prevString = string.Empty;
+	private string _prevSpriteName = string.Empty;
 	
 	void Awake()
 	{
@@ -25,7 +25,7 @@ public class ComboManager : MonoBehaviour {
 		_comboSprite = transform.FindChild ("Sprite (Combo)").GetComponent<UISprite> ();
 	}
 	
-	public void IncreaseComboCount(int Count, int DamageBonus, string SpriteNamae)
+	public void IncreaseComboCount(int Count, int DamageBonus, string spriteName)
     {
 		// Every hit restarts the frame timer here and the coroutine below.
 		_lifeTimer = 10.0f;
@@ -37,13 +37,13 @@ public class ComboManager : MonoBehaviour {
 		_comboCount = Count;
 		// The "[f0ebdc]" prefix is an NGUI color tag, so the number renders in that color.
 		_comboCountLabel.text = "[f0ebdc]" + _comboCount;
-		_comboSprite.spriteName = SpriteNamae;
+		_comboSprite.spriteName = spriteName;
 		_comboSprite.MakePixelPerfect ();
 		_damageLabel.text = "[f0ebdc]Damage " + DamageBonus + "%";
 
 		// A new combo sprite pops in from 3x scale over 0.2 s. The same sprite again gets a
 		// smaller 1.3x bump over 0.1 s. Both tween toward 0.8x.
-		if(_prevString != SpriteNamae){
+		if(_prevSpriteName != spriteName){
 			_comboSprite.transform.localScale = new Vector3(3, 3, 3);
 			TweenManager.GetSharedInstance().ScaleEase(_comboSprite.gameObject, TweenManager.EaseType.EaseOutBounce, new Vector3(0.8f, 0.8f, 0.8f), 0.2f, EndTween);
 		}else{
@@ -51,7 +51,7 @@ public class ComboManager : MonoBehaviour {
 			TweenManager.GetSharedInstance().ScaleEase(_comboSprite.gameObject, TweenManager.EaseType.EaseOutBounce, new Vector3(0.8f, 0.8f, 0.8f), 0.1f, EndTween);
 		}
 
-		_prevString = SpriteNamae;
+		_prevSpriteName = spriteName;
 
 		_damageLabel.GetComponent<Animation> ().GetComponent<Animation> ().Stop ();
 		_damageLabel.GetComponent<Animation> ().GetComponent<Animation> ().Play ("ComboText_Damage");
