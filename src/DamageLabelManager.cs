@@ -18,12 +18,12 @@ public class DamageLabelManager : MonoBehaviour {
 		// creating more.
 		for(int i=0;i<30;i++)
 		{
-			GameObject spIns = (GameObject)Instantiate(Resources.Load("Prefebs/3.Play/LabelDamage"), Vector3.zero, Quaternion.identity);
-			spIns.transform.parent = transform.FindChild("Camera/Anchor/PanelMain/CenterAnchor");
-			spIns.transform.localPosition = Vector3.zero;
-			spIns.transform.localScale = Vector3.one;
-			spIns.SetActive(false);
-			_damageLabelList.Add(spIns.GetComponent<DamageLabel>());
+			GameObject labelObject = (GameObject)Instantiate(Resources.Load("Prefebs/3.Play/LabelDamage"), Vector3.zero, Quaternion.identity);
+			labelObject.transform.parent = transform.FindChild("Camera/Anchor/PanelMain/CenterAnchor");
+			labelObject.transform.localPosition = Vector3.zero;
+			labelObject.transform.localScale = Vector3.one;
+			labelObject.SetActive(false);
+			_damageLabelList.Add(labelObject.GetComponent<DamageLabel>());
 		}
 	}
 
