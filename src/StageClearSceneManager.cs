@@ -30,7 +30,7 @@ public class StageClearSceneManager : MonoBehaviour
     bool _isRotationBox = false;
     float _rotateTimer = 0f;
 
-    GameObject _gashaOjbect;
+    GameObject _gashaObject;
     UIButton _gashaOkButton;
     UIButton _freeGashaButton;
     UIButton _gashaCancelButton;
@@ -52,20 +52,20 @@ public class StageClearSceneManager : MonoBehaviour
 
         // The popup and shop panels are created under this scene root and kept hidden until they
         // are used.
-        GameObject instancePanel = (GameObject)Instantiate(Resources.Load("Prefebs/0_PANELS/2_MenuScene/PanelPopup"), Vector3.zero, Quaternion.identity);
-        instancePanel.transform.parent = transform;
-        instancePanel.transform.localPosition = Vector3.zero;
-        instancePanel.transform.localScale = Vector3.one;
-        instancePanel.SetActive(false);
-        _popupManager = instancePanel.GetComponent<PopupManager>();
+        GameObject popupPanel = (GameObject)Instantiate(Resources.Load("Prefebs/0_PANELS/2_MenuScene/PanelPopup"), Vector3.zero, Quaternion.identity);
+        popupPanel.transform.parent = transform;
+        popupPanel.transform.localPosition = Vector3.zero;
+        popupPanel.transform.localScale = Vector3.one;
+        popupPanel.SetActive(false);
+        _popupManager = popupPanel.GetComponent<PopupManager>();
         _popupManager.Init(PopupManager.PopupScene.RewardScene);
 
-        GameObject instancePanel2 = (GameObject)Instantiate(Resources.Load("Prefebs/0_PANELS/2_MenuScene/PanelInapp"), Vector3.zero, Quaternion.identity);
-        instancePanel2.transform.parent = transform;
-        instancePanel2.transform.localPosition = Vector3.zero;
-        instancePanel2.transform.localScale = Vector3.one;
-        instancePanel2.SetActive(false);
-        _inAppManager = instancePanel2.GetComponent<GoodsShopPanelManager>();
+        GameObject inAppPanel = (GameObject)Instantiate(Resources.Load("Prefebs/0_PANELS/2_MenuScene/PanelInapp"), Vector3.zero, Quaternion.identity);
+        inAppPanel.transform.parent = transform;
+        inAppPanel.transform.localPosition = Vector3.zero;
+        inAppPanel.transform.localScale = Vector3.one;
+        inAppPanel.SetActive(false);
+        _inAppManager = inAppPanel.GetComponent<GoodsShopPanelManager>();
 
         //UI Objects Components
         _skipButton = transform.FindChild("PanelMain/AnchorCenter/" + "Button (skip)").GetComponent<UIButton>();
@@ -76,7 +76,7 @@ public class StageClearSceneManager : MonoBehaviour
         _nextSceneButton = transform.FindChild("PanelMain/AnchorCenter/" + "Button (menu_scene)").GetComponent<UIButton>();
         _nextStageButton = transform.FindChild("PanelMain/AnchorCenter/" + "Button (next_stage)").GetComponent<UIButton>();
 
-        _gashaOjbect = transform.FindChild("PanelMain/" + "GashaponPopup").gameObject;
+        _gashaObject = transform.FindChild("PanelMain/" + "GashaponPopup").gameObject;
         _gashaCancelButton = transform.FindChild("PanelMain/GashaponPopup/" + "Button (cancel)").GetComponent<UIButton>();
         _gashaOkButton = transform.FindChild("PanelMain/GashaponPopup/" + "Button (ok)").GetComponent<UIButton>();
         _freeGashaButton = transform.FindChild("PanelMain/GashaponPopup/" + "Button (ads)").GetComponent<UIButton>();
@@ -335,7 +335,7 @@ public class StageClearSceneManager : MonoBehaviour
 
 
         _rewardObject.SetActive(false);
-        _gashaOjbect.SetActive(true);
+        _gashaObject.SetActive(true);
     }
 
     /// <summary>
@@ -510,35 +510,35 @@ public class StageClearSceneManager : MonoBehaviour
         AudioManager.GetSharedInstance().PlaySoundWithName("Slot_Stop");
         _isRouletteEnded = true;
         _selecteRouletteObject.SetActive(true);
-        string tempString = string.Empty;
+        string goodsName = string.Empty;
         if (_currentRewardType == RewardType.GOLD || _currentRewardType == RewardType.HUGE_GOLD)
         {
-            tempString = ScriptManager.Instance.GetLabel(114);
+            goodsName = ScriptManager.Instance.GetLabel(114);
             // The base reward was already granted in ClearStage, so only the extra part is added
             // here. For example, 40 gold at x3 adds 40*3-40 = 80 more, for 120 in total.
             GameInformationStorage.GetSharedInstance().AddGold(_currentRewardAmont * multipleNum - _currentRewardAmont);
         }
         else if (_currentRewardType == RewardType.BLACKSOUL)
         {
-           tempString = ScriptManager.Instance.GetLabel(115);
+           goodsName = ScriptManager.Instance.GetLabel(115);
            GameInformationStorage.GetSharedInstance().AddBlackSoul(_currentRewardAmont * multipleNum - _currentRewardAmont);
         }
         else if (_currentRewardType == RewardType.RED_SOUL)
         {
-            tempString = ScriptManager.Instance.GetLabel(116);
+            goodsName = ScriptManager.Instance.GetLabel(116);
             GameInformationStorage.GetSharedInstance().AddRedSoul(_currentRewardAmont * multipleNum - _currentRewardAmont);
         }
         // Stores the multiplied total so the cancel or confirm handler shows the final amount on
         // the reward label.
         _currentRewardAmont = _currentRewardAmont * multipleNum;
-        _rouletteRewardLabel.text = ScriptManager.Instance.GetLabel(158).Replace("AA", tempString).Replace("BB", _currentRewardAmont.ToString());
+        _rouletteRewardLabel.text = ScriptManager.Instance.GetLabel(158).Replace("AA", goodsName).Replace("BB", _currentRewardAmont.ToString());
         transform.FindChild("PanelMain/GashaponPopup/Sprite (Ui_TextLine)").gameObject.SetActive(true);
         transform.FindChild("PanelMain/GashaponPopup/Button (confirm)").gameObject.SetActive(true);
     }
 
     void ProcessGashaCancelButton(GameObject sender)
     {
-        _gashaOjbect.SetActive(false);
+        _gashaObject.SetActive(false);
         _rewardObject.SetActive(true);
 
         // The special offer opens only when the upgrade pack or starter pack define is 0 and the
@@ -588,9 +588,9 @@ public class StageClearSceneManager : MonoBehaviour
         AdManager.GetSharedInstance().ShowRewardBasedVideo(AdReward);
     }
 
-    void AdReward(bool isBool)
+    void AdReward(bool isRewarded)
     {
-        if (isBool)
+        if (isRewarded)
         {
             StartCoroutine("AdRewardCoroutine");
         }
