@@ -83,9 +83,9 @@ public class ContinuePanelManager : MonoBehaviour
 		AdManager.GetSharedInstance ().ShowRewardBasedVideo (AdReward);
 	}
 
-	void AdReward(bool isBool)
+	void AdReward(bool isRewarded)
 	{
-		if (isBool) {
+		if (isRewarded) {
 			// Started by name, so renaming AdRewardCoroutine breaks this call silently.
 			StartCoroutine ("AdRewardCoroutine");
 		}
