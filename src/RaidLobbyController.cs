@@ -51,7 +51,7 @@ public class RaidLobbyController : MonoBehaviour
 
 	}
 	
-	void ServerConnect (GameObject gb)
+	void ServerConnect (GameObject sender)
 	{
 		SocketServerManager.GetSharedInstance ().ConnectServer ();
 	}
@@ -68,7 +68,7 @@ public class RaidLobbyController : MonoBehaviour
 		
 	}
 	
-	void PvPConnect ( GameObject gb )
+	void PvPConnect ( GameObject sender )
 	{
 		SocketServerManager.GetSharedInstance ().PvPSearch (MyInfomationJSONEncode ());
 		// Hidden after one press so a second search is not sent.
@@ -76,7 +76,7 @@ public class RaidLobbyController : MonoBehaviour
 
 	}
 	
-	void BackButton (GameObject gb)
+	void BackButton (GameObject sender)
 	{
 		switch (_lobbystep) {
 		case LobbyStep.Connect:
@@ -164,30 +164,30 @@ public class RaidLobbyController : MonoBehaviour
 	/// </summary>
 	public void SetEnemyPlayerData (string js)
 	{
-		System.Collections.Hashtable d = JSONPaser.Decoding (js);
+		System.Collections.Hashtable decoded = JSONPaser.Decoding (js);
 		
-		System.Collections.Hashtable values = (System.Collections.Hashtable)d ["0"];
+		System.Collections.Hashtable values = (System.Collections.Hashtable)decoded ["0"];
 		
-		EnemyPlayerStatus s;
-		s = new EnemyPlayerStatus ();
-		s.characterType = int.Parse (values ["SelectChracterType"].ToString ());
+		EnemyPlayerStatus status;
+		status = new EnemyPlayerStatus ();
+		status.characterType = int.Parse (values ["SelectChracterType"].ToString ());
 		
-		s.nAttack = int.Parse (values ["attack"].ToString ());
-		s.nHp = int.Parse (values ["hp"].ToString ());
-		s.nEvation = int.Parse (values ["evation"].ToString ());
-		s.nCritical = int.Parse (values ["critical"].ToString ());
-		s.nCriticalDamage = int.Parse (values ["criticaldamage"].ToString ());
-		s.nWeapon = int.Parse (values ["weapon"].ToString ());
-		s.nWeaponSkin = int.Parse (values ["weaponSkin"].ToString ());
+		status.nAttack = int.Parse (values ["attack"].ToString ());
+		status.nHp = int.Parse (values ["hp"].ToString ());
+		status.nEvation = int.Parse (values ["evation"].ToString ());
+		status.nCritical = int.Parse (values ["critical"].ToString ());
+		status.nCriticalDamage = int.Parse (values ["criticaldamage"].ToString ());
+		status.nWeapon = int.Parse (values ["weapon"].ToString ());
+		status.nWeaponSkin = int.Parse (values ["weaponSkin"].ToString ());
 		// Six skill slots, skill0 to skill5, matching the six the encoder sends.
-		s.skill = new int[6];
+		status.skill = new int[6];
 		for (int i = 0; i < 6; i++) {
-			s.skill [i] = int.Parse (values ["skill" + i].ToString ());
+			status.skill [i] = int.Parse (values ["skill" + i].ToString ());
 		}
-		s.angel = int.Parse (values ["angle"].ToString ());
-		s.angelatk = int.Parse (values ["angleatk"].ToString ());
+		status.angel = int.Parse (values ["angle"].ToString ());
+		status.angelatk = int.Parse (values ["angleatk"].ToString ());
 		
-		GameInformationStorage.GetSharedInstance ().SetEnemyPlayerStatus (s);
+		GameInformationStorage.GetSharedInstance ().SetEnemyPlayerStatus (status);
 		
 	}
 
