@@ -473,9 +473,9 @@ public class ClearGashaponManager : MonoBehaviour
 
 		Hashtable resultHash = new Hashtable();
 		resultHash.Add("0", jsonHash);
-		string t = JSONPaser.Encoding(resultHash);
+		string json = JSONPaser.Encoding(resultHash);
 		
-        form.AddField("datas", Encoder.AES_encrypt(t));
+        form.AddField("datas", Encoder.AES_encrypt(json));
         WWW www = new WWW(url, form); 
         StartCoroutine(WaitForPaymentLogInfo(www, payCode));
 	}
