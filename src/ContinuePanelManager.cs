@@ -117,8 +117,7 @@ public class ContinuePanelManager : MonoBehaviour
 			// never contacts the server.
 			if (DefineManager.Instance ().GetDefine (DefineType.GuestMode).ToString () == "false") {
 				WebServerManagerInstance.Instance ().AsyncProcess (() => {
-					WebProtocol.ToServer.Revival body = new WebProtocol.ToServer.Revival();
-					return body;
+					return new WebProtocol.ToServer.Revival();
 				}, (WebProtocol.Response res) => {
 
 					WebProtocol.ToClient.Revival resBody = res as WebProtocol.ToClient.Revival;

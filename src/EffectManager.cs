@@ -211,9 +211,7 @@ public class EffectManager : MonoBehaviour {
 		if( listEffects.Count <= type || 0 > type )
 			return null;
 		
-		GameObject go = listEffects[type];
-		
-		return go;
+		return listEffects[type];
 	}
 
 	private GameObject GetWeaponSkinEffectGameObjectWithName(string name){

@@ -565,8 +565,7 @@ public class GameStageManager : MonoBehaviour {
 		// tag prefix.
 		strMillisecond = (strMillisecond == "0" ? "00" : strMillisecond);
 
-		string strTime = ( "[f0ebdc]" + remainTimeObject.Minutes + strSecond + remainTimeObject.Seconds + ":" + strMillisecond );
-		return strTime;
+		return "[f0ebdc]" + remainTimeObject.Minutes + strSecond + remainTimeObject.Seconds + ":" + strMillisecond;
 	}	
 
 	public void CheckCharacterPositionEvent()

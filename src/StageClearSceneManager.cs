@@ -421,8 +421,7 @@ public class StageClearSceneManager : MonoBehaviour
 
 				WebServerManagerInstance.Instance ().AsyncProcess (() => {
 
-					WebProtocol.ToServer.Roulette req = new WebProtocol.ToServer.Roulette ();
-					return req;
+					return new WebProtocol.ToServer.Roulette ();
 				}, (WebProtocol.Response res) => {
 					WebProtocol.ToClient.Roulette item = res as WebProtocol.ToClient.Roulette;
 					if (item.code == 0) {
