@@ -25,7 +25,7 @@ public class ComboManager : MonoBehaviour {
 		_comboSprite = transform.FindChild ("Sprite (Combo)").GetComponent<UISprite> ();
 	}
 	
-	public void IncreaseComboCount(int Count, int DamageBonus, string spriteName)
+	public void IncreaseComboCount(int count, int damageBonus, string spriteName)
     {
 		// Every hit restarts the frame timer here and the coroutine below.
 		_lifeTimer = 10.0f;
@@ -34,12 +34,12 @@ public class ComboManager : MonoBehaviour {
 			this.gameObject.SetActive(true);
 		}
 
-		_comboCount = Count;
+		_comboCount = count;
 		// The "[f0ebdc]" prefix is an NGUI color tag, so the number renders in that color.
 		_comboCountLabel.text = "[f0ebdc]" + _comboCount;
 		_comboSprite.spriteName = spriteName;
 		_comboSprite.MakePixelPerfect ();
-		_damageLabel.text = "[f0ebdc]Damage " + DamageBonus + "%";
+		_damageLabel.text = "[f0ebdc]Damage " + damageBonus + "%";
 
 		// A new combo sprite pops in from 3x scale over 0.2 s. The same sprite again gets a
 		// smaller 1.3x bump over 0.1 s. Both tween toward 0.8x.
