@@ -207,20 +207,20 @@ public class ClearGashaponManager : MonoBehaviour
         AudioManager.GetSharedInstance().PlaySoundWithName(Constants.SOUND_SLOT_STOP);
         isRouletteEnded = true;
 
-        string GoodsType = string.Empty;
+        string goodsName = string.Empty;
         if (selectItemType == BONUS_ITEM_TYPE_GOLD_MINI || selectItemType == BONUS_ITEM_TYPE_GOLD_BIG) {
-            GoodsType = listKoreanMessage[1];
+            goodsName = listKoreanMessage[1];
             GameInformationStorage.GetSharedInstance().AddGold(bonusGoodsAmount * (multipleNum - 1));
         }
         else if (selectItemType == BONUS_ITEM_TYPE_BLACK_SOUL) {
-            GoodsType = listKoreanMessage[2];
+            goodsName = listKoreanMessage[2];
             GameInformationStorage.GetSharedInstance().AddBlackSoul(bonusGoodsAmount * (multipleNum - 1));
         }
         else if (selectItemType == BONUS_ITEM_TYPE_RED_SOUL) {
-            GoodsType = listKoreanMessage[3];
+            goodsName = listKoreanMessage[3];
             GameInformationStorage.GetSharedInstance().AddRedSoul(bonusGoodsAmount * (multipleNum - 1));
         }
-        popupGashapon.transform.FindChild("Label (Info)").GetComponent<UILabel>().text = "[f0ebdc]" + GoodsType + " " + bonusGoodsAmount * multipleNum + "\n" + listKoreanMessage[4];
+        popupGashapon.transform.FindChild("Label (Info)").GetComponent<UILabel>().text = "[f0ebdc]" + goodsName + " " + bonusGoodsAmount * multipleNum + "\n" + listKoreanMessage[4];
         popupGashapon.transform.FindChild("Label (Info)").gameObject.SetActive(true);
         panelNumber.transform.FindChild("Sprite (Ui_Line)").gameObject.SetActive(true);
     }
@@ -568,7 +568,7 @@ public class ClearGashaponManager : MonoBehaviour
     {
     }
 
-    public IEnumerator WaitForGoodsInfo(WWW www, bool isFinalPost, bool isEnchantGasha, string GoodsType, int multipleNum, int plusGold, int plusBlackSoul, int plusRedSoul, string callPos)
+    public IEnumerator WaitForGoodsInfo(WWW www, bool isFinalPost, bool isEnchantGasha, string goodsType, int multipleNum, int plusGold, int plusBlackSoul, int plusRedSoul, string callPos)
 	{
 		yield return new WaitForSeconds (0.0f);
     }
