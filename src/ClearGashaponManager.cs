@@ -207,20 +207,20 @@ public class ClearGashaponManager : MonoBehaviour
         AudioManager.GetSharedInstance().PlaySoundWithName(Constants.SOUND_SLOT_STOP);
         isRouletteEnded = true;
 
-        string GoodsType = string.Empty;
+        string goodsName = string.Empty;
         if (selectItemType == BONUS_ITEM_TYPE_GOLD_MINI || selectItemType == BONUS_ITEM_TYPE_GOLD_BIG) {
-            GoodsType = listKoreanMessage[1];
+            goodsName = listKoreanMessage[1];
             GameInformationStorage.GetSharedInstance().AddGold(bonusGoodsAmount * (multipleNum - 1));
         }
         else if (selectItemType == BONUS_ITEM_TYPE_BLACK_SOUL) {
-            GoodsType = listKoreanMessage[2];
+            goodsName = listKoreanMessage[2];
             GameInformationStorage.GetSharedInstance().AddBlackSoul(bonusGoodsAmount * (multipleNum - 1));
         }
         else if (selectItemType == BONUS_ITEM_TYPE_RED_SOUL) {
-            GoodsType = listKoreanMessage[3];
+            goodsName = listKoreanMessage[3];
             GameInformationStorage.GetSharedInstance().AddRedSoul(bonusGoodsAmount * (multipleNum - 1));
         }
-        popupGashapon.transform.FindChild("Label (Info)").GetComponent<UILabel>().text = "[f0ebdc]" + GoodsType + " " + bonusGoodsAmount * multipleNum + "\n" + listKoreanMessage[4];
+        popupGashapon.transform.FindChild("Label (Info)").GetComponent<UILabel>().text = "[f0ebdc]" + goodsName + " " + bonusGoodsAmount * multipleNum + "\n" + listKoreanMessage[4];
         popupGashapon.transform.FindChild("Label (Info)").gameObject.SetActive(true);
         panelNumber.transform.FindChild("Sprite (Ui_Line)").gameObject.SetActive(true);
     }
@@ -350,7 +350,7 @@ public class ClearGashaponManager : MonoBehaviour
     private void ProcessButtonBuy(GameObject sender)
     {
         AudioManager.GetSharedInstance().PlaySoundWithName("button");
-        buyItemIndex = int.Parse(((GameObject)sender).name.Replace("ButtonBuy", string.Empty));
+        buyItemIndex = int.Parse(sender.name.Replace("ButtonBuy", string.Empty));
 
         int valueRedSoulForConfirmPopup = GameInformationStorage.GetSharedInstance().GetRedSoulInAppGoodsInfo(buyItemIndex).nEventReward;
 
@@ -473,9 +473,9 @@ public class ClearGashaponManager : MonoBehaviour
 
 		Hashtable resultHash = new Hashtable();
 		resultHash.Add("0", jsonHash);
-		string t = JSONPaser.Encoding(resultHash);
+		string json = JSONPaser.Encoding(resultHash);
 		
-        form.AddField("datas", Encoder.AES_encrypt(t));
+        form.AddField("datas", Encoder.AES_encrypt(json));
         WWW www = new WWW(url, form); 
         StartCoroutine(WaitForPaymentLogInfo(www, payCode));
 	}
@@ -539,7 +539,7 @@ public class ClearGashaponManager : MonoBehaviour
         int dungeonStage = GameInformationStorage.GetSharedInstance().GetSelectedDungeonStage();
         int dungeonTableIndex = GameInformationStorage.GetSharedInstance().GetSelectedDungeonIndex();
 
-        if ((int)GameInformationStorage.GetSharedInstance().GetGameType() == (int)Constants.GAME_TYPE.WORLDMAP) {
+        if (GameInformationStorage.GetSharedInstance().GetGameType() == Constants.GAME_TYPE.WORLDMAP) {
             dungeonLevel = dungeonStage * 9 + dungeonTableIndex + 1;
         }
         else if (GameInformationStorage.GetSharedInstance().GetGameType() == Constants.GAME_TYPE.WAVEGAME) {
@@ -568,7 +568,7 @@ public class ClearGashaponManager : MonoBehaviour
     {
     }
 
-    public IEnumerator WaitForGoodsInfo(WWW www, bool isFinalPost, bool isEnchantGasha, string GoodsType, int multipleNum, int plusGold, int plusBlackSoul, int plusRedSoul, string callPos)
+    public IEnumerator WaitForGoodsInfo(WWW www, bool isFinalPost, bool isEnchantGasha, string goodsType, int multipleNum, int plusGold, int plusBlackSoul, int plusRedSoul, string callPos)
 	{
 		yield return new WaitForSeconds (0.0f);
     }

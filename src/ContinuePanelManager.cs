@@ -83,9 +83,9 @@ public class ContinuePanelManager : MonoBehaviour
 		AdManager.GetSharedInstance ().ShowRewardBasedVideo (AdReward);
 	}
 
-	void AdReward(bool isBool)
+	void AdReward(bool isRewarded)
 	{
-		if (isBool) {
+		if (isRewarded) {
 			// Started by name, so renaming AdRewardCoroutine breaks this call silently.
 			StartCoroutine ("AdRewardCoroutine");
 		}
@@ -117,8 +117,7 @@ public class ContinuePanelManager : MonoBehaviour
 			// never contacts the server.
 			if (DefineManager.Instance ().GetDefine (DefineType.GuestMode).ToString () == "false") {
 				WebServerManagerInstance.Instance ().AsyncProcess (() => {
-					WebProtocol.ToServer.Revival body = new WebProtocol.ToServer.Revival();
-					return body;
+					return new WebProtocol.ToServer.Revival();
 				}, (WebProtocol.Response res) => {
 
 					WebProtocol.ToClient.Revival resBody = res as WebProtocol.ToClient.Revival;
@@ -254,7 +253,7 @@ public class ContinuePanelManager : MonoBehaviour
 		// scene.
 		yield return new WaitForSeconds (2.5f);
 		if (GameInformationStorage.GetSharedInstance ().GetGameType () == Constants.GAME_TYPE.WAVEGAME) {
-			_gameManager.GetGMRM().Open( true );
+			_gameManager.GetGameModeResultManager().Open( true );
 		} else {
 			SceneManager.Instance._nextScene = SceneManager.SceneType.SCENE_MENU;
 			SceneManager.Instance.LoadScene (SceneManager.SceneType.SCENE_LOAD);

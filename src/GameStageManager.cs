@@ -95,8 +95,8 @@ public class GameStageManager : MonoBehaviour {
 				if (0 < stageData.dictionaryStageSectorEvents.Count) {
 
 					StageSectorEvent stageEvent = stageData.dictionaryStageSectorEvents [0];
-					fPositionLimitCurrentMin = (float)stageEvent.positionBegin;
-					fPositionLimitMax = (float)stageEvent.positionEnd;
+					fPositionLimitCurrentMin = stageEvent.positionBegin;
+					fPositionLimitMax = stageEvent.positionEnd;
 					stageEvent.bAlreadyUsed = true;
 				}
 				
@@ -482,8 +482,8 @@ public class GameStageManager : MonoBehaviour {
 
 				// Outside wave games, opening an event moves the allowed scroll range to that
 				// event's bounds; UpdateMinimumPosition later applies the new minimum.
-				fPositionLimitMax = (float)stageEvent.positionEnd;
-				fPositionLimitMin = (float)stageEvent.positionBegin;
+				fPositionLimitMax = stageEvent.positionEnd;
+				fPositionLimitMin = stageEvent.positionBegin;
 			}
 		}
 	}
@@ -519,7 +519,7 @@ public class GameStageManager : MonoBehaviour {
 
 	public string GetRemainGameTimeStr() {
 
-		string strTemp;
+		string strMillisecond;
 
 
 		if( true == GameUIManager.GetSharedInstance().GetIsGameOver() )
@@ -537,7 +537,7 @@ public class GameStageManager : MonoBehaviour {
 
 		// Milliseconds are cut to their first two digits, so 456 shows as "45" but 45 also shows
 		// as "45" and 5 as "5".
-		strTemp = (remainTimeObject.Milliseconds.ToString().Length > 2 ? remainTimeObject.Milliseconds.ToString().Remove(2) : remainTimeObject.Milliseconds.ToString());
+		strMillisecond = (remainTimeObject.Milliseconds.ToString().Length > 2 ? remainTimeObject.Milliseconds.ToString().Remove(2) : remainTimeObject.Milliseconds.ToString());
 
 		string strSecond = (int.Parse(remainTimeObject.Seconds.ToString()) < 10 ? ":0" : ":");
 	
@@ -563,10 +563,9 @@ public class GameStageManager : MonoBehaviour {
 
 		// Zero milliseconds show as "00"; the result looks like "[f0ebdc]1:05:45" with a colour
 		// tag prefix.
-		strTemp = (strTemp == "0" ? "00" : strTemp);
+		strMillisecond = (strMillisecond == "0" ? "00" : strMillisecond);
 
-		string strTime = ( "[f0ebdc]" + remainTimeObject.Minutes + strSecond + remainTimeObject.Seconds + ":" + strTemp );
-		return strTime;
+		return "[f0ebdc]" + remainTimeObject.Minutes + strSecond + remainTimeObject.Seconds + ":" + strMillisecond;
 	}	
 
 	public void CheckCharacterPositionEvent()
