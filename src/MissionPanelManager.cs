@@ -362,11 +362,11 @@ public class MissionPanelManager : MonoBehaviour
 			
 			WebServerManagerInstance.ResponseDelegate response = (WebProtocol.Response res) =>
 			{
-				// The response is cast with "as". If it is not a ClearMission, res2 is null and
+				// The response is cast with "as". If it is not a ClearMission, clearMission is null and
 				// reading code throws.
-				WebProtocol.ToClient.ClearMission res2 = res as WebProtocol.ToClient.ClearMission;
+				WebProtocol.ToClient.ClearMission clearMission = res as WebProtocol.ToClient.ClearMission;
 				// SUCCESS
-				if (res2.code == 0)
+				if (clearMission.code == 0)
 				{
 					// Easy pays a fixed 300 black souls here, whatever the "reward" text in the
 					// mission table says.
@@ -423,9 +423,9 @@ public class MissionPanelManager : MonoBehaviour
 			
 			WebServerManagerInstance.ResponseDelegate response = (WebProtocol.Response res) =>
 			{
-				WebProtocol.ToClient.ClearMission res2 = res as WebProtocol.ToClient.ClearMission;
+				WebProtocol.ToClient.ClearMission clearMission = res as WebProtocol.ToClient.ClearMission;
 				// SUCCESS
-				if (res2.code == 0)
+				if (clearMission.code == 0)
 				{
 					// Normal pays a fixed 600 gold.
 					GameInformationStorage.GetSharedInstance().AddGold(600);
@@ -482,9 +482,9 @@ public class MissionPanelManager : MonoBehaviour
 			
 			WebServerManagerInstance.ResponseDelegate response = (WebProtocol.Response res) =>
 			{
-				WebProtocol.ToClient.ClearMission res2 = res as WebProtocol.ToClient.ClearMission;
+				WebProtocol.ToClient.ClearMission clearMission = res as WebProtocol.ToClient.ClearMission;
 				// SUCCESS
-				if (res2.code == 0)
+				if (clearMission.code == 0)
 				{
 					// Hard pays a fixed 3 red souls.
 					GameInformationStorage.GetSharedInstance().AddRedSoul(3);
@@ -525,27 +525,27 @@ public class MissionPanelManager : MonoBehaviour
 	/// </summary>
 	public int CompletMissionCount()
 	{
-		int	rt	= 0;
+		int	count	= 0;
 		
 		if ((int.Parse(ScriptManager.Instance.GetMissionDictionary(_currentMission.EasyIndex)["complete"]) <= _currentMission.EasyProgress)
 			&& (_currentMission.EasyAlreadyReward == false))
 		{
-			++rt;
+			++count;
 		}
 		
 		if ((int.Parse(ScriptManager.Instance.GetMissionDictionary(_currentMission.NormalIndex)["complete"]) <= _currentMission.NormalProgress)
 			&& (_currentMission.NormalAlreadyReward == false))
 		{
-			++rt;
+			++count;
 		}
 		
 		if ((int.Parse(ScriptManager.Instance.GetMissionDictionary(_currentMission.HardIndex)["complete"]) <= _currentMission.HardProgress)
 			&& (_currentMission.HardAlreadyReward == false))
 		{
-			++rt;
+			++count;
 		}
 		
-		return rt;
+		return count;
 	}
 	
 	public bool IsActive()
