@@ -209,7 +209,7 @@ public class UIEffect : MonoBehaviour
 
 	public void SetEffectSkillButtons (List<int> listSkillPrice)
 	{
-		bool tempSkilNotBuyable = false;
+		bool isSkillBuyable = false;
 
 		switch (_gis.GetCurrentCharacterType ()) {
 		case CharacterType.ANDRA:
@@ -218,11 +218,11 @@ public class UIEffect : MonoBehaviour
 				// the other branch checks slots 3 to 5.
 				if ((_gis.GetBlackSoul () ^ Constants.davinci) > listSkillPrice [i] && _skillDict [i] != 10) {
 					buyableAndraSkill = i;
-					tempSkilNotBuyable = true;
+					isSkillBuyable = true;
 				}
 			}
 
-			if ((!isCheckUserAndraSkillEffect) && (tempSkilNotBuyable)) {
+			if ((!isCheckUserAndraSkillEffect) && (isSkillBuyable)) {
 				eff_SkillTab.SetActive (true);
 				eff_Setting.SetActive (true);
 			}
@@ -232,11 +232,11 @@ public class UIEffect : MonoBehaviour
 			for (int i = 3; i < 6; i++) {
 				if ((_gis.GetBlackSoul () ^ Constants.davinci) > listSkillPrice [i] && _skillDict [i] != 10) {
 					buyableAmosSkill = i;
-					tempSkilNotBuyable = true;
+					isSkillBuyable = true;
 				}
 			}
 
-			if ((!isCheckUserAmosSkillEffect) && (tempSkilNotBuyable)) {
+			if ((!isCheckUserAmosSkillEffect) && (isSkillBuyable)) {
 				eff_SkillTab.SetActive (true);
 				eff_Setting.SetActive (true);
 			}
@@ -246,20 +246,20 @@ public class UIEffect : MonoBehaviour
 
 	public void SetEffectPotionButtons ()
 	{
-		bool tempPotionNotBuyable = false;
+		bool isPotionBuyable = false;
 		// Even slots are priced in gold and odd slots in red soul. A count of 10 counts as full,
 		// and the last affordable slot is the one recorded.
 		for (int i = 0; i < 10; i++) {
 			if (i % 2 == 0 && ((_gis.GetGold () ^ Constants.davinci) > _potionPriceDict [i]) && _potionDict [i] != 10) {
 				buyablePotion = i;
-				tempPotionNotBuyable = true;
+				isPotionBuyable = true;
 			} else if (i % 2 != 0 && ((_gis.GetRedSoul () ^ Constants.davinci) > _potionPriceDict [i]) && _potionDict [i] != 10) {
 				buyablePotion = i;
-				tempPotionNotBuyable = true;
+				isPotionBuyable = true;
 			}
 		}
 
-		if ((!isCheckUserPotionEffect) && (tempPotionNotBuyable)) {
+		if ((!isCheckUserPotionEffect) && (isPotionBuyable)) {
 			eff_PotionTab.SetActive (true);
 			eff_Setting.SetActive (true);
 		}
