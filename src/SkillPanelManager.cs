@@ -306,17 +306,17 @@ public class SkillPanelManager : MonoBehaviour {
 		
 		// Counts learned skills across both heroes; the achievement is reported only when all six
 		// are at level 1 or higher.
-		int skilllevel_sum = 0;
+		int learnedSkillCount = 0;
 		for(int i=0;i<GIS.GetAmosSkillList().Count;i++)
 		{
-			if(GIS.GetAmosSkillList()[i] > 0) skilllevel_sum++;
+			if(GIS.GetAmosSkillList()[i] > 0) learnedSkillCount++;
 		}
 		for(int i=0;i<GIS.GetAndraSkillList().Count;i++)
 		{
-			if(GIS.GetAndraSkillList()[i] > 0) skilllevel_sum++;
+			if(GIS.GetAndraSkillList()[i] > 0) learnedSkillCount++;
 		}
 		
-		if(skilllevel_sum == 6)
+		if(learnedSkillCount == 6)
 		{
 			if(Social.localUser.authenticated)
 			{
