@@ -286,15 +286,15 @@ public class EnchantPanelManager : MonoBehaviour
         this._enchantButton.isEnabled = false;
         this._cancelButton.isEnabled = false;
         this._enchantEffect.SetActive(true);
-        GameObject _temps = Instantiate(Resources.Load("Effects/UIEffect/Eff_Enchant_Halo_3")) as GameObject;
+        GameObject halo = Instantiate(Resources.Load("Effects/UIEffect/Eff_Enchant_Halo_3")) as GameObject;
         // The halo is parented to the panel and placed on the item sprite. CloseEnchantPanel
         // destroys it.
-        _temps.transform.parent = this.gameObject.transform;
-        _temps.transform.position = this._targetSprite.transform.position;
+        halo.transform.parent = this.gameObject.transform;
+        halo.transform.position = this._targetSprite.transform.position;
         
         // The panel closes after one second, whatever the server answers. The save happens later,
         // inside the response callback.
-        StartCoroutine(CloseEnchantPanel(_temps));
+        StartCoroutine(CloseEnchantPanel(halo));
         
         // The order as sent: the reply may come after the panel was opened again for another item.
         EnchantType type = _type;
