@@ -85,7 +85,7 @@ public class PopupManager : MonoBehaviour
 		gameObject.SetActive(false);
 	}
 
-	public void SetPopupType(PopupType type, EventHandler hdr = null, string str1 = "", string str2 = "", GameObject target = null, EventHandler hdr2 = null, GameObject target2 = null)
+	public void SetPopupType(PopupType type, EventHandler hdr = null, string textA = "", string textB = "", GameObject target = null, EventHandler hdr2 = null, GameObject target2 = null)
 	{
 		NL.Log("PopupManager SetPopupType " + type);
 
@@ -94,7 +94,7 @@ public class PopupManager : MonoBehaviour
 		_targetGameObject = target;
 		_targetGameObject2 = target2;
 
-		_message.text = ScriptManager.Instance.GetLabel(_messageLabel[(int)type]).Replace("AA", str1 ?? string.Empty).Replace("BB", str2 ?? string.Empty);
+		_message.text = ScriptManager.Instance.GetLabel(_messageLabel[(int)type]).Replace("AA", textA ?? string.Empty).Replace("BB", textB ?? string.Empty);
 
 		// Notices have only a confirm button; questions have confirm and cancel.
 		if (type == PopupType.FailedToConnect || type == PopupType.FailPayment || type == PopupType.SuccessBuyResSoul)
