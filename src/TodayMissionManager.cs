@@ -240,12 +240,12 @@ public class TodayMissionManager : MonoBehaviour {
 		yield return www;
 		
 		// The server returns the date AES-encrypted. After decryption it is parsed as a date.
-		string encryptedStrCurrTime = Encoder.AES_decrypt(www.text);
+		string strCurrTime = Encoder.AES_decrypt(www.text);
 		
 		DateTime todayDateTime = DateTime.Now.Date;
 		try {
 			// If the text cannot be parsed as a date, the device's local date is used instead.
-			todayDateTime = System.Convert.ToDateTime(encryptedStrCurrTime).Date;
+			todayDateTime = System.Convert.ToDateTime(strCurrTime).Date;
 		} catch(FormatException) {
 			todayDateTime = DateTime.Now.Date;
 		}
@@ -308,7 +308,7 @@ public class TodayMissionManager : MonoBehaviour {
 	{
 		yield return www;
 		
-		string encryptedStr = Encoder.AES_decrypt(www.text);
+		string decryptedStr = Encoder.AES_decrypt(www.text);
 	}
 	
 	/*
