@@ -29,7 +29,7 @@ public class CharacterStatusPanelManager : MonoBehaviour
 
         CharacterInformation info;
         // Character type 0 reads AMOS; any other value reads ANDRA.
-        if ((int)GameInformationStorage.GetSharedInstance().GetCurrentCharacterType() == 0)
+        if (GameInformationStorage.GetSharedInstance().GetCurrentCharacterType() == CharacterType.AMOS)
         {
             info = GameInformationStorage.GetSharedInstance().GetCharacterInformation(CharacterType.AMOS);
         }
