@@ -309,7 +309,7 @@ public class GameModePanelManager : MonoBehaviour
         // Width scales from a fixed 1136 base while height follows the manual height. For example,
         // a ratio of 0.38 gives 1136 × 0.38 = 431.68, which the cast truncates to 431.
         float height = LandscapeUIUtility.GetManualHeight() * ratioHeight;
-        float width = 1136 * ratioWidth;
+        float width = LandscapeUIUtility._originScreenWidth * ratioWidth;
 
         sprite.width = (int)width;
         sprite.height = (int)height;
