@@ -117,8 +117,7 @@ public class ScriptLogo : MonoBehaviour {
 			// main scene.
 			if(spriteLogo.alpha > 0.0f)
 			{
-				float FAlpha = fDelayTime * fAlphaChange;
-				spriteLogo.alpha -= FAlpha;
+				spriteLogo.alpha -= fDelayTime * fAlphaChange;
 			}
 			else
 			{				
