@@ -56,9 +56,7 @@ public class LoadSceneManager : MonoBehaviour {
 		// Every child of every Tips element becomes one candidate tip, in document order.
 		foreach(XmlNode tips in rootNodeList)
 		{
-			var tip = tips.ChildNodes;
-			
-			foreach (XmlNode tipInfo in tip)
+			foreach (XmlNode tipInfo in tips.ChildNodes)
 			{
 				listTips.Add(tipInfo.InnerText);
 			}
