@@ -36,7 +36,6 @@ public class LandscapeUIUtility
 		// Example: a 1280x720 screen gives changeRatio 1.125, which is above 1, so the UI is
 		// narrowed to 0.9 and the camera is set to 1.1.
 		double changeRatio = _screenHeight / _originScreenHeight;
-		double tempRealWidth = _screenWidth / changeRatio;
 
 		// Screens no taller than 640 pixels keep the default camera size and scale.
 		if (changeRatio <= 1)
