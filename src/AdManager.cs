@@ -50,7 +50,7 @@ public class AdManager : MonoBehaviour
     {
         NL.Log("AdManager Awake");
 
-        StartCoroutine (GetType());
+        StartCoroutine (GetAdType());
     }
 
     // Use this for initialization
@@ -65,7 +65,7 @@ public class AdManager : MonoBehaviour
     /// <summary>
     /// Downloads the ad config and logs two fields from it. No field is stored.
     /// </summary>
-    IEnumerator GetType()
+    IEnumerator GetAdType()
     {
         NL.Log ("AdManager GetType");
 
@@ -163,7 +163,7 @@ public class AdManager : MonoBehaviour
             _rewardBasedVideo.OnAdLoaded += HandleOnAdLoaded;
             _rewardBasedVideo.OnAdFailedToLoad += HandleOnAdFailedToLoad;
             _rewardBasedVideo.OnAdRewarded += HandleRewardBasedVideoRewarded;
-            _rewardBasedVideo.OnAdClosed += HandleOnAdClosed2;
+            _rewardBasedVideo.OnAdClosed += HandleRewardBasedVideoClosed;
 
             _isRewardBasedEventHandlersSet = true;    
         }
@@ -230,7 +230,7 @@ public class AdManager : MonoBehaviour
     }
 
     //for reward based video ad
-    void HandleOnAdClosed2(object sender, System.EventArgs e)
+    void HandleRewardBasedVideoClosed(object sender, System.EventArgs e)
     {
         NL.Log("AdManager HandleOnAdClosed2");
 
