@@ -105,23 +105,23 @@ public class DungeonSelectPanelManager : MonoBehaviour
 
         _selectedDungeonType = GameInformationStorage.GetSharedInstance().GetSelectedDungeonType(); 
 
-        string cl = string.Empty;
+        string savedLevel = string.Empty;
         if (_selectedDungeonType == DungeonType.Easy)
         {
-            cl = DefineManager.Instance().GetDefine(DefineType.Dungeon_Easy) as string;
+            savedLevel = DefineManager.Instance().GetDefine(DefineType.Dungeon_Easy) as string;
         }
         else if (_selectedDungeonType == DungeonType.Normal)
         {
-            cl = DefineManager.Instance().GetDefine(DefineType.Dungeon_Normal) as string;
+            savedLevel = DefineManager.Instance().GetDefine(DefineType.Dungeon_Normal) as string;
         }
         else if (_selectedDungeonType == DungeonType.Hard)
         {
-            cl = DefineManager.Instance().GetDefine(DefineType.Dungeon_Hard) as string;
+            savedLevel = DefineManager.Instance().GetDefine(DefineType.Dungeon_Hard) as string;
         }
 
         // The saved value is the one-based level reached. Subtracting one gives the zero-based
         // level, and a saved 0 is clamped to the first slot.
-        int clearLevel = int.Parse(cl) - 1;
+        int clearLevel = int.Parse(savedLevel) - 1;
         clearLevel = Mathf.Max(0, clearLevel);
 
         _clearDugeonStage = clearLevel / STAGE_SLOT;
@@ -184,21 +184,21 @@ public class DungeonSelectPanelManager : MonoBehaviour
 
         _selectedDungeonType = GameInformationStorage.GetSharedInstance().GetSelectedDungeonType();
 
-        string cl = string.Empty;
+        string savedLevel = string.Empty;
         if (_selectedDungeonType == DungeonType.Easy)
         {
-            cl = DefineManager.Instance().GetDefine(DefineType.Dungeon_Easy) as string;
+            savedLevel = DefineManager.Instance().GetDefine(DefineType.Dungeon_Easy) as string;
         }
         else if (_selectedDungeonType == DungeonType.Normal)
         {
-            cl = DefineManager.Instance().GetDefine(DefineType.Dungeon_Normal) as string;
+            savedLevel = DefineManager.Instance().GetDefine(DefineType.Dungeon_Normal) as string;
         }
         else if (_selectedDungeonType == DungeonType.Hard)
         {
-            cl = DefineManager.Instance().GetDefine(DefineType.Dungeon_Hard) as string;
+            savedLevel = DefineManager.Instance().GetDefine(DefineType.Dungeon_Hard) as string;
         }
 
-        int clearLevel = int.Parse(cl) - 1;
+        int clearLevel = int.Parse(savedLevel) - 1;
         clearLevel = Mathf.Max(0, clearLevel);
 
         _clearDugeonStage = clearLevel / STAGE_SLOT;
