@@ -67,7 +67,7 @@ public class AdManager : MonoBehaviour
     /// </summary>
     IEnumerator GetAdType()
     {
-        NL.Log ("AdManager GetType");
+        NL.Log ("AdManager GetAdType");
 
         string url =  AD_TYPE_URL;
         WWW www = new WWW(url);
@@ -232,7 +232,7 @@ public class AdManager : MonoBehaviour
     //for reward based video ad
     void HandleRewardBasedVideoClosed(object sender, System.EventArgs e)
     {
-        NL.Log("AdManager HandleOnAdClosed2");
+        NL.Log("AdManager HandleRewardBasedVideoClosed");
 
         _isShowRewardBasedVideo = false;
         if (_boolCallback != null)
